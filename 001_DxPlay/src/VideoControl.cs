@@ -1012,8 +1012,8 @@ namespace DxPlay
                     channelSettings = viewerSettingLocal.StreamSettings.Channel[0];
 
                 string securityStatus = (channelSettings.SecurityEnabled == "") ? "0" : channelSettings.SecurityEnabled;
-                int port = channelSettings.RtspPortNo;
-                int chid = channelSettings.ChannelID;
+                int port = int.Parse(channelSettings.RtspPortNo);
+                int chid = int.Parse(channelSettings.ChannelID);
                 string chName = channelSettings.ChannelName;
 
                 resolutionWidth = channelSettings.VideoResolutionWidth;

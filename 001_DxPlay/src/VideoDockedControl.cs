@@ -271,7 +271,7 @@ namespace DxPlay
             
             // The drawing settings start at 8x8 resolution. A resolution change calls
             // ChangeCurrentResolution, and a grid change calls ReDrawSnapGrid.
-            oGrid.CurrentDrawing = new DrawingProperties(DxPlay.Repository.Resolutions.EightByEight, new DrawingProperties.ChangeResolution(ChangeCurrentResolution), new DrawingProperties.DrawSnapGrid(ReDrawSnapGrid));
+            oGrid.CurrentDrawing = new DrawingProperties(DxPlay.Resolutions.EightByEight, new DrawingProperties.ChangeResolution(ChangeCurrentResolution), new DrawingProperties.DrawSnapGrid(ReDrawSnapGrid));
 
             m_viewer.ctrMotionDetection1.MyPropertyGrid.SelectedObject = oGrid.CurrentDrawing;
             m_viewer.ctrMotionDetection1.MyPropertyGrid.Visible = false;
@@ -488,7 +488,7 @@ namespace DxPlay
                 double Zoom_PanTilt_Max_v = 38;  // + 38 Tilt,  -38 Tilt
                 int MaxValue_PanSpeed = 43;
                 int MaxValue_TilSpeed = 25;
-                int InnerZoomRange = (m_viewerSetting.VideoSourceType <= 2) ? 6 : 6;
+                int InnerZoomRange = ((int)m_viewerSetting.VideoSourceType <= 2) ? 6 : 6;
                 int ZoomShownTime = 0;
                 if (e.Button == MouseButtons.Left)
                 {
@@ -1157,15 +1157,15 @@ namespace DxPlay
                         int Grid = 1;
                         switch (oGrid.CurrentDrawing.Resolution)
                         {
-                            case DxPlay.Repository.Resolutions.EightByEight:
+                            case DxPlay.Resolutions.EightByEight:
                                 Grid = 8 * m_SnapToGridWidthMultiplier;
                                 MultiplierOfResolution = 8;
                                 break;
-                            case DxPlay.Repository.Resolutions.TwentyFourByTwentyFour:
+                            case DxPlay.Resolutions.TwentyFourByTwentyFour:
                                 Grid = 24 * m_SnapToGridWidthMultiplier;
                                 MultiplierOfResolution = 24;
                                 break;
-                            case DxPlay.Repository.Resolutions.ThirtyTwoBySixteen:
+                            case DxPlay.Resolutions.ThirtyTwoBySixteen:
                                 Grid = 32 * m_SnapToGridWidthMultiplier;
                                 MultiplierOfResolution = 32;
                                 break;
@@ -1431,7 +1431,7 @@ namespace DxPlay
                                             int iSensitivity = oGrid.Regions[i].Sensitivity;
                                             int iThreshold = oGrid.Regions[i].Threshold;
                                             VideoRegionType CurrentRegionType = oGrid.Regions[i].RegionType;
-                                            Color CurrentColor = oGrid.Regions[i].Color;
+                                            var CurrentColor = oGrid.Regions[i].Color;
                                             bool IsActiveProperty = oGrid.Regions[i].IsActive;
                                             int RegionIndex = oGrid.Regions[i].Index;
                                             // The region's name, sensitivity, threshold, type,
@@ -2039,25 +2039,25 @@ namespace DxPlay
             Resolutions Resolution = oGrid.CurrentDrawing.Resolution;
             switch (Resolution)
             {
-                case DxPlay.Repository.Resolutions.EightByEight:
+                case DxPlay.Resolutions.EightByEight:
                     iMultiplierOfCurrentResolution = 8;
                     break;
-                case DxPlay.Repository.Resolutions.TwentyFourByTwentyFour:
+                case DxPlay.Resolutions.TwentyFourByTwentyFour:
                     iMultiplierOfCurrentResolution = 24;
                     break;
-                case DxPlay.Repository.Resolutions.ThirtyTwoBySixteen:
+                case DxPlay.Resolutions.ThirtyTwoBySixteen:
                     iMultiplierOfCurrentResolution = 32;
                     break;
             }
             switch (CurrentResolution)
             {
-                case DxPlay.Repository.Resolutions.EightByEight:
+                case DxPlay.Resolutions.EightByEight:
                     iMultiplierOfPreResolution = 8;
                     break;
-                case DxPlay.Repository.Resolutions.TwentyFourByTwentyFour:
+                case DxPlay.Resolutions.TwentyFourByTwentyFour:
                     iMultiplierOfPreResolution = 24;
                     break;
-                case DxPlay.Repository.Resolutions.ThirtyTwoBySixteen:
+                case DxPlay.Resolutions.ThirtyTwoBySixteen:
                     iMultiplierOfPreResolution = 16;
                     break;
             }
@@ -2216,17 +2216,17 @@ namespace DxPlay
                     int GridHeight = 1;
                     switch (oGrid.CurrentDrawing.Resolution)
                     {
-                        case DxPlay.Repository.Resolutions.EightByEight:
+                        case DxPlay.Resolutions.EightByEight:
                             Grid = 8 * m_SnapToGridWidthMultiplier;
                             GridHeight = 8 * m_SnapToGridHeightMultiplier;
                             remainder = 8;
                             break;
-                        case DxPlay.Repository.Resolutions.TwentyFourByTwentyFour:
+                        case DxPlay.Resolutions.TwentyFourByTwentyFour:
                             Grid = 24 * m_SnapToGridWidthMultiplier;
                             GridHeight = 24 * m_SnapToGridHeightMultiplier;
                             remainder = 24;
                             break;
-                        case DxPlay.Repository.Resolutions.ThirtyTwoBySixteen:
+                        case DxPlay.Resolutions.ThirtyTwoBySixteen:
                             Grid = 32 * m_SnapToGridWidthMultiplier;
                             GridHeight = 16 * m_SnapToGridHeightMultiplier;
                             remainder = 32;

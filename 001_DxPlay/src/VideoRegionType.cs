@@ -6,6 +6,7 @@ namespace DxPlay
     public enum VideoRegionType
     {
         Inclusion,
-        Exclusion
+        Exclusion,
+        Priority
     }
 }

@@ -9,7 +9,6 @@ using DxPlay.Repository;
 using System.Linq;
 using System.Xml;
 using System.Net.Sockets;
-using MSR.LST.Net.Rtp;
 using System.Windows.Forms.VisualStyles;
 
 namespace DxPlay

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Resources;
 
-using DxPlay.Presentation;
 using DxPlay.Business;
 using DxPlay.Repository;
 

@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using SharpDX.DirectInput;
 using System.Windows.Forms;
-using Calranex;
-using Logger;
 namespace DxPlay
 {
     /// <summary>

@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using SharpDX.DirectInput;
-using Calranex;
-using Logger;
 namespace DxPlay
 {
     /// <summary>

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Collections.Generic;
 
-using DxPlay.UI;
 
 namespace DxPlay.Repository
 {

@@ -5,6 +5,7 @@ namespace DxPlay.Repository
     /// </summary>
     public enum VideoSourceType
     {
+        Unknown = -1,
         H264_File,
         H264_Stream,
         H264_USB,
