@@ -520,7 +520,7 @@ namespace DxPlay
                         }
 
                         // Add Demultiplexer
-                        comType = Type.GetTypeFromCLSID(demultiplexerGuid);
+                        comType = ComClassRegistry.GetTypeFromCLSID(demultiplexerGuid);
                         demultiplexerObject = Activator.CreateInstance(comType);
                         demultiplexer = (IBaseFilter)demultiplexerObject;
 
@@ -536,7 +536,7 @@ namespace DxPlay
                     case VideoSourceType.H264_USB:
                     case VideoSourceType.MJPEG_Stream:
 
-                        comType = Type.GetTypeFromCLSID(pushSourceGuid);
+                        comType = ComClassRegistry.GetTypeFromCLSID(pushSourceGuid);
                         pushSourceObject = Activator.CreateInstance(comType);
                         pushSource = (IBaseFilter)pushSourceObject;
 
@@ -565,7 +565,7 @@ namespace DxPlay
                     case VideoSourceType.H264_USB:
                         // Add video decoder
 
-                        comType = Type.GetTypeFromCLSID(videoDecoderGuid);
+                        comType = ComClassRegistry.GetTypeFromCLSID(videoDecoderGuid);
                         videoDecoderObject = Activator.CreateInstance(comType);
                         videoDecoder = (IBaseFilter)videoDecoderObject;
 
@@ -582,7 +582,7 @@ namespace DxPlay
                     case VideoSourceType.MJPEG_Stream:
                     case VideoSourceType.MJPEG_USB:
 
-                        comType = Type.GetTypeFromCLSID(mjpegDecoderGuid);
+                        comType = ComClassRegistry.GetTypeFromCLSID(mjpegDecoderGuid);
                         videoDecoderObject = Activator.CreateInstance(comType);
                         videoDecoder = (IBaseFilter)videoDecoderObject;
 
@@ -600,7 +600,7 @@ namespace DxPlay
 
                 if (isFisheyeCamera) 
                 {
-                    comType = Type.GetTypeFromCLSID(videoDewarperGuid);
+                    comType = ComClassRegistry.GetTypeFromCLSID(videoDewarperGuid);
                     videoDewarperObject = Activator.CreateInstance(comType);
                     videoDewarper = (IBaseFilter)videoDewarperObject;
 
@@ -1846,59 +1846,59 @@ namespace DxPlay
                     if (reader != null)
                     {
                         m_FilterGraph.RemoveFilter((IBaseFilter)reader);
-                        Marshal.ReleaseComObject(reader);
+                        releaseComObject(reader);
                         reader = null;
                     }
 
                     if (demultiplexer != null)
                     {
                         m_FilterGraph.RemoveFilter(demultiplexer);
-                        Marshal.ReleaseComObject(demultiplexer);
+                        releaseComObject(demultiplexer);
                         demultiplexer = null;
                     }
 
                     if (demultiplexerObject != null)
                     {
-                        Marshal.ReleaseComObject(demultiplexerObject);
+                        releaseComObject(demultiplexerObject);
                         demultiplexerObject = null;
                     }
 
                     if (pushSource != null)
                     {
                         m_FilterGraph.RemoveFilter(pushSource);
-                        Marshal.ReleaseComObject(pushSource);
+                        releaseComObject(pushSource);
                         pushSource = null;
                     }
 
                     if (pushSourceObject != null)
                     {
-                        Marshal.ReleaseComObject(pushSourceObject);
+                        releaseComObject(pushSourceObject);
                         pushSourceObject = null;
                     }
 
                     if (videoDecoder != null)
                     {
                         m_FilterGraph.RemoveFilter(videoDecoder);
-                        Marshal.ReleaseComObject(videoDecoder);
+                        releaseComObject(videoDecoder);
                         videoDecoder = null;
                     }
 
                     if (videoDecoderObject != null)
                     {
-                        Marshal.ReleaseComObject(videoDecoderObject);
+                        releaseComObject(videoDecoderObject);
                         videoDecoderObject = null;
                     }
 
                     if (videoDewarper != null)
                     {
                         m_FilterGraph.RemoveFilter(videoDewarper);
-                        Marshal.ReleaseComObject(videoDewarper);
+                        releaseComObject(videoDewarper);
                         videoDewarper = null;
                     }
 
                     if (videoDewarperObject != null)
                     {
-                        Marshal.ReleaseComObject(videoDewarperObject);
+                        releaseComObject(videoDewarperObject);
                         videoDewarperObject = null;
                     }
 
@@ -1906,26 +1906,26 @@ namespace DxPlay
                     if (audioDecoder != null)
                     {
                         m_FilterGraph.RemoveFilter(audioDecoder);
-                        Marshal.ReleaseComObject(audioDecoder);
+                        releaseComObject(audioDecoder);
                         audioDecoder = null;
                     }
 
                     if (audioDecoderObject != null)
                     {
-                        Marshal.ReleaseComObject(audioDecoderObject);
+                        releaseComObject(audioDecoderObject);
                         audioDecoderObject = null;
                     }
 
                     if (videoRenderer != null)
                     {
                         m_FilterGraph.RemoveFilter((IBaseFilter)videoRenderer);
-                        Marshal.ReleaseComObject(videoRenderer);
+                        releaseComObject(videoRenderer);
                         videoRenderer = null;
                     }
 
                     if (m_FilterGraph != null)
                     {
-                        Marshal.ReleaseComObject(m_FilterGraph);
+                        releaseComObject(m_FilterGraph);
                         m_FilterGraph = null;
                     }
                     m_interfaceClosed = true;
@@ -1936,6 +1936,17 @@ namespace DxPlay
 			DebugLog.generateLog("VideoControl::closeInterfaces()", "END");
 		}
 		#endregion
+
+        /// <summary>
+        /// Releases a filter that is a COM object; a managed filter is left to the garbage collector.
+        /// </summary>
+        private static void releaseComObject(object filter)
+        {
+            if (Marshal.IsComObject(filter))
+            {
+                Marshal.ReleaseComObject(filter);
+            }
+        }
 
 		#region Screen Control
         public void setVolume(int value)

@@ -559,9 +559,7 @@ namespace DxPlay
                 DebugLog.generateLog("Viewer::setSettings1()", "~~~~~~~~~~~InvokeRequired~~~~~~~~");
                 MessageBox.Show("setSettings().. We should not get here in the first place...");
                 SetSettingsCallback cb = new SetSettingsCallback(setSettings);
-                // The delegate gets four arguments while this method takes five, so the marshalled
-                // call passes no channelID.
-                this.Invoke(cb, new object[] { ip, version, sessionID, videoSourceType });
+                this.Invoke(cb, new object[] { ip, version, sessionID, videoSourceType, channelID });
             }
             else
             {
@@ -743,7 +741,7 @@ namespace DxPlay
             }
 
             string encoderPort = "0";
-            return "rtsp://" + ip + ":" + rtspPort + "/StreamingSetting?version=" + version + "&sessionID=" + sessionID +
+            return "rtsp://" + ip + ":" + streamChannel.RtspPortNo + "/StreamingSetting?version=" + version + "&sessionID=" + sessionID +
                         "&action=getRTSPStream&ChannelID=" + streamChannel.ChannelID + "&ChannelName=" + streamChannel.ChannelName + "&EncoderPort=" + encoderPort;
            
         }

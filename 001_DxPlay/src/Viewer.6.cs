@@ -94,6 +94,7 @@ namespace DxPlay
 
         public Viewer()
         {
+            DebugLog.generateLogFile();
             m_viewerSetting = new ViewerSetting();
             m_configuration = new Configuration(m_viewerSetting);
             m_VideoCtrlMutex = new Mutex();

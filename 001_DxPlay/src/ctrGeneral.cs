@@ -108,8 +108,9 @@ namespace DxPlay
             {
                 this.ActiveShape = (ShapeProperties)this.MyPropertyGrid.SelectedObject;
                 
-                // refresh PropertyGrid to update param display names and descriptions
-                this.MyPropertyGrid.Refresh();
+                // repaint the PropertyGrid; the selection has just loaded the shape's param display
+                // names and descriptions (a Refresh would select the object again under Mono)
+                this.MyPropertyGrid.Invalidate(true);
             }
         }
         // ------------------------------------------------------------------

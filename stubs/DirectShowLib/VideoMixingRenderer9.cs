@@ -1,7 +1,9 @@
 // Stand-in for DirectShowLib's VideoMixingRenderer9 (the VMR-9 video renderer) in windowless mode: paints a blank
-// (black) frame of the video reaching its input pin into the clipping window's destination rectangle.
+// (black) frame of the video reaching its input pin into the clipping window's destination rectangle, with the
+// alpha bitmap (the overlay) over it.
 using System;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
@@ -13,6 +15,7 @@ namespace DirectShowLib
         public const int VFW_E_NOT_CONNECTED = unchecked((int)0x80040209);
 
         private Control m_window;
+        private Bitmap m_alphaImage;
 
         public VideoMixingRenderer9() : base(1, 0)
         {
@@ -148,17 +151,29 @@ namespace DirectShowLib
         #endregion
 
         #region IVMRMixerBitmap9
+        /// <summary>
+        /// Copies the bitmap selected into the memory DC at once (the caller frees DC and bitmap after the call);
+        /// the gdi32 stand-in (stubs/gdi32) keeps the selected object in the DC's first word. The overlay is
+        /// drawn straight away, as the renderer presents it without a repaint request of the window.
+        /// </summary>
         public int SetAlphaBitmap(ref VMR9AlphaBitmap pBmpParms)
         {
+            if ((pBmpParms.dwFlags & VMR9AlphaBitmapFlags.hDC) == 0 || pBmpParms.hdc == IntPtr.Zero)
+                return E_INVALIDARG;
+            Bitmap previous = m_alphaImage;
+            m_alphaImage = Image.FromHbitmap(Marshal.ReadIntPtr(pBmpParms.hdc));
+            if (previous != null)
+                previous.Dispose();
             AlphaBitmap = pBmpParms;
-            Repaint();
+            PaintNow();
             return 0;
         }
 
+        /// <summary>Takes new parameters (placement, colour key, alpha) for the bitmap already given.</summary>
         public int UpdateAlphaBitmapParameters(ref VMR9AlphaBitmap pBmpParms)
         {
             AlphaBitmap = pBmpParms;
-            Repaint();
+            PaintNow();
             return 0;
         }
         #endregion
@@ -195,10 +210,54 @@ namespace DirectShowLib
                 window.Invalidate();
         }
 
+        private void PaintNow()
+        {
+            Control window = m_window;
+            if (window == null || !window.IsHandleCreated)
+                return;
+            if (window.InvokeRequired)
+            {
+                window.BeginInvoke((MethodInvoker)PaintNow);
+                return;
+            }
+            using (Graphics graphics = window.CreateGraphics())
+                Window_Paint(window, new PaintEventArgs(graphics, window.ClientRectangle));
+        }
+
         private void Window_Paint(object sender, PaintEventArgs e)
         {
             if (DestinationRect != null)
+            {
                 PaintFrame(e.Graphics, DestinationRect.ToRectangle());
+                PaintAlphaBitmap(e.Graphics, DestinationRect.ToRectangle());
+            }
+        }
+
+        /// <summary>
+        /// Draws the alpha bitmap's source rectangle over the frame, at its normalized place in the destination,
+        /// leaving out the pixels of the source colour key and blending the rest with fAlpha.
+        /// </summary>
+        private void PaintAlphaBitmap(Graphics graphics, Rectangle destination)
+        {
+            if (m_alphaImage == null || !AlphaBitmap.HasValue || AlphaBitmap.Value.fAlpha <= 0)
+                return;
+            VMR9AlphaBitmap parameters = AlphaBitmap.Value;
+            Rectangle source = parameters.rSrc.ToRectangle();
+            Rectangle place = Rectangle.FromLTRB(
+                destination.Left + (int)(parameters.rDest.left * destination.Width),
+                destination.Top + (int)(parameters.rDest.top * destination.Height),
+                destination.Left + (int)(parameters.rDest.right * destination.Width),
+                destination.Top + (int)(parameters.rDest.bottom * destination.Height));
+            using (ImageAttributes attributes = new ImageAttributes())
+            {
+                if ((parameters.dwFlags & VMR9AlphaBitmapFlags.SrcColorKey) != 0)
+                {
+                    Color key = ColorTranslator.FromWin32(parameters.clrSrcKey);
+                    attributes.SetColorKey(key, key);
+                }
+                attributes.SetColorMatrix(new ColorMatrix { Matrix33 = Math.Min(parameters.fAlpha, 1) });
+                graphics.DrawImage(m_alphaImage, place, source.X, source.Y, source.Width, source.Height, GraphicsUnit.Pixel, attributes);
+            }
         }
 
         /// <summary>Draws the current frame (blank) into the destination rectangle of the clipping window.</summary>

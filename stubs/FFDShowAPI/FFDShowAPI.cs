@@ -7,7 +7,8 @@ namespace FFDShowAPI
 {
     /// <summary>
     /// Parameter ids, as the viewer uses them: 701 is written with the resize on/off value, 728 with the
-    /// resize mode, and 702/705 are read back as the output frame width/height.
+    /// resize mode, and 702/705 are read back as the output frame width/height. IDFF_flip and IDFF_mirror
+    /// turn the vertical flip and the horizontal mirror on (1) or off (0).
     /// </summary>
     public class FFDShowConstants
     {
@@ -17,6 +18,8 @@ namespace FFDShowAPI
             IDFF_dlgOutX = 702,
             IDFF_dlgOutY = 705,
             IDFF_isResizeAllowed = 728,
+            IDFF_flip = 750,
+            IDFF_mirror = 751,
         }
     }
 

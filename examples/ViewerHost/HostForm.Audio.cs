@@ -1,0 +1,9 @@
+namespace ViewerHost
+{
+    public partial class HostForm
+    {
+        private void addAudioMenu()
+        {
+        }
+    }
+}
