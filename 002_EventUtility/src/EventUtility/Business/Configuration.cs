@@ -2,7 +2,7 @@ using System;
 using System.Net;
 using System.IO;
 using System.Xml;
-using Siemens.Galaxy.MobileCoding.Security;
+using DxPlay;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography;
 using System.Text;

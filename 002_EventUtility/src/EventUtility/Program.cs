@@ -1,0 +1,26 @@
+using System;
+using System.Windows.Forms;
+using DxPlay;
+
+namespace EventUtility
+{
+    static class Program
+    {
+        /// <summary>
+        /// Start: EventUtility PROTOCOL ADDRESS PORT SESSIONID (the storage device)
+        /// </summary>
+        [STAThread]
+        static void Main(String[] args)
+        {
+            StorageSetting storageSetting = new StorageSetting();
+            storageSetting.HTTPType = args[0];
+            storageSetting.IP = args[1];
+            storageSetting.HTTPPort = args[2];
+            storageSetting.SessionID = args[3];
+
+            DebugLog.generateLogFile();
+            Application.EnableVisualStyles();
+            Application.Run(new MainForm(storageSetting));
+        }
+    }
+}
