@@ -104,15 +104,19 @@ namespace DxPlay
                             regproperties.RegionType = VideoRegionType.Inclusion;
                             regproperties.IsActive = (dr["enabled"].ToString() == "1" ? true : false);
                         }
-                        regproperties.Sensitivity = Int32.Parse(dr["sensitivityLevel"].ToString());
-                        regproperties.Threshold = Int32.Parse(dr["detectionThreshold"].ToString());
+                        // Exclusion rows carry no sensitivity or threshold.
+                        if (regproperties.RegionType != VideoRegionType.Exclusion)
+                        {
+                            regproperties.Sensitivity = Int32.Parse(dr["sensitivityLevel"].ToString());
+                            regproperties.Threshold = Int32.Parse(dr["detectionThreshold"].ToString());
+                        }
                         listRegionProperties.Add(regproperties);
                     }//end foreach
 
                     // Coordinates come four rows per region, in region order, so region 1 uses
-                    // rows 4 to 7. Row 0 of each block gives the minimum corner and row 2 the
-                    // maximum; rows 1 and 3 are skipped. Corners (10,20) and (110,80) give a
-                    // 100×60 rectangle.
+                    // rows 4 to 7. Row 0 of each block gives (L, H-B) and row 2 (R, H-T), in camera
+                    // pixels with Y from the bottom; rows 1 and 3 are skipped. The rectangle is
+                    // flipped to Y from the top and scaled to the snapshot canvas.
                     for (int row = 0; row < listRegionProperties.Count; row++)
                     {
                         int xmin = 0, xmax = 0, ymin = 0, ymax = 0;
@@ -130,15 +134,16 @@ namespace DxPlay
                             }
                         }
                         Rectangle rect = new Rectangle();
-                        Point loc = new Point(xmin, ymin);
+                        Point loc = new Point(xmin, m_viewerSetting.VideoHeight - ymax);
                         rect.Location = loc;
                         int width = 0, height = 0;
                         width = xmax - xmin;
                         height = ymax - ymin;
                         Size dimension = new Size(width, height);
                         rect.Size = dimension;
+                        rect = Common.setCordinatesToPicture(rect, m_viewerSetting, snapDrawer1.getPictureBox().Height, snapDrawer1.getPictureBox().Width);
                         listRectProperties.Add(rect);
-                        listRegionProperties[row].Location = loc;
+                        listRegionProperties[row].Location = rect.Location;
                     }
                 }
 
@@ -164,7 +169,8 @@ namespace DxPlay
         {
             XMLGenerator xmlGeneratorControl = new XMLGenerator();
             Configuration config = new Configuration(m_viewerSetting);
-            // Posts whatever file is at XMLFilePath. A message appears only on success.
+            // Writes the drawer's regions to XMLFilePath and posts it. A message appears only on success.
+            xmlGeneratorControl.GenerateRegionsXML(snapDrawer1.GetRectangles(), snapDrawer1.GetRegionProperties(), XMLFilePath, m_viewerSetting, snapDrawer1.getPictureBox().Height, snapDrawer1.getPictureBox().Width);
             bool posted = config.sendMDHTTPSRequest(XMLFilePath);
             if (posted == true)
             {

@@ -685,7 +685,7 @@ namespace DxPlay
         {
             PropertyDescriptor descriptor = TypeDescriptor.GetProperties(obj.GetType())[propertyName];
             ReadOnlyAttribute attrib = (ReadOnlyAttribute)descriptor.Attributes[typeof(ReadOnlyAttribute)];
-            System.Reflection.FieldInfo isReadOnly = attrib.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            System.Reflection.FieldInfo isReadOnly = attrib.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance) ?? attrib.GetType().GetField("<IsReadOnly>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             isReadOnly.SetValue(attrib, (((RegionProperties)obj).RegionType == VideoRegionType.Inclusion) ? false : true);
         }
         /// <summary>

@@ -2365,7 +2365,7 @@ namespace DxPlay
 
             bfhLength = bih.Size + bih.ImageSize;
             modLength = (bih.BitCount / 8) * bih.Width;
-            bitmap = new Bitmap(bih.Width, bih.Height, -modLength, PixelFormat.Format32bppArgb, (IntPtr)(ptrCurrentImage.ToInt32() + bfhLength - modLength));
+            bitmap = new Bitmap(bih.Width, bih.Height, -modLength, PixelFormat.Format32bppArgb, (IntPtr)(ptrCurrentImage.ToInt64() + bfhLength - modLength)).Clone(new Rectangle(0, 0, bih.Width, bih.Height), PixelFormat.Format32bppArgb);
 
             if (isFisheyeCamera)
             {
@@ -2409,7 +2409,7 @@ namespace DxPlay
                     rawPath = "\\temp_" + DateTime.Now.Day + "-" + DateTime.Now.Month
                     + "-" + DateTime.Now.Year + ((DateTime.Now.Hour).ToString()) + ((DateTime.Now.Minute).ToString()) + ((DateTime.Now.Second).ToString()) + ((DateTime.Now.Millisecond).ToString()) + ".jpg";
 
-                    filePath = Path.GetTempPath() + "\\CameraTempImages" + rawPath;
+                    filePath = (Path.GetTempPath() + "\\CameraTempImages" + rawPath).Replace('\\', Path.DirectorySeparatorChar);
                 
                     bitmap.Save(filePath, ImageFormat.Jpeg);
                     Marshal.FreeCoTaskMem(ptrCurrentImage);

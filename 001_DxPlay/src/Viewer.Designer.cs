@@ -80,12 +80,17 @@ namespace DxPlay
             this.ctrCustom1.Location = new System.Drawing.Point(m_viewerSetting.DefaultSize.Width, 0);
             this.ctrCustom1.Name = "ctrCustom1";
             this.ctrCustom1.Visible = false;
+            this.ctrCustom1.saveRegion += new ctrMotionDetection.saveRegions(this.ctrCustom1_saveRegion);
             // 
             // ctrPtzPrivacy1
             // 
             this.ctrPtzPrivacy1.Location = new System.Drawing.Point(m_viewerSetting.DefaultSize.Width, 0);
             this.ctrPtzPrivacy1.Name = "ctrPtzPrivacy1";
             this.ctrPtzPrivacy1.Visible = false;
+            this.ctrPtzPrivacy1.saveRegion += new ctrPrivateRegion.saveRegions(this.ctrPtzPrivacy1_saveRegion);
+            this.ctrPtzPrivacy1.property_value_change += new ctrPrivateRegion.PropertValueChange(this.ctrPrivateRegion1_property_value_change);
+            this.ctrPtzPrivacy1.checkboxEnablePR += new ctrPrivateRegion.enablePR(this.ctrPrivateRegion1_checkboxEnablePR);
+            this.ctrPtzPrivacy1.Combo_value_change += new ctrPrivateRegion.ComboValueChange(this.ctrPrivateRegion1_Combo_value_change);
             // 
             // niViewer
             // 

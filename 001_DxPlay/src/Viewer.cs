@@ -353,8 +353,9 @@ namespace DxPlay
         }
 
         /// <summary>
-        /// Takes a snapshot and sets xmlFilePath to the motion-detection file. The path is set
-        /// before the empty-snapshot check, so it is updated even when the snapshot fails.
+        /// Takes a snapshot, sets xmlFilePath to the motion-detection file and opens the region
+        /// window on the snapshot. The path is set before the empty-snapshot check, so it is
+        /// updated even when the snapshot fails.
         /// </summary>
         public void initializeRegionDetection()
         {
@@ -374,6 +375,7 @@ namespace DxPlay
                     m_VideoCtrlMutex.ReleaseMutex();
                     return;
                 }
+                new RegionWindow(screenShot, xmlFilePath, m_viewerSetting).Show();
             }
             m_VideoCtrlMutex.ReleaseMutex();
         }

@@ -430,7 +430,7 @@ namespace DxPlay
             //find the read only attribute
             ReadOnlyAttribute attrib = (ReadOnlyAttribute)descriptor.Attributes[typeof(ReadOnlyAttribute)];
             //get the field of readonly attribute 
-            System.Reflection.FieldInfo isReadOnly = attrib.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            System.Reflection.FieldInfo isReadOnly = attrib.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance) ?? attrib.GetType().GetField("<IsReadOnly>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             var localObj = ((RegionProperties)obj);
             // The property is read-only for every region type except Inclusion. The attribute
             // comes from the type's property metadata, not from obj alone.
@@ -469,7 +469,7 @@ namespace DxPlay
 
             // The private field is found by name, and nothing is changed when no field of that
             // name exists.
-            System.Reflection.FieldInfo isReadOnly = attrib.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            System.Reflection.FieldInfo isReadOnly = attrib.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance) ?? attrib.GetType().GetField("<Browsable>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             if (isReadOnly != null)
             {
                 //Change the value of browsable on the runtime.

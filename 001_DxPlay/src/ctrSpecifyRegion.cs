@@ -279,9 +279,9 @@ namespace DxPlay
                 XmlDocument doc = new XmlDocument();
                 doc.LoadXml(xml);
                 XmlNodeList xmlnode = doc.GetElementsByTagName("MotLensResponse");
-                // A nonzero third child of the first MotLensResponse means a focus region is
+                // A nonzero fourth child of the first MotLensResponse means a focus region is
                 // present. Non-numeric text makes Convert.ToInt32 throw.
-                bool exists = (Convert.ToInt32(xmlnode[0].ChildNodes[2].InnerText) == 0) ? false : true;
+                bool exists = (Convert.ToInt32(xmlnode[0].ChildNodes[3].InnerText) == 0) ? false : true;
 
                 if (exists)
                 {

@@ -18,8 +18,10 @@ namespace ViewerHost
         {
             Text = "Viewer host";
             ClientSize = new System.Drawing.Size(980, 560);
-            Viewer.Location = new System.Drawing.Point(0, 24);
-            Controls.Add(Viewer);
+            // The page area under the menu; the Viewer places itself within it.
+            Panel page = new Panel { Dock = DockStyle.Fill };
+            page.Controls.Add(Viewer);
+            Controls.Add(page);
             Controls.Add(m_menu);
             MainMenuStrip = m_menu;
             addRegionMenu();

@@ -93,6 +93,7 @@ namespace FFDShowAPI
                 {
                     parameters[(int)id] = value;
                 }
+                System.Console.WriteLine("FFDShowAPI::setIntParam(): " + id + " = " + value);
             }
         }
 

@@ -1,6 +1,6 @@
 // Stand-in for the fisheye dewarp DirectShow filter (CLSID 5F1E8A58-6003-4300-BAC7-B8CF655D8C58): keeps the view,
 // mount type, scale, scroll and region it is given through IDewarpProp; its output frames have the size set by
-// SetOutputResolution (until then, its input's size). It does not transform pixels.
+// SetOutputResolution (until then, its input's size). It does not transform pixels; it prints each setting.
 using System.Drawing;
 using System.Runtime.InteropServices;
 using DirectShowLib;
@@ -26,8 +26,8 @@ namespace DxPlay.Filters
         }
 
         public void GetParameters(out int param) => param = View;
-        public void SetParameters(int param) => View = param;
-        public void SetOutputResolution(int width, int height) => OutputResolution = new Size(width, height);
+        public void SetParameters(int param) => Log("SetParameters", View = param);
+        public void SetOutputResolution(int width, int height) => Log("SetOutputResolution", OutputResolution = new Size(width, height));
         public void GetDwrapInitStatus(ref int param) => param = InitStatus;
         public void GetScrollValues(out float xScroll, out float yScroll)
         {
@@ -38,13 +38,19 @@ namespace DxPlay.Filters
         {
             XScroll = xScroll;
             YScroll = yScroll;
+            Log("SetScrollValues", xScroll + ", " + yScroll);
         }
         public void GetScaleValues(out int uiScale) => uiScale = Scale;
-        public void SetScaleValues(int uiScale) => Scale = uiScale;
+        public void SetScaleValues(int uiScale) => Log("SetScaleValues", Scale = uiScale);
         public void GetCurrentRegion(out int xRegion) => xRegion = CurrentRegion;
-        public void SetCurrentRegion(int xRegion) => CurrentRegion = xRegion;
+        public void SetCurrentRegion(int xRegion) => Log("SetCurrentRegion", CurrentRegion = xRegion);
         public void GetMountType(out int MountType) => MountType = this.MountType;
-        public void SetMountType(int MountType) => this.MountType = MountType;
+        public void SetMountType(int MountType) => Log("SetMountType", this.MountType = MountType);
+
+        private static void Log(string name, object value)
+        {
+            System.Console.WriteLine("Dewarper::" + name + "(): " + value);
+        }
 
         /// <summary>Back to the default view: no scroll, no scale, first region.</summary>
         public void GoToHomeScreen()

@@ -108,7 +108,7 @@ namespace DxPlay.Business
 
             //create a new empty bitmap to hold rotated image
             Bitmap rotatedBmp = new Bitmap(20, 20);
-            rotatedBmp.SetResolution(image.HorizontalResolution, image.VerticalResolution);
+            if (image.HorizontalResolution > 0 && image.VerticalResolution > 0) rotatedBmp.SetResolution(image.HorizontalResolution, image.VerticalResolution);
 
             //make a graphics object from the empty bitmap
             Graphics g = Graphics.FromImage(rotatedBmp);

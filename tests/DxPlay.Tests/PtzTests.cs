@@ -1,0 +1,144 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using CameraStandIn;
+using DirectShowLib;
+using SharpDX.DirectInput;
+using Xunit;
+
+namespace DxPlay.Tests
+{
+    public class PtzTests
+    {
+        private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        private static Control Video(HostedViewer hv)
+        {
+            return hv.Viewer.Controls.Find("m_videoDockedContorl", false).Single();
+        }
+
+        /// <summary>Raises a mouse event on the video as the window system would.</summary>
+        private static void Mouse(Control control, string method, MouseButtons button, int x, int y)
+        {
+            typeof(Control).GetMethod(method, Private).Invoke(control, new object[] { new MouseEventArgs(button, 1, x, y, 0) });
+        }
+
+        private static VideoMixingRenderer9 Renderer(Viewer viewer)
+        {
+            object play = typeof(Viewer).GetField("m_play", Private).GetValue(viewer);
+            return play.GetType().GetFields(Private).Select(f => f.GetValue(play)).OfType<VideoMixingRenderer9>().First();
+        }
+
+        [Fact]
+        public void ClickWithPanTiltOnMovesTheCameraTowardsTheClick()
+        {
+            using (HostedViewer hv = new HostedViewer())
+            {
+                Control video = Video(hv);
+                hv.Viewer.enablePanTilt();
+                Mouse(video, "OnMouseDown", MouseButtons.Left, video.Width * 3 / 4, video.Height / 4);
+                HostedViewer.Pump(200);
+                PtzPosition moved = hv.Camera.Position;
+                Assert.True(moved.Pan > 0 && moved.Tilt > 0, moved.ToString());
+                Assert.Equal(new PtzPosition(), hv.Camera.Speed);
+
+                hv.Viewer.disablePanTilt();
+                Mouse(video, "OnMouseDown", MouseButtons.Left, video.Width / 4, video.Height / 4);
+                HostedViewer.Pump(200);
+                Assert.Equal(moved, hv.Camera.Position);
+            }
+        }
+
+        [Fact]
+        public void PressAndHoldMovesTheCameraUntilReleased()
+        {
+            using (HostedViewer hv = new HostedViewer("ptz"))
+            {
+                Control video = Video(hv);
+                Mouse(video, "OnMouseMove", MouseButtons.None, video.Width * 3 / 4, video.Height / 2);
+                Mouse(video, "OnMouseDown", MouseButtons.Left, video.Width * 3 / 4, video.Height / 2);
+                HostedViewer.Pump(500);
+                Assert.True(hv.Camera.Speed.Pan > 0, hv.Camera.Speed.ToString());
+                Assert.Equal(1f, Renderer(hv.Viewer).AlphaBitmap.Value.fAlpha);
+
+                Mouse(video, "OnMouseUp", MouseButtons.Left, video.Width * 3 / 4, video.Height / 2);
+                HostedViewer.Pump(300);
+                Assert.Equal(new PtzPosition(), hv.Camera.Speed);
+                Assert.True(hv.Camera.Position.Pan > 0);
+                Assert.Equal(0f, Renderer(hv.Viewer).AlphaBitmap.Value.fAlpha);
+            }
+        }
+
+        [Fact]
+        public void JoystickMovesTheCameraAndItsButtonGoesToAPreset()
+        {
+            using (HostedViewer hv = new HostedViewer("ptz"))
+            {
+                try
+                {
+                    Joystick.DeviceState = new JoystickState { X = 60, Y = -40 };
+                    HostedViewer.Pump(400);
+                    Assert.Equal(new PtzPosition(60, 40, 0), hv.Camera.Speed);
+
+                    Joystick.DeviceState = new JoystickState();
+                    HostedViewer.Pump(400);
+                    Assert.Equal(new PtzPosition(), hv.Camera.Speed);
+
+                    // Button 2 is the second preset (the list starts with its placeholder).
+                    JoystickState button = new JoystickState();
+                    button.Buttons[1] = true;
+                    Joystick.DeviceState = button;
+                    HostedViewer.Pump(400);
+                    Assert.Equal(new PtzPosition(90, -20, 4), hv.Camera.Position);
+                }
+                finally
+                {
+                    Joystick.DeviceState = new JoystickState();
+                }
+            }
+        }
+
+        [Fact]
+        public void ZoomClickNarrowsTheViewAndRestoreResetsIt()
+        {
+            using (HostedViewer hv = new HostedViewer())
+            {
+                Control video = Video(hv);
+                VideoMixingRenderer9 renderer = Renderer(hv.Viewer);
+                int width = renderer.VideoSize.Width;
+                hv.Viewer.enableZoom();
+                Mouse(video, "OnMouseDown", MouseButtons.Left, video.Width / 4, video.Height / 4);
+                Assert.Equal(width / 2, renderer.SourceRect.right - renderer.SourceRect.left);
+                Assert.Equal(0, renderer.SourceRect.left);
+
+                hv.Viewer.restore(true);
+                Assert.Equal(width, renderer.SourceRect.right - renderer.SourceRect.left);
+                Assert.False(hv.Viewer.ViewerSettings.IsZoom);
+            }
+        }
+
+        [Fact]
+        public void PtzPrivacyZoneIsShownAtItsPositionAndSaved()
+        {
+            using (HostedViewer hv = new HostedViewer("ptz"))
+            {
+                hv.Viewer.setPrivacyZone(true);
+                Assert.Equal(new PtzPosition(60, -15, 3), hv.Camera.Position);
+                Assert.True(hv.Viewer.ctrPtzPrivacy1.Visible);
+
+                // Saved again after the camera turned, the shown zone keeps the position it was drawn at.
+                hv.Viewer.ctrPtzPrivacy1_PanTiltZoom_button_click(100, 0, 0, 0, "PanTiltZoom");
+                HostedViewer.Pump(200);
+                hv.Viewer.ctrPtzPrivacy1_PanTiltZoom_button_click(0, 0, 0, 0, "PanTiltZoom");
+                ((Button)hv.Viewer.ctrPtzPrivacy1.Controls.Find("button_Save", true).Single()).PerformClick();
+                HostedViewer.Pump(300);
+                Assert.Contains("successfully stored", hv.Boxes.All);
+                XmlNodeList stored = hv.Camera.GetDocument("PrivacyZoneSetting.xml").SelectNodes("//PrivacyRegionEntry");
+                Assert.Single(stored);
+                Assert.Equal("60", stored[0]["pan"].InnerText);
+            }
+        }
+    }
+}

@@ -1,0 +1,181 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using System.Xml;
+using Xunit;
+
+namespace DxPlay.Tests
+{
+    public class ShapeAndFocusTests
+    {
+        private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        internal static VideoDockedControl Video(Viewer viewer)
+        {
+            return (VideoDockedControl)viewer.Controls.Find("m_videoDockedContorl", false).Single();
+        }
+
+        /// <summary>
+        /// Does what the user does: picks the item of the right-click menu, then drags with the left
+        /// button (the events the window system raises).
+        /// </summary>
+        internal static void Draw(Control control, ContextMenuStrip menu, string item, Point from, Point to)
+        {
+            menu.Items.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();
+            Mouse(control, "OnMouseDown", from);
+            Mouse(control, "OnMouseMove", to);
+            Mouse(control, "OnMouseUp", to);
+        }
+
+        private static void Mouse(Control control, string method, Point at)
+        {
+            typeof(Control).GetMethod(method, Private).Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0) });
+            HostedViewer.Pump(50);
+        }
+
+        [Fact]
+        public void GeneralShapesComeBackThroughSetData()
+        {
+            using (HostedViewer hv = new HostedViewer())
+            {
+                Viewer viewer = hv.Viewer;
+                string port = hv.Camera.Port.ToString();
+                viewer.MaxArrowsAllowed = 5;
+                Assert.Equal(-1, viewer.InitSettings("http:", "127.0.0.1", port, HostedViewer.SessionID));
+                Assert.Contains("Maximum 4 arrows are allowed", hv.Boxes.All);
+                viewer.MaxLinesAllowed = viewer.MaxArrowsAllowed = 0;
+                Assert.Equal(0, viewer.InitSettings("http:", "127.0.0.1", port, HostedViewer.SessionID));
+
+                VideoDockedControl video = Video(viewer);
+                Draw(video, video.ContextMenuStrip, "Draw Region", new Point(80, 80), new Point(240, 200));
+                ((ShapeProperties)viewer.ctrGeneral1.MyPropertyGrid.SelectedObject).Param1 = "50";
+                Draw(video, video.ContextMenuStrip, "Draw Region", new Point(320, 240), new Point(480, 400));
+                ((ShapeProperties)viewer.ctrGeneral1.MyPropertyGrid.SelectedObject).Param2 = "Gate";
+                string data = viewer.GetData();
+                Assert.Contains("<top>180</top>\n<left>240</left>\n<bottom>450</bottom>\n<right>720</right>\n<Speed>50</Speed>\n<Label></Label>", data);
+                Assert.Contains("<Speed></Speed>\n<Label>Gate</Label>", data);
+
+                viewer.InitSettings("http:", "127.0.0.1", port, HostedViewer.SessionID);
+                Assert.Empty(video.oGrid.rectangles);
+                Assert.Equal("0", viewer.SetData(data));
+                Assert.Equal(data, viewer.GetData());
+            }
+        }
+
+        [Fact]
+        public void FocusRegionGoesToTheCameraAndComesBack()
+        {
+            using (HostedViewer hv = new HostedViewer())
+            {
+                Viewer viewer = hv.Viewer;
+                Assert.True(viewer.getFocusZoomCompebilities());
+                viewer.setPartialFocusZoom(true);
+                viewer.SpecifyRegionCheckboxChange(true);
+                Assert.False(viewer.AutoFocusWithSpecifiedRegion());
+                Assert.Contains("Draw Specific Region First!", hv.Boxes.All);
+
+                VideoDockedControl video = Video(viewer);
+                Draw(video, video.ContextMenuStrip, "Draw Region", new Point(80, 80), new Point(240, 200));
+                Rectangle drawn = video.oGrid.rectangles.Single();
+                Assert.True(viewer.AutoFocusWithSpecifiedRegion());
+                XmlElement lens = (XmlElement)hv.Camera.GetDocument("MotorizedLensSetting.xml").SelectSingleNode("//MotLensResponse");
+                Assert.Equal("1", lens["focusRegionSet"].InnerText);
+                Assert.Equal("720", lens.SelectNodes("//FocusRegionCoordinatesEntry/positionX")[2].InnerText);
+
+                viewer.setPartialFocusZoom(false);
+                viewer.setPartialFocusZoom(true);
+                Assert.Equal(drawn, video.oGrid.rectangles.Single());
+            }
+        }
+
+        /// <summary>
+        /// Answers the save dialog that opens next as the user does: types the file name and
+        /// presses Save.
+        /// </summary>
+        private static void AnswerSaveDialog(string fileName)
+        {
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Save As");
+                if (dialog != null)
+                {
+                    timer.Dispose();
+                    dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
+                    dialog.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+                }
+            };
+            timer.Start();
+        }
+
+        [Fact]
+        public void SnapshotIsSavedWithItsSettingsAndReport()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "snapshot-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                using (HostedViewer hv = new HostedViewer())
+                {
+                    hv.Viewer.takeSnapMD();
+                    Form snap = Application.OpenForms.Cast<Form>().Single(f => f is SnapWindow);
+                    AnswerSaveDialog(Path.Combine(folder, "shot.jpg"));
+                    snap.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+                    Assert.False(snap.Visible);
+                }
+                using (Image image = Image.FromFile(Path.Combine(folder, "shot.jpg")))
+                {
+                    Assert.Equal(new Size(1920, 1080), image.Size);
+                }
+                string settings = File.ReadAllText(Path.Combine(folder, "shot_settings.txt"));
+                Assert.Contains("VideoResolutionWidth = 1920", settings);
+                Assert.Contains("isMotorizedFocusZoomSupported = 1", settings);
+                byte[] report = File.ReadAllBytes(Path.Combine(folder, "shot_settingreport.tar"));
+                Assert.Contains("CameraCapabilities.xml", Encoding.ASCII.GetString(report));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void SpecifyRegionControlOnAFormWithAnImage()
+        {
+            string image = Path.Combine(Path.GetTempPath(), "specify-" + Guid.NewGuid().ToString("N") + ".jpg");
+            using (Bitmap bitmap = new Bitmap(1280, 960))
+            {
+                bitmap.Save(image, ImageFormat.Jpeg);
+            }
+            try
+            {
+                using (HostedViewer hv = new HostedViewer())
+                using (Form form = new Form())
+                {
+                    ctrSpecifyRegion region = new ctrSpecifyRegion { BitmapFilePath = image };
+                    form.Controls.Add(region);
+                    region.SetImage();
+                    form.Show();
+                    PictureBox canvas = region.getPictureBox();
+                    Assert.Equal(new Size(640, 480), canvas.Image.Size);
+                    Draw(canvas, canvas.ContextMenuStrip, "Draw Region", new Point(48, 48), new Point(192, 144));
+                    Assert.Equal(new Rectangle(48, 48, 144, 96), region.GetRectangles().Single());
+
+                    // The caller's xml: the focus region the camera holds, as MotorizedLensSetting.xml get returns it.
+                    Assert.True(hv.Viewer.setFocusAndZoom(4, 2, "0", new Rectangle(96, 72, 240, 192)));
+                    Assert.True(region.setRegion(hv.Viewer.ViewerSettings, hv.Camera.GetDocument("MotorizedLensSetting.xml").OuterXml));
+                    Assert.Equal(new Rectangle(96, 72, 240, 192), region.GetRectangles().Single());
+                }
+            }
+            finally
+            {
+                File.Delete(image);
+            }
+        }
+    }
+}
