@@ -69,6 +69,8 @@ namespace DxPlay
             this.snapDrawer1.Size = new System.Drawing.Size(946, 520);
             this.snapDrawer1.TabIndex = 2;
             this.snapDrawer1.XMLFilePath = null;
+            this.snapDrawer1.saveRegion += new SnapDrawer.saveRegions(this.snapDrawer1_saveRegion);
+            this.snapDrawer1.closeControl += new SnapDrawer.cancelChanges(this.button_Cancel_Click);
             // 
             // RegionWindow
             // 

@@ -178,6 +178,17 @@ namespace DxPlay
             }
         }
 
+        /// <summary>
+        /// The drawer's own Save: its regions are stored as by the window's Save, with motion
+        /// detection on or off as its checkbox says, and the drawer shows the result.
+        /// </summary>
+        private void snapDrawer1_saveRegion(object sender, EventArgs e, bool enableMotionDetection)
+        {
+            m_viewerSetting.MotionDetectionSettings.MotionDetectionEnabled = enableMotionDetection;
+            new XMLGenerator().GenerateRegionsXML(snapDrawer1.GetRectangles(), snapDrawer1.GetRegionProperties(), XMLFilePath, m_viewerSetting, snapDrawer1.getPictureBox().Height, snapDrawer1.getPictureBox().Width);
+            snapDrawer1.showResult(new Configuration(m_viewerSetting).sendMDHTTPSRequest(XMLFilePath));
+        }
+
         private void button_Cancel_Click(object sender, EventArgs e)
         {
             this.Close();

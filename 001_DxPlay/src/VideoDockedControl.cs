@@ -60,7 +60,7 @@ namespace DxPlay
         ResizePoint CurrentResizePoint;
         int m_SnapToGridWidthMultiplier;
         int m_SnapToGridHeightMultiplier;
-        Rectangle CurrentMovingRectangle;
+        Rectangle CurrentMovingRectangle { get { return oGrid.CurrentMovingRectangle; } set { oGrid.CurrentMovingRectangle = value; } }
         Line CurrentMovingLine;
         Resolutions CurrentResolution;
         VideoControl m_play;

@@ -1016,7 +1016,7 @@ namespace DxPlay
 
             FieldInfo isReadOnly = attrib.GetType().GetField("isReadOnly",
 
-            BindingFlags.Instance | BindingFlags.NonPublic);
+            BindingFlags.Instance | BindingFlags.NonPublic) ?? attrib.GetType().GetField("<IsReadOnly>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
 
             isReadOnly.SetValue(attrib, !(((RegionProperties)obj).RegionType == VideoRegionType.Inclusion));
         }

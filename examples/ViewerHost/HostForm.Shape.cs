@@ -11,8 +11,9 @@ namespace ViewerHost
 
         private void addShapeMenu()
         {
-            addMenu("Shapes", "General shapes (InitSettings)", () => Console.WriteLine("InitSettings: " + Viewer.InitSettings(Viewer.ViewerSettings.HTTPType + ":",
-                Viewer.ViewerSettings.IP, Viewer.ViewerSettings.HTTPPort, Viewer.getSessionID())));
+            // With lines or arrows allowed the control draws those only, so the page offers the kinds apart.
+            addMenu("Shapes", "General shapes: rectangles (InitSettings)", () => initGeneral(2, 0, 0));
+            addMenu("Shapes", "General shapes: arrows (InitSettings)", () => initGeneral(0, 0, 2));
             addMenu("Shapes", "Get data", () => Console.WriteLine(m_shapeData = Viewer.GetData()));
             addMenu("Shapes", "Set data (last get)", () => Console.WriteLine("SetData: " + Viewer.SetData(m_shapeData)));
             addMenu("Shapes", "Leave general shapes", () => Viewer.disableGeneralX());
@@ -22,6 +23,15 @@ namespace ViewerHost
             addMenu("Focus", "Specify region", () => Viewer.SpecifyRegionCheckboxChange(true));
             addMenu("Focus", "Auto focus on the region", () => Console.WriteLine("AutoFocusWithSpecifiedRegion: " + Viewer.AutoFocusWithSpecifiedRegion()));
             addMenu("Snapshot", "Take snapshot", () => Viewer.takeSnapMD());
+        }
+
+        private void initGeneral(int rectangles, int lines, int arrows)
+        {
+            Viewer.MaxRectanglesAllowed = rectangles;
+            Viewer.MaxLinesAllowed = lines;
+            Viewer.MaxArrowsAllowed = arrows;
+            Console.WriteLine("InitSettings: " + Viewer.InitSettings(Viewer.ViewerSettings.HTTPType + ":",
+                Viewer.ViewerSettings.IP, Viewer.ViewerSettings.HTTPPort, Viewer.getSessionID()));
         }
     }
 }

@@ -39,9 +39,6 @@ namespace ViewerHost
         public void Start(string protocol, string host, string port, string sessionID)
         {
             Viewer.ParamsPerShape = 2;
-            Viewer.MaxRectanglesAllowed = 2;
-            Viewer.MaxLinesAllowed = 1;
-            Viewer.MaxArrowsAllowed = 1;
             Viewer.Param1DisplayName = "Speed";
             Viewer.Param1Description = "Speed limit in km/h";
             Viewer.Param2DisplayName = "Label";

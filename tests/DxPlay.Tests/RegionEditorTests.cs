@@ -58,6 +58,8 @@ namespace DxPlay.Tests
                 ShapeAndFocusTests.Draw(video, video.ContextMenuStrip, "Draw Region", new Point(296, 248), new Point(448, 344));
                 SetInGrid(panel.MyPropertyGrid, "Name", "Window");
                 SetInGrid(panel.MyPropertyGrid, "Region Type", VideoRegionType.Exclusion);
+                // An exclusion region goes back to the default sensitivity and threshold.
+                Assert.Equal("Window Exclusion 80 20 Red", Regions(video)[1]);
                 Rectangle[] drawn = video.oGrid.rectangles.ToArray();
                 Click(panel, "button_Save");
                 Assert.Contains("Motion Detection settings successfully stored on the camera.", hv.Boxes.All);

@@ -21,20 +21,22 @@ namespace DxPlay.Tests
         }
 
         /// <summary>
-        /// Does what the user does: picks the item of the right-click menu, then drags with the left
+        /// Does what the user does: right-clicks, picks the item of the menu, then drags with the left
         /// button (the events the window system raises).
         /// </summary>
         internal static void Draw(Control control, ContextMenuStrip menu, string item, Point from, Point to)
         {
+            Mouse(control, "OnMouseDown", from, MouseButtons.Right);
+            Mouse(control, "OnMouseUp", from, MouseButtons.Right);
             menu.Items.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();
-            Mouse(control, "OnMouseDown", from);
-            Mouse(control, "OnMouseMove", to);
-            Mouse(control, "OnMouseUp", to);
+            Mouse(control, "OnMouseDown", from, MouseButtons.Left);
+            Mouse(control, "OnMouseMove", to, MouseButtons.Left);
+            Mouse(control, "OnMouseUp", to, MouseButtons.Left);
         }
 
-        private static void Mouse(Control control, string method, Point at)
+        private static void Mouse(Control control, string method, Point at, MouseButtons button)
         {
-            typeof(Control).GetMethod(method, Private).Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0) });
+            typeof(Control).GetMethod(method, Private).Invoke(control, new object[] { new MouseEventArgs(button, 1, at.X, at.Y, 0) });
             HostedViewer.Pump(50);
         }
 
@@ -48,6 +50,7 @@ namespace DxPlay.Tests
                 viewer.MaxArrowsAllowed = 5;
                 Assert.Equal(-1, viewer.InitSettings("http:", "127.0.0.1", port, HostedViewer.SessionID));
                 Assert.Contains("Maximum 4 arrows are allowed", hv.Boxes.All);
+                viewer.MaxRectanglesAllowed = 2;
                 viewer.MaxLinesAllowed = viewer.MaxArrowsAllowed = 0;
                 Assert.Equal(0, viewer.InitSettings("http:", "127.0.0.1", port, HostedViewer.SessionID));
 
