@@ -21,9 +21,15 @@ namespace DxPlay
         private string m_name = "";
         private VideoRegionType m_regionType = VideoRegionType.Inclusion;
 
+        /// <summary>
+        /// A new region is active, with the sensitivity and threshold that Restore Values sets.
+        /// </summary>
         public RegionProperties(CheckDuplicate checkDuplicate)
         {
             m_checkDuplicate = checkDuplicate;
+            IsActive = true;
+            Sensitivity = 80;
+            Threshold = 20;
         }
 
         public RegionProperties(string name, CheckDuplicate checkDuplicate)

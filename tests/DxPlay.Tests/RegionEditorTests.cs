@@ -66,7 +66,7 @@ namespace DxPlay.Tests
 
                 viewer.setMotionWindow(false);
                 viewer.setMotionWindow(true);
-                Assert.Equal(new[] { "Door Inclusion 60 40 Red", "Window Exclusion 0 0 Red" }, Regions(video));
+                Assert.Equal(new[] { "Door Inclusion 60 40 Red", "Window Exclusion 80 20 Red" }, Regions(video));
                 Assert.Equal(drawn, video.oGrid.rectangles);
 
                 // The overlay reaches the renderer through the gdi32 stand-in: the outlines of the regions read back, over the frame.
@@ -107,7 +107,7 @@ namespace DxPlay.Tests
                 viewer.setPrivacyZone(true);
                 // The camera keeps privacy regions on its 16-line grid.
                 Assert.Equal(new[] { moved[0], new Rectangle(128, 107, 149, 92) }, video.oGrid.rectangles);
-                Assert.Equal(new[] { "Region2 Inclusion 0 0 Blue", "Region1 Inclusion 0 0 Blue" }, Regions(video));
+                Assert.Equal(new[] { "Region2 Inclusion 80 20 Blue", "Region1 Inclusion 80 20 Blue" }, Regions(video));
                 Assert.Equal("0000FF", hv.Camera.GetDocument("PrivacyZoneSetting.xml").SelectSingleNode("//privacyColor").InnerText);
             }
         }
@@ -145,7 +145,7 @@ namespace DxPlay.Tests
                 hv.Viewer.initializeRegionDetection();
                 RegionWindow window = Application.OpenForms.OfType<RegionWindow>().Single();
                 SnapDrawer drawer = (SnapDrawer)typeof(RegionWindow).GetField("snapDrawer1", Private).GetValue(window);
-                Assert.Equal(new[] { "Region 1 Inclusion 80", "Region 2 Exclusion 0" }, drawer.GetRegionProperties().Select(r => r.Name + " " + r.RegionType + " " + r.Sensitivity));
+                Assert.Equal(new[] { "Region 1 Inclusion 80", "Region 2 Exclusion 80" }, drawer.GetRegionProperties().Select(r => r.Name + " " + r.RegionType + " " + r.Sensitivity));
                 // Region 1 covers x 160..800 and y 120..600 of the 1920x1080 camera picture.
                 PictureBox canvas = drawer.getPictureBox();
                 Assert.InRange(drawer.GetRectangles()[0].Left * 12, canvas.Width - 12, canvas.Width + 12);
