@@ -14,17 +14,6 @@ namespace DxPlay.Tests
     {
         private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
 
-        private static Control Video(HostedViewer hv)
-        {
-            return hv.Viewer.Controls.Find("m_videoDockedContorl", false).Single();
-        }
-
-        /// <summary>Raises a mouse event on the video as the window system would.</summary>
-        private static void Mouse(Control control, string method, MouseButtons button, int x, int y)
-        {
-            typeof(Control).GetMethod(method, Private).Invoke(control, new object[] { new MouseEventArgs(button, 1, x, y, 0) });
-        }
-
         private static VideoMixingRenderer9 Renderer(Viewer viewer)
         {
             object play = typeof(Viewer).GetField("m_play", Private).GetValue(viewer);
@@ -36,16 +25,16 @@ namespace DxPlay.Tests
         {
             using (HostedViewer hv = new HostedViewer())
             {
-                Control video = Video(hv);
+                Control video = ShapeAndFocusTests.Video(hv.Viewer);
                 hv.Viewer.enablePanTilt();
-                Mouse(video, "OnMouseDown", MouseButtons.Left, video.Width * 3 / 4, video.Height / 4);
+                ShapeAndFocusTests.Mouse(video, "OnMouseDown", new System.Drawing.Point(video.Width * 3 / 4, video.Height / 4), MouseButtons.Left);
                 HostedViewer.Pump(200);
                 PtzPosition moved = hv.Camera.Position;
                 Assert.True(moved.Pan > 0 && moved.Tilt > 0, moved.ToString());
                 Assert.Equal(new PtzPosition(), hv.Camera.Speed);
 
                 hv.Viewer.disablePanTilt();
-                Mouse(video, "OnMouseDown", MouseButtons.Left, video.Width / 4, video.Height / 4);
+                ShapeAndFocusTests.Mouse(video, "OnMouseDown", new System.Drawing.Point(video.Width / 4, video.Height / 4), MouseButtons.Left);
                 HostedViewer.Pump(200);
                 Assert.Equal(moved, hv.Camera.Position);
             }
@@ -56,14 +45,14 @@ namespace DxPlay.Tests
         {
             using (HostedViewer hv = new HostedViewer("ptz"))
             {
-                Control video = Video(hv);
-                Mouse(video, "OnMouseMove", MouseButtons.None, video.Width * 3 / 4, video.Height / 2);
-                Mouse(video, "OnMouseDown", MouseButtons.Left, video.Width * 3 / 4, video.Height / 2);
+                Control video = ShapeAndFocusTests.Video(hv.Viewer);
+                ShapeAndFocusTests.Mouse(video, "OnMouseMove", new System.Drawing.Point(video.Width * 3 / 4, video.Height / 2), MouseButtons.None);
+                ShapeAndFocusTests.Mouse(video, "OnMouseDown", new System.Drawing.Point(video.Width * 3 / 4, video.Height / 2), MouseButtons.Left);
                 HostedViewer.Pump(500);
                 Assert.True(hv.Camera.Speed.Pan > 0, hv.Camera.Speed.ToString());
                 Assert.Equal(1f, Renderer(hv.Viewer).AlphaBitmap.Value.fAlpha);
 
-                Mouse(video, "OnMouseUp", MouseButtons.Left, video.Width * 3 / 4, video.Height / 2);
+                ShapeAndFocusTests.Mouse(video, "OnMouseUp", new System.Drawing.Point(video.Width * 3 / 4, video.Height / 2), MouseButtons.Left);
                 HostedViewer.Pump(300);
                 Assert.Equal(new PtzPosition(), hv.Camera.Speed);
                 Assert.True(hv.Camera.Position.Pan > 0);
@@ -105,11 +94,11 @@ namespace DxPlay.Tests
         {
             using (HostedViewer hv = new HostedViewer())
             {
-                Control video = Video(hv);
+                Control video = ShapeAndFocusTests.Video(hv.Viewer);
                 VideoMixingRenderer9 renderer = Renderer(hv.Viewer);
                 int width = renderer.VideoSize.Width;
                 hv.Viewer.enableZoom();
-                Mouse(video, "OnMouseDown", MouseButtons.Left, video.Width / 4, video.Height / 4);
+                ShapeAndFocusTests.Mouse(video, "OnMouseDown", new System.Drawing.Point(video.Width / 4, video.Height / 4), MouseButtons.Left);
                 Assert.Equal(width / 2, renderer.SourceRect.right - renderer.SourceRect.left);
                 Assert.Equal(0, renderer.SourceRect.left);
 

@@ -34,7 +34,8 @@ namespace DxPlay.Tests
             Mouse(control, "OnMouseUp", to, MouseButtons.Left);
         }
 
-        private static void Mouse(Control control, string method, Point at, MouseButtons button)
+        /// <summary>Raises a mouse event as the window system would.</summary>
+        internal static void Mouse(Control control, string method, Point at, MouseButtons button)
         {
             typeof(Control).GetMethod(method, Private).Invoke(control, new object[] { new MouseEventArgs(button, 1, at.X, at.Y, 0) });
             HostedViewer.Pump(50);
