@@ -78,6 +78,11 @@ namespace DxPlay
             
                 DataSet ds = new DataSet();
                 ds.ReadXml(XMLFilePath);
+                // The drawer's checkbox starts as the camera's motion detection switch.
+                if (ds.Tables.Contains("MotionDetectionSetting"))
+                {
+                    snapDrawer1.chkEnableMotionDetection.Checked = ds.Tables["MotionDetectionSetting"].Rows[0]["enabled"].ToString() == "1";
+                }
                 if (ds.Tables.Contains("DetectionRegionEntry"))
                 {
                     foreach (DataRow dr in ds.Tables["DetectionRegionEntry"].Rows)
@@ -169,7 +174,9 @@ namespace DxPlay
         {
             XMLGenerator xmlGeneratorControl = new XMLGenerator();
             Configuration config = new Configuration(m_viewerSetting);
-            // Writes the drawer's regions to XMLFilePath and posts it. A message appears only on success.
+            // Writes the drawer's regions to XMLFilePath, with motion detection on or off as the
+            // drawer's checkbox says, and posts it. A message appears only on success.
+            m_viewerSetting.MotionDetectionSettings.MotionDetectionEnabled = snapDrawer1.chkEnableMotionDetection.Checked;
             xmlGeneratorControl.GenerateRegionsXML(snapDrawer1.GetRectangles(), snapDrawer1.GetRegionProperties(), XMLFilePath, m_viewerSetting, snapDrawer1.getPictureBox().Height, snapDrawer1.getPictureBox().Width);
             bool posted = config.sendMDHTTPSRequest(XMLFilePath);
             if (posted == true)

@@ -189,7 +189,7 @@ namespace DxPlay
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem2;
         private System.Windows.Forms.Button button_Save;
         private System.Windows.Forms.GroupBox groupBox1;
-        private System.Windows.Forms.CheckBox chkEnableMotionDetection;
+        internal System.Windows.Forms.CheckBox chkEnableMotionDetection;
         private System.Windows.Forms.Label label1;
     }
 }

@@ -133,9 +133,10 @@ namespace DxPlay
                 m_videoDockedContorl.isPrivacyRegion = false;
                 m_viewerSetting.PrivacyRegionSettings.PrivacyRegionEnabled = false;
                 ctrPrivateRegion1.Visible = false;
-                // Rectangles and their shape properties are cleared together, so no properties
-                // stay behind without their rectangles.
+                // Rectangles, lines and their shape properties are cleared together, so no shape
+                // stays behind without its properties.
                 m_videoDockedContorl.oGrid.rectangles.Clear();
+                m_videoDockedContorl.oGrid.lines.Clear();
                 m_videoDockedContorl.oGrid.shapeProperties.Clear();
 
                 m_videoDockedContorl.isFocusZoom = false;

@@ -296,9 +296,10 @@ namespace DxPlay
                     Y = Convert.ToInt32(focusRegionCoordinate[0].ChildNodes[1].InnerText);
                     width = Convert.ToInt32(focusRegionCoordinate[2].ChildNodes[0].InnerText);
                     height = Convert.ToInt32(focusRegionCoordinate[2].ChildNodes[1].InnerText);
-                    // Both Y values are flipped against the video height. For example, with a
-                    // height of 480, a corner at (100, 400) and an opposite corner at (300, 200),
-                    // the result is X 100, Y 80, width 200 and height 200.
+                    // Both Y values are flipped against the video height, and the rectangle is
+                    // then scaled from camera pixels to the canvas. For example, with a 1920x1080
+                    // camera, corners (1200, 468) and (1920, 54) give X 400, Y 272, width 240
+                    // and height 184 on the 640x480 canvas.
                     height = m_viewerSetting.VideoHeight - height;
                     Y = m_viewerSetting.VideoHeight - Y;
                     w = width - X;
@@ -310,9 +311,10 @@ namespace DxPlay
                     Rectangle rect = new Rectangle();
                     rect.Location = new Point(X, Y);
                     rect.Size = new Size(w, h);
+                    rect = Common.setCordinatesToPicture(rect, m_viewerSetting, pctMainCanvas.Height, pctMainCanvas.Width);
                     rects.Add(rect);
 
-                    regions[0].Location = new Point(X,Y);
+                    regions[0].Location = rect.Location;
                     SetRectangles(rects);
                     SetRegions(regions);
                     

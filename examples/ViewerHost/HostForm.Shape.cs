@@ -1,4 +1,10 @@
 using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DxPlay;
+using DxPlay.Business;
 
 namespace ViewerHost
 {
@@ -22,7 +28,36 @@ namespace ViewerHost
             addMenu("Focus", "Focus region off", () => Viewer.setPartialFocusZoom(false));
             addMenu("Focus", "Specify region", () => Viewer.SpecifyRegionCheckboxChange(true));
             addMenu("Focus", "Auto focus on the region", () => Console.WriteLine("AutoFocusWithSpecifiedRegion: " + Viewer.AutoFocusWithSpecifiedRegion()));
+            addMenu("Focus", "Specify region on the last snapshot", () => showSpecifyRegion());
             addMenu("Snapshot", "Take snapshot", () => Viewer.takeSnapMD());
+        }
+
+        /// <summary>
+        /// A form holding a ctrSpecifyRegion on the control's last snapshot (kept while its window is
+        /// open), with the camera's stored focus region; on closing, the drawn rectangles are printed.
+        /// </summary>
+        private void showSpecifyRegion()
+        {
+            DirectoryInfo snapshots = new DirectoryInfo(Path.Combine(Path.GetTempPath(), "CameraTempImages"));
+            FileInfo last = snapshots.Exists ? snapshots.GetFiles("*.jpg").OrderBy(f => f.LastWriteTime).LastOrDefault() : null;
+            if (last == null)
+            {
+                Console.WriteLine("Specify region: take a snapshot first");
+                return;
+            }
+            ctrSpecifyRegion region = new ctrSpecifyRegion { BitmapFilePath = last.FullName };
+            Form form = new Form { Text = "Specify region", ClientSize = region.Size };
+            form.Controls.Add(region);
+            region.SetImage();
+            region.setRegion(Viewer.ViewerSettings, new Configuration(Viewer.ViewerSettings).getMotorizedLensSetting());
+            form.FormClosed += delegate
+            {
+                foreach (Rectangle rectangle in region.GetRectangles())
+                {
+                    Console.WriteLine("Specify region: " + rectangle);
+                }
+            };
+            form.Show();
         }
 
         private void initGeneral(int rectangles, int lines, int arrows)

@@ -156,11 +156,17 @@ namespace DxPlay.Tests
                 {
                     typeof(Control).GetMethod(e, Private).Invoke(canvas, new object[] { new MouseEventArgs(MouseButtons.Left, 1, e == "OnMouseDown" ? 400 : 500, e == "OnMouseDown" ? 60 : 120, 0) });
                 }
-                ((Button)window.Controls.Find("button_Save", true).First(b => b.Parent is TableLayoutPanel)).PerformClick();
+                Button save = (Button)window.Controls.Find("button_Save", true).First(b => b.Parent is TableLayoutPanel);
+                save.PerformClick();
                 HostedViewer.Pump(200);
                 Assert.Contains("MotionDetectionSettings successfully stored on the camera.", hv.Boxes.All);
                 XmlNodeList entries = hv.Camera.GetDocument("MotionDetectionSetting.xml").SelectNodes("//DetectionRegionEntry");
                 Assert.Equal(new[] { "Region 1", "Region 2", "Region1" }, entries.Cast<XmlElement>().Select(x => x["regionName"].InnerText));
+                // Detection stays on as the camera had it, and goes off once the box is unticked.
+                Assert.Equal("1", hv.Camera.GetDocument("MotionDetectionSetting.xml").SelectSingleNode("//MotionDetectionSetting/enabled").InnerText);
+                ((CheckBox)drawer.Controls.Find("chkEnableMotionDetection", true).Single()).Checked = false;
+                save.PerformClick();
+                Assert.Equal("0", hv.Camera.GetDocument("MotionDetectionSetting.xml").SelectSingleNode("//MotionDetectionSetting/enabled").InnerText);
                 window.Close();
             }
         }

@@ -68,6 +68,15 @@ namespace DxPlay.Tests
                 Assert.Empty(video.oGrid.rectangles);
                 Assert.Equal("0", viewer.SetData(data));
                 Assert.Equal(data, viewer.GetData());
+
+                // Choosing the mode again drops the arrows drawn before, with their parameters.
+                viewer.MaxRectanglesAllowed = 0;
+                viewer.MaxArrowsAllowed = 2;
+                viewer.InitSettings("http:", "127.0.0.1", port, HostedViewer.SessionID);
+                Draw(video, video.ContextMenuStrip, "Draw Arrow", new Point(80, 80), new Point(240, 200));
+                viewer.InitSettings("http:", "127.0.0.1", port, HostedViewer.SessionID);
+                Draw(video, video.ContextMenuStrip, "Draw Arrow", new Point(320, 240), new Point(480, 400));
+                Assert.Contains("<Arrows>\n<Arrow>\n<startX>960</startX>\n<startY>540</startY>\n<endX>1440</endX>\n<endY>900</endY>\n<Speed></Speed>\n<Label></Label>\n</Arrow>\n</Arrows>", viewer.GetData());
             }
         }
 
@@ -171,9 +180,11 @@ namespace DxPlay.Tests
                     Assert.Equal(new Rectangle(48, 48, 144, 96), region.GetRectangles().Single());
 
                     // The caller's xml: the focus region the camera holds, as MotorizedLensSetting.xml get returns it.
-                    Assert.True(hv.Viewer.setFocusAndZoom(4, 2, "0", new Rectangle(96, 72, 240, 192)));
+                    // It holds the region in 1920x1080 camera pixels; the canvas shows it at the same place of the picture.
+                    Assert.True(hv.Viewer.setFocusAndZoom(4, 2, "0", new Rectangle(1200, 612, 720, 414)));
                     Assert.True(region.setRegion(hv.Viewer.ViewerSettings, hv.Camera.GetDocument("MotorizedLensSetting.xml").OuterXml));
-                    Assert.Equal(new Rectangle(96, 72, 240, 192), region.GetRectangles().Single());
+                    SizeF scale = new SizeF(canvas.Width / 1920f, canvas.Height / 1080f);
+                    Assert.Equal(Rectangle.Round(new RectangleF(1200 * scale.Width, 612 * scale.Height, 720 * scale.Width, 414 * scale.Height)), region.GetRectangles().Single());
                 }
             }
             finally
