@@ -2080,16 +2080,18 @@ namespace DxPlay
         /// <summary>
         /// Returns "Region" plus the lowest number from 1 upward not already used, ignoring case.
         /// For example, with Region1 and Region3 present, the result is Region2. When 1..Count are
-        /// all taken, the result is Region followed by Count + 1.
+        /// all taken, the result is Region followed by Count + 1. In PTZ privacy mode the working
+        /// list holds one zone, so the names taken are those of the stored zones.
         /// </summary>
         public string GetRegionName()
         {
+            List<RegionProperties> regions = m_viewer.PTZCompebilities && isPrivacyRegion && oGrid.PTZRegions != null ? oGrid.PTZRegions : oGrid.Regions;
             int iIndex;
-            for (iIndex = 1; iIndex <= oGrid.Regions.Count; iIndex++)
+            for (iIndex = 1; iIndex <= regions.Count; iIndex++)
             {
                 string strCompare = REGION;
                 strCompare = strCompare + iIndex.ToString().ToUpper();
-                RegionProperties prop = oGrid.Regions.Find(e => e.Name.ToUpper() == strCompare.ToUpper());
+                RegionProperties prop = regions.Find(e => e.Name.ToUpper() == strCompare.ToUpper());
                 if (prop == null)
                 {
                     return strCompare;

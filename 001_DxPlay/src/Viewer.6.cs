@@ -569,6 +569,11 @@ namespace DxPlay
                 m_videoDockedContorl.setLayout();
                 ctrCustom1.Location = new Point(m_viewerSetting.DefaultSize.Width, ctrCustom1.Location.Y);
                 ctrCustom1.Height = m_viewerSetting.DefaultSize.Height + 10;
+                // As the motion-region editor opens: grid and sliders stay hidden until a region
+                // is selected, so no slider acts on the DrawingProperties the grid holds.
+                ctrCustom1.MyPropertyGrid.Visible = false;
+                ctrCustom1.gbSensitivity.Visible = false;
+                ctrCustom1.gbThreshold.Visible = false;
                 ctrCustom1.Visible = true;
                 m_videoDockedContorl.oGrid.CurrentDrawing.DrawGrid = true;
                 m_Action = Action.CameraSetting;

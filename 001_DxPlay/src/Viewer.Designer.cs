@@ -81,6 +81,8 @@ namespace DxPlay
             this.ctrCustom1.Name = "ctrCustom1";
             this.ctrCustom1.Visible = false;
             this.ctrCustom1.saveRegion += new ctrMotionDetection.saveRegions(this.ctrCustom1_saveRegion);
+            this.ctrCustom1.property_value_change += new ctrMotionDetection.PropertValueChange(this.ctrMotionDetection1_property_value_change);
+            this.ctrCustom1.checkboxEnableMD += new ctrMotionDetection.enableMD(this.ctrMotionDetection1_checkboxEnableMD);
             // 
             // ctrPtzPrivacy1
             // 

@@ -17,10 +17,11 @@ namespace ViewerHost
         public HostForm()
         {
             Text = "Viewer host";
-            ClientSize = new System.Drawing.Size(980, 560);
+            ClientSize = new System.Drawing.Size(1010, 560);
             // The page area under the menu; the Viewer places itself within it.
             Panel page = new Panel { Dock = DockStyle.Fill };
             page.Controls.Add(Viewer);
+            Viewer.SizeChanged += delegate { fitViewer(); };
             Controls.Add(page);
             Controls.Add(m_menu);
             MainMenuStrip = m_menu;
@@ -58,6 +59,21 @@ namespace ViewerHost
                 Console.Error.WriteLine("getFocusZoomCompebilities: " + e.Message);
             }
             Viewer.setSettings(host, "1.0", sessionID, VideoSourceType.H264_Stream, 1);
+        }
+
+        /// <summary>
+        /// The Viewer leaves 300 pixels beside the video for its editor panel; where this machine's
+        /// fonts make the panel wider, the page gives the Viewer the panel's width.
+        /// </summary>
+        private void fitViewer()
+        {
+            foreach (Control panel in Viewer.Controls)
+            {
+                if (panel.Visible && panel.Right > Viewer.Width)
+                {
+                    Viewer.Width = panel.Right;
+                }
+            }
         }
 
         private void addMenu(string menu, string item, Action action)

@@ -66,11 +66,16 @@ namespace DxPlay.Tests
                 VideoDockedControl video = ShapeAndFocusTests.Video(viewer);
                 Assert.Equal(new Rectangle(213, 120, 213, 240), video.oGrid.rectangles.Single());
 
+                // The panel's checkbox is handled, and no slider shows before a region is selected.
+                ((CheckBox)viewer.ctrCustom1.Controls.Find("chkEnableMotionDetection", true).Single()).Checked = true;
+                Assert.False(viewer.ctrCustom1.gbSensitivity.Visible);
+
                 ShapeAndFocusTests.Draw(video, video.ContextMenuStrip, "Draw Region", new Point(16, 16), new Point(96, 80));
+                RegionEditorTests.SetInGrid(viewer.ctrCustom1.MyPropertyGrid, "Region Type", VideoRegionType.Exclusion);
                 ((Button)viewer.ctrCustom1.Controls.Find("button_Save", true).Single()).PerformClick();
                 Assert.Contains("Camera settings successfully stored on the camera.", hv.Boxes.All);
                 XmlElement held = (XmlElement)hv.Camera.GetDocument("CameraSetting.xml").SelectSingleNode("//CameraSetting");
-                Assert.Equal(2, held.SelectNodes("ExposureRegionList/ExposureRegionEntry").Count);
+                Assert.Equal(new[] { "1", "0" }, held.SelectNodes("ExposureRegionList/ExposureRegionEntry/maskEnabled").Cast<XmlNode>().Select(n => n.InnerText));
                 Assert.Equal("0", held["exposureMode"].InnerText);
                 Assert.Equal("30", held["minExposureTime"].InnerText);
 

@@ -121,12 +121,26 @@ namespace DxPlay.Tests
                 hv.Viewer.ctrPtzPrivacy1_PanTiltZoom_button_click(100, 0, 0, 0, "PanTiltZoom");
                 HostedViewer.Pump(200);
                 hv.Viewer.ctrPtzPrivacy1_PanTiltZoom_button_click(0, 0, 0, 0, "PanTiltZoom");
-                ((Button)hv.Viewer.ctrPtzPrivacy1.Controls.Find("button_Save", true).Single()).PerformClick();
+                Button save = (Button)hv.Viewer.ctrPtzPrivacy1.Controls.Find("button_Save", true).Single();
+                save.PerformClick();
                 HostedViewer.Pump(300);
                 Assert.Contains("successfully stored", hv.Boxes.All);
                 XmlNodeList stored = hv.Camera.GetDocument("PrivacyZoneSetting.xml").SelectNodes("//PrivacyRegionEntry");
                 Assert.Single(stored);
                 Assert.Equal("60", stored[0]["pan"].InnerText);
+
+                // Zones drawn after reopening the editor are added, each under its own name and index.
+                VideoDockedControl video = ShapeAndFocusTests.Video(hv.Viewer);
+                foreach (int x in new[] { 64, 320 })
+                {
+                    hv.Viewer.setPrivacyZone(false);
+                    hv.Viewer.setPrivacyZone(true);
+                    ShapeAndFocusTests.Draw(video, video.ContextMenuStrip, "Draw Region", new System.Drawing.Point(x, 240), new System.Drawing.Point(x + 128, 336));
+                    save.PerformClick();
+                    HostedViewer.Pump(300);
+                }
+                stored = hv.Camera.GetDocument("PrivacyZoneSetting.xml").SelectNodes("//PrivacyRegionEntry");
+                Assert.Equal(new[] { "1 Privacy 1", "2 Region1", "3 Region2" }, stored.Cast<XmlElement>().Select(e => e["regionIndex"].InnerText + " " + e["regionName"].InnerText));
             }
         }
     }

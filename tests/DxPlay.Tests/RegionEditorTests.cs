@@ -20,7 +20,7 @@ namespace DxPlay.Tests
         /// <summary>
         /// Types a value into the row of the panel's property grid that has this label.
         /// </summary>
-        private static void SetInGrid(PropertyGrid grid, string label, object value)
+        internal static void SetInGrid(PropertyGrid grid, string label, object value)
         {
             GridItem root = grid.SelectedGridItem;
             while (root.Parent != null)

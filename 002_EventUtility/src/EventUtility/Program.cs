@@ -12,6 +12,11 @@ namespace EventUtility
         [STAThread]
         static void Main(String[] args)
         {
+            if (args.Length < 4)
+            {
+                Console.Error.WriteLine("usage: EventUtility <http|https> <host> <port> <sessionID>");
+                return;
+            }
             StorageSetting storageSetting = new StorageSetting();
             storageSetting.HTTPType = args[0];
             storageSetting.IP = args[1];
