@@ -52,11 +52,22 @@ namespace DxPlay.Tests
                 Assert.True(hv.Camera.Speed.Pan > 0, hv.Camera.Speed.ToString());
                 Assert.Equal(1f, Renderer(hv.Viewer).AlphaBitmap.Value.fAlpha);
 
+                PtzPosition right = hv.Camera.Speed;
+
                 ShapeAndFocusTests.Mouse(video, "OnMouseUp", new System.Drawing.Point(video.Width * 3 / 4, video.Height / 2), MouseButtons.Left);
                 HostedViewer.Pump(300);
                 Assert.Equal(new PtzPosition(), hv.Camera.Speed);
                 Assert.True(hv.Camera.Position.Pan > 0);
                 Assert.Equal(0f, Renderer(hv.Viewer).AlphaBitmap.Value.fAlpha);
+
+                // The speed grows with the distance from the centre, alike on both sides.
+                ShapeAndFocusTests.Mouse(video, "OnMouseMove", new System.Drawing.Point(video.Width / 4, video.Height / 2), MouseButtons.None);
+                ShapeAndFocusTests.Mouse(video, "OnMouseDown", new System.Drawing.Point(video.Width / 4, video.Height / 2), MouseButtons.Left);
+                HostedViewer.Pump(500);
+                Assert.Equal(new PtzPosition(-right.Pan, right.Tilt, 0), hv.Camera.Speed);
+                Assert.InRange(right.Pan, 45, 55);
+                Assert.Equal(0, right.Tilt);
+                ShapeAndFocusTests.Mouse(video, "OnMouseUp", new System.Drawing.Point(video.Width / 4, video.Height / 2), MouseButtons.Left);
             }
         }
 

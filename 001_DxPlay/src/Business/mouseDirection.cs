@@ -70,7 +70,7 @@ namespace DxPlay.Business
             {
                 // +
                 _A = (centerPoint.X / 100f);
-                x = (target.X / 2) / _A;
+                x = (target.X - centerPoint.X) / _A;
             }
 
             //y
@@ -86,7 +86,7 @@ namespace DxPlay.Business
                 // -
                 _B = (centerPoint.Y / 100f);
 
-                y = -(target.Y / 2) / _B;
+                y = -(target.Y - centerPoint.Y) / _B;
             }
 
             outY = Convert.ToInt32(y);
