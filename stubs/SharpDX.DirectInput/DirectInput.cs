@@ -1,8 +1,9 @@
 // Stand-in for SharpDX.DirectInput (the joystick API and the joystick itself): one joystick is always
 // attached; its stick and buttons are what a caller last put in Joystick.DeviceState (centred and idle
-// until then).
+// until then) or, where the environment variable JOYSTICK_STATE_FILE names a file, what that file holds.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Windows.Forms;
 
 namespace SharpDX.DirectInput
@@ -174,10 +175,33 @@ namespace SharpDX.DirectInput
         /// </summary>
         public JoystickState GetCurrentState()
         {
-            JoystickState state = DeviceState;
+            string file = Environment.GetEnvironmentVariable("JOYSTICK_STATE_FILE");
+            JoystickState state = string.IsNullOrEmpty(file) ? DeviceState : ReadState(file);
             state.X = Scale(state.X, ranges[0]);
             state.Y = Scale(state.Y, ranges[1]);
             state.Z = Scale(state.Z, ranges[2]);
+            return state;
+        }
+
+        /// <summary>
+        /// Reads the stick from the file at each poll, as a device is read: one line "x y z" followed
+        /// by the numbers of the pressed buttons (1 for the first); centred and idle while the file is
+        /// absent or holds less than the three axes.
+        /// </summary>
+        private static JoystickState ReadState(string file)
+        {
+            JoystickState state = new JoystickState();
+            string[] values = File.Exists(file) ? File.ReadAllText(file).Split((char[])null, StringSplitOptions.RemoveEmptyEntries) : new string[0];
+            if (values.Length >= 3)
+            {
+                state.X = int.Parse(values[0]);
+                state.Y = int.Parse(values[1]);
+                state.Z = int.Parse(values[2]);
+                for (int i = 3; i < values.Length; i++)
+                {
+                    state.Buttons[int.Parse(values[i]) - 1] = true;
+                }
+            }
             return state;
         }
 
