@@ -317,6 +317,7 @@ namespace DxPlay
                     regions[0].Location = rect.Location;
                     SetRectangles(rects);
                     SetRegions(regions);
+                    SetShapeProperties(new List<ShapeProperties> { new ShapeProperties() });
                     
                }
                 }
@@ -1328,12 +1329,7 @@ namespace DxPlay
                 {
                     rectangles.RemoveAt(i);
                     Regions.RemoveAt(i);
-                    // shapeProperties can be shorter than the other lists, for example after
-                    // setRegion, which replaces only rectangles and Regions.
-                    if (i < shapeProperties.Count)
-                    {
-                        shapeProperties.RemoveAt(i);
-                    }
+                    shapeProperties.RemoveAt(i);
                     CurrentMovingRectangle = Rectangle.Empty;
                     break;
                 }

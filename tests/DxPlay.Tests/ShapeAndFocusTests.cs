@@ -176,15 +176,28 @@ namespace DxPlay.Tests
                     form.Show();
                     PictureBox canvas = region.getPictureBox();
                     Assert.Equal(new Size(640, 480), canvas.Image.Size);
-                    Draw(canvas, canvas.ContextMenuStrip, "Draw Region", new Point(48, 48), new Point(192, 144));
-                    Assert.Equal(new Rectangle(48, 48, 144, 96), region.GetRectangles().Single());
-
                     // The caller's xml: the focus region the camera holds, as MotorizedLensSetting.xml get returns it.
                     // It holds the region in 1920x1080 camera pixels; the canvas shows it at the same place of the picture.
                     Assert.True(hv.Viewer.setFocusAndZoom(4, 2, "0", new Rectangle(1200, 612, 720, 414)));
                     Assert.True(region.setRegion(hv.Viewer.ViewerSettings, hv.Camera.GetDocument("MotorizedLensSetting.xml").OuterXml));
                     SizeF scale = new SizeF(canvas.Width / 1920f, canvas.Height / 1080f);
-                    Assert.Equal(Rectangle.Round(new RectangleF(1200 * scale.Width, 612 * scale.Height, 720 * scale.Width, 414 * scale.Height)), region.GetRectangles().Single());
+                    Rectangle loaded = Rectangle.Round(new RectangleF(1200 * scale.Width, 612 * scale.Height, 720 * scale.Width, 414 * scale.Height));
+                    Assert.Equal(loaded, region.GetRectangles().Single());
+
+                    // The loaded region moves as a drawn one does, and snaps to the 24 by 24 grid.
+                    Point centre = new Point(loaded.X + loaded.Width / 2, loaded.Y + loaded.Height / 2);
+                    Mouse(canvas, "OnMouseDown", centre, MouseButtons.Left);
+                    Mouse(canvas, "OnMouseMove", centre + new Size(100, 50), MouseButtons.Left);
+                    Mouse(canvas, "OnMouseUp", centre + new Size(100, 50), MouseButtons.Left);
+                    Func<int, int> snap = v => (v + 12) / 24 * 24;
+                    Assert.Equal(new Rectangle(snap(loaded.X + 100), snap(loaded.Y + 50), snap(loaded.Width), snap(loaded.Height)), region.GetRectangles().Single());
+
+                    // Selected and deleted, it leaves room to draw a new region.
+                    Mouse(canvas, "OnMouseDown", centre + new Size(100, 50), MouseButtons.Left);
+                    Mouse(canvas, "OnMouseUp", centre + new Size(100, 50), MouseButtons.Left);
+                    typeof(ctrSpecifyRegion).GetMethod("mnuDeleteRegion_Click", Private).Invoke(region, new object[] { null, EventArgs.Empty });
+                    Draw(canvas, canvas.ContextMenuStrip, "Draw Region", new Point(48, 48), new Point(192, 144));
+                    Assert.Equal(new Rectangle(48, 48, 144, 96), region.GetRectangles().Single());
                 }
             }
             finally
