@@ -59,6 +59,15 @@ namespace DxPlay.Tests
         }
 
         [Fact]
+        public void EventHistoryIsNullOnceTheDeviceNoLongerAnswers()
+        {
+            Configuration configuration = Connect();
+            Assert.NotNull(configuration.getEventFileList("", "", ""));
+            m_camera.Stop();
+            Assert.Null(configuration.getEventFileList("", "", ""));
+        }
+
+        [Fact]
         public void CurrentUTCTimeIsTheDevicesClock()
         {
             Configuration configuration = Connect();

@@ -202,7 +202,7 @@ namespace EventUtility.Business
         /// <summary>
         /// get event history from storage device
         /// </summary>
-        /// <returns>response body</returns>
+        /// <returns>response body; Null when the request fails</returns>
         public String getEventFileList(String startTime, String endTime, String filter)
         {
             StorageSetting storageSetting = m_storageSetting;
@@ -214,7 +214,7 @@ namespace EventUtility.Business
 
             if (!isRequestSucceeded || m_httpResponseBody == "" || m_httpResponseBody == null)
             {
-                    return m_httpResponseBody;
+                    return null;
             }
             if (!isResponseStatus())
             {
@@ -429,6 +429,7 @@ namespace EventUtility.Business
             {
                 request = httpType + "://" + ip + ":" + httpPort + "/" + group + version + session + action + parameters;
             }           
+            m_httpResponseBody = "";
 
             try
             {
