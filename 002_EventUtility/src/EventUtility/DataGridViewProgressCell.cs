@@ -18,7 +18,7 @@ namespace EventUtility
         /// <summary>
         /// _ProgressBarColor
         /// </summary>
-        private static Color _ProgressBarColor;
+        private Color _ProgressBarColor;
 
         /// <summary>
         /// _ProgressBar is a color
@@ -90,6 +90,8 @@ namespace EventUtility
             Brush backColorBrush = new SolidBrush(cellStyle.BackColor);
             Brush foreColorBrush = new SolidBrush(cellStyle.ForeColor);
             Brush selectedColorBrush = new SolidBrush(Color.Black);
+            Brush progressBarColorBrush = new SolidBrush(_ProgressBarColor);
+            Brush selectionForeColorBrush = new SolidBrush(cellStyle.SelectionForeColor);
 
             // Calls the base class method to paint the default cell appearance.
             base.Paint(g, clipBounds, cellBounds, rowIndex, cellState, value, formattedValue, errorText, cellStyle, advancedBorderStyle, paintParts & ~(DataGridViewPaintParts.ContentForeground));
@@ -152,10 +154,10 @@ namespace EventUtility
             if (percentage >= 0.0)
             {
                 // progress bar color
-                g.FillRectangle(new SolidBrush(_ProgressBarColor), new
+                g.FillRectangle(progressBarColorBrush, new
                 Rectangle(cellBounds.X + 2, cellBounds.Y + 2, Convert.ToInt32((percentage * cellBounds.Width) * 0.8), ((cellBounds.Height / 1) - 5)));
 
-                if (percentage > 0.0 && percentage < 100.0)
+                if (percentage > 0.0 && percentage < 1.0)
                 {
                     g.DrawString(progressVal.ToString() + "%", cellStyle.Font, selectedColorBrush, textStartPointX, textStartPointY);
                 }
@@ -168,13 +170,19 @@ namespace EventUtility
             {
                 if (this.DataGridView.CurrentRow.Index == rowIndex)
                 {
-                    g.DrawString(progressVal.ToString() + "%", cellStyle.Font, new SolidBrush(cellStyle.SelectionForeColor), textStartPointX, textStartPointY);
+                    g.DrawString(progressVal.ToString() + "%", cellStyle.Font, selectionForeColorBrush, textStartPointX, textStartPointY);
                 }
                 else
                 {
                     g.DrawString(progressVal.ToString() + "%", cellStyle.Font, foreColorBrush, textStartPointX, textStartPointY);
                 }
             }
+
+            backColorBrush.Dispose();
+            foreColorBrush.Dispose();
+            selectedColorBrush.Dispose();
+            progressBarColorBrush.Dispose();
+            selectionForeColorBrush.Dispose();
         }
 
         /// <summary>
