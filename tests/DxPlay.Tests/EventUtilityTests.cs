@@ -68,6 +68,13 @@ namespace DxPlay.Tests
         }
 
         [Fact]
+        public void DeviceCertificateIsTakenOnlyWithoutPolicyErrors()
+        {
+            Assert.True(Configuration.ValidateServerCertificate(null, null, null, System.Net.Security.SslPolicyErrors.None));
+            Assert.False(Configuration.ValidateServerCertificate(null, null, null, System.Net.Security.SslPolicyErrors.RemoteCertificateChainErrors));
+        }
+
+        [Fact]
         public void CurrentUTCTimeIsTheDevicesClock()
         {
             Configuration configuration = Connect();

@@ -159,7 +159,7 @@ namespace EventUtility.Business
 
         public static bool ValidateServerCertificate(Object sender, X509Certificate certificate, X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
         {
-            return true;
+            return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
         }
 
         public String statusMessage
