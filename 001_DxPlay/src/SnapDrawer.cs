@@ -251,6 +251,7 @@ namespace DxPlay
                                 {
                                     CurrentResizeDirection = ResizeDirection.None;
                                 }
+                                DisablePropertyGridProperty(Regions[i], ISACTIVE_PROPERTY);
                                 MyPropertyGrid.SelectedObject = Regions[i];
                                 m_DrawResizableRectangle = true;
                                 drawing = true;
@@ -267,6 +268,7 @@ namespace DxPlay
                             if (rectangles[i].Contains(e.Location))
                             {
                                 CurrentMovingRectangle = rectangles[i];
+                                DisablePropertyGridProperty(Regions[i], ISACTIVE_PROPERTY);
                                 MyPropertyGrid.SelectedObject = Regions[i];
                                 m_DrawResizableRectangle = true;
                                 this.Cursor = Cursors.Hand;
@@ -297,6 +299,8 @@ namespace DxPlay
                         {
                             // The menu is rebuilt on each right-click. It is offered only in
                             // select mode with a region selected.
+                            if (mnuContextMenu != null)
+                                mnuContextMenu.Dispose();
                             mnuContextMenu = new ContextMenu();
                             mnuDeleteRegion = new MenuItem("mnuDeleteRegion");
                             mnuDeleteRegion.Text = DELETE_REGION;
@@ -405,6 +409,7 @@ namespace DxPlay
                                         NewRegion.Location = RectToMove.Location;
                                         rectangles.Add(RectToMove);
                                         Regions.Add(NewRegion);
+                                        m_CurrentRegionIndex = Regions.Count - 1;
                                         MyPropertyGrid.SelectedObject = Regions[Regions.Count - 1];
                                         break;
                                     }
@@ -418,6 +423,7 @@ namespace DxPlay
                                 NewRegion.Location = newRectangle.Location;
                                 rectangles.Add(newRectangle);
                                 Regions.Add(NewRegion);
+                                DisablePropertyGridProperty(NewRegion, ISACTIVE_PROPERTY);
                                 MyPropertyGrid.SelectedObject = Regions[Regions.Count - 1];
                             }
                         }
@@ -490,8 +496,10 @@ namespace DxPlay
             try
             {
                 // CheckDuplicates, handed to each new RegionProperties below, scans this field
-                // list, so it sees none of the regions being loaded.
+                // list, so it sees none of the regions being loaded. The rectangles go with it, so
+                // the two lists stay aligned when the load stops early.
                 Regions.Clear();
+                this.rectangles.Clear();
                 List<RegionProperties> regions = new List<RegionProperties>();
                 // This local list hides the field. The field is replaced by SetRectangles only at
                 // the end.
@@ -617,8 +625,7 @@ namespace DxPlay
 
             catch (Exception ex)
             {
-                // Errors are only written to the console; the user sees no message.
-                System.Console.WriteLine(ex.Message);
+                MessageBox.Show(ex.Message + " Details: " + ex.InnerException, "Error");
             }
             finally
             {

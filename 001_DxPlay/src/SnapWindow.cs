@@ -129,15 +129,15 @@ namespace DxPlay
                     }
                     string downloadPath = Path.GetDirectoryName(saveFileDialog.FileName) + "\\" + imageFileOnlyWthtExt + "_settingreport.tar";
                     Configuration config = new Configuration(m_viewer_setting);
-                    config.sendDownloadHTTPSRequest(downloadPath);
+                    if (!config.sendDownloadHTTPSRequest(downloadPath))
+                        MessageBox.Show("Unable to download the setting report from the camera.", "Error : Saving Snapshot");
                 }
                 
             }
             catch (Exception ex)
             {
-                // Any failure from here on is written only to the console. Files written before
-                // the failure are left in place.
-                Console.WriteLine(ex.Message+", "+ex.StackTrace);
+                // Files written before the failure are left in place.
+                MessageBox.Show(ex.Message, "Error : Saving Snapshot");
             }
         }
         private void button_Cancel_Click(object sender, EventArgs e)

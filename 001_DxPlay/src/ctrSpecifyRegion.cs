@@ -171,7 +171,7 @@ namespace DxPlay
             pen = new Pen(Color.LawnGreen);
             penGreen.Width = 2;
             penBlack.Width = 2;
-            penWhite = new Pen(Color.Transparent);
+            penWhite = new Pen(Color.White);
             penWhite.Width = .1F;
             penWhite.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
             m_SnapToGridWidthMultiplier = 1;
@@ -1131,6 +1131,10 @@ namespace DxPlay
                     {
                         // The menu is built fresh on each right click that lands on a selected
                         // region.
+                        if (mnuContextMenu != null)
+                        {
+                            mnuContextMenu.Dispose();
+                        }
                         mnuContextMenu = new ContextMenu();
 
                         mnuDeleteRegion = new MenuItem("mnuDeleteRegion");

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
@@ -167,6 +168,24 @@ namespace DxPlay.Tests
                 ((CheckBox)drawer.Controls.Find("chkEnableMotionDetection", true).Single()).Checked = false;
                 save.PerformClick();
                 Assert.Equal("0", hv.Camera.GetDocument("MotionDetectionSetting.xml").SelectSingleNode("//MotionDetectionSetting/enabled").InnerText);
+
+                // A picked region that is not the last one leaves the others drawn as they are.
+                Rectangle[] shown = drawer.GetRectangles().ToArray();
+                foreach (string e in new[] { "OnMouseDown", "OnMouseUp" })
+                {
+                    ShapeAndFocusTests.Mouse(canvas, e, shown[0].Location + new Size(10, 10), MouseButtons.Left);
+                }
+                Bitmap painted = new Bitmap(canvas.Width, canvas.Height);
+                canvas.DrawToBitmap(painted, new Rectangle(Point.Empty, canvas.Size));
+                Assert.Equal(Color.Red.ToArgb(), painted.GetPixel(shown[1].Left, shown[1].Top + shown[1].Height / 2).ToArgb());
+                // Made an exclusion region, it leaves IsActive editable for the inclusion region picked next.
+                SetInGrid((PropertyGrid)typeof(SnapDrawer).GetField("MyPropertyGrid", Private).GetValue(drawer), "Region Type", VideoRegionType.Exclusion);
+                Assert.True(TypeDescriptor.GetProperties(typeof(RegionProperties))["IsActive"].IsReadOnly);
+                foreach (string e in new[] { "OnMouseDown", "OnMouseUp" })
+                {
+                    ShapeAndFocusTests.Mouse(canvas, e, shown[2].Location + new Size(10, 10), MouseButtons.Left);
+                }
+                Assert.False(TypeDescriptor.GetProperties(typeof(RegionProperties))["IsActive"].IsReadOnly);
                 window.Close();
             }
         }

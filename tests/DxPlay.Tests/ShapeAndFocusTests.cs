@@ -198,6 +198,12 @@ namespace DxPlay.Tests
                     typeof(ctrSpecifyRegion).GetMethod("mnuDeleteRegion_Click", Private).Invoke(region, new object[] { null, EventArgs.Empty });
                     Draw(canvas, canvas.ContextMenuStrip, "Draw Region", new Point(48, 48), new Point(192, 144));
                     Assert.Equal(new Rectangle(48, 48, 144, 96), region.GetRectangles().Single());
+
+                    // With the grid on, its lines show over the picture, one every 24 pixels.
+                    region.CurrentDrawing.DrawGrid = true;
+                    Bitmap painted = new Bitmap(canvas.Width, canvas.Height);
+                    canvas.DrawToBitmap(painted, new Rectangle(Point.Empty, canvas.Size));
+                    Assert.Contains(Color.White.ToArgb(), Enumerable.Range(0, canvas.Height).Select(y => painted.GetPixel(24, y).ToArgb()));
                 }
             }
             finally
