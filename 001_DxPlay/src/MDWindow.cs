@@ -79,7 +79,7 @@ namespace DxPlay
             for (int index = 0; index < m_viewerSettings.MotionDetectionSettings.NewScanResult.size; index++)
             {
                 Console.WriteLine("Saved Tile: {0}, Count: {1}, threshold: {2}, sensitivity: {3}",
-                    clickedRegion, m_viewerSettings.MotionDetectionSettings.NewScanResult.regionList[index].tilesCount,
+                    index, m_viewerSettings.MotionDetectionSettings.NewScanResult.regionList[index].tilesCount,
                     m_viewerSettings.MotionDetectionSettings.NewScanResult.regionList[index].threshold,
                     m_viewerSettings.MotionDetectionSettings.NewScanResult.regionList[index].sensitivity);
             }
@@ -113,14 +113,15 @@ namespace DxPlay
 
         private void trackBar_SetSensitivity_MouseUp(object sender, MouseEventArgs e)
         {
-            // The region takes the value only when the mouse is released; Scroll merely mirrors it
-            // into the text box.
+            // The region takes the value when the mouse is released, and on Scroll, which the
+            // mouse wheel and the arrow keys raise without a MouseUp.
             m_newRegion.sensitivity = trackBar_SetSensitivity.Value;
         }
 
         private void trackBar_SetSensitivity_Scroll(object sender, EventArgs e)
         {
             mktxt_SetSensitivity.Text = trackBar_SetSensitivity.Value.ToString();
+            m_newRegion.sensitivity = trackBar_SetSensitivity.Value;
         }
 
         private void trackBar_SetThreshold_MouseUp(object sender, MouseEventArgs e)
@@ -131,6 +132,7 @@ namespace DxPlay
         private void trackBar_SetThreshold_Scroll(object sender, EventArgs e)
         {
             mktxt_SetThreshold.Text = trackBar_SetThreshold.Value.ToString();
+            m_newRegion.threshold = trackBar_SetThreshold.Value;
         }
 
         // text box for typing in the sensitivity
@@ -141,9 +143,10 @@ namespace DxPlay
             {
                 Debug.WriteLine("mktxt_SetSensitivity_KeyPress");
 
-                // Mask "999" makes every digit optional, so Enter on an empty box reaches here;
-                // resetting the text to the track bar keeps both controls in step.
-                if (string.Compare(mktxt_SetSensitivity.Text, "") == 0)
+                // Mask "999" makes every digit optional, so Enter on an empty box, or on one with an
+                // empty place between digits, reaches here; resetting the text to the track bar
+                // keeps both controls in step.
+                if (!int.TryParse(mktxt_SetSensitivity.Text, out _))
                 {
                     MessageBox.Show("Value must be in the range of 0 to 100", "Failed to Set Sensitivity");
                     mktxt_SetSensitivity.Text = trackBar_SetSensitivity.Value.ToString();
@@ -175,7 +178,7 @@ namespace DxPlay
             {
                 Debug.WriteLine("mktxt_SetThreshold_KeyPress");
 
-                if (string.Compare(mktxt_SetThreshold.Text, "") == 0)
+                if (!int.TryParse(mktxt_SetThreshold.Text, out _))
                 {
                     MessageBox.Show("Value must be in the range of 0 to 100", "Failed to Set Threshold");
                     mktxt_SetThreshold.Text = trackBar_SetThreshold.Value.ToString();

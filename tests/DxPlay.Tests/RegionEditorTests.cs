@@ -128,10 +128,20 @@ namespace DxPlay.Tests
                 TrackBar sensitivity = (TrackBar)window.Controls.Find("trackBar_SetSensitivity", true).Single();
                 sensitivity.Value = 55;
                 typeof(MDWindow).GetMethod("trackBar_SetSensitivity_MouseUp", Private).Invoke(window, new object[] { sensitivity, null });
+                // The arrow keys and the mouse wheel move a track bar with Scroll and no MouseUp.
+                TrackBar threshold = (TrackBar)window.Controls.Find("trackBar_SetThreshold", true).Single();
+                threshold.Value = 33;
+                typeof(TrackBar).GetMethod("OnScroll", Private).Invoke(threshold, new object[] { System.EventArgs.Empty });
+                // An empty place between two typed digits is refused like a value out of range.
+                MaskedTextBox typed = (MaskedTextBox)window.Controls.Find("mktxt_SetSensitivity", true).Single();
+                typed.Text = "1 5";
+                typeof(MDWindow).GetMethod("mktxt_SetSensitivity_KeyPress", Private).Invoke(window, new object[] { typed, new KeyPressEventArgs('\r') });
+                Assert.Equal("55", typed.Text);
                 window.Close();
 
                 viewer.saveMotionDetectionSettings();
                 Assert.Equal("55", hv.Camera.GetDocument("MotionDetectionSetting.xml").SelectSingleNode("//sensitivityLevel").InnerText);
+                Assert.Equal("33", hv.Camera.GetDocument("MotionDetectionSetting.xml").SelectSingleNode("//detectionThreshold").InnerText);
                 Repository.MotionDetectionSetting saved = viewer.ViewerSettings.MotionDetectionSettings;
                 Assert.NotNull(saved.TileMarks);
                 Assert.Equal(55, saved.ScanResult.regionList[0].sensitivity);
