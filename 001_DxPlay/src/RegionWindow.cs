@@ -43,8 +43,8 @@ namespace DxPlay
         
         /// <summary>
         /// Reads the motion-detection XML from the camera and turns it into region properties and
-        /// rectangles for the drawer. Any failure is only written to the console, and the temporary
-        /// XML file is removed in every case.
+        /// rectangles for the drawer. Any failure is shown to the user, and the temporary XML file
+        /// is removed in every case.
         /// </summary>
         public void ReadNDrawXMLRegion()
         {
@@ -54,11 +54,11 @@ namespace DxPlay
                 List<Rectangle> listRectProperties = new List<Rectangle>();
                 Configuration config = new Configuration(m_viewerSetting);
                 String XMLContent = config.getMDSetting();
-                // An empty reply shows a message but does not stop the method. Loading it below
-                // throws into the catch, so no regions are set.
+                // An empty reply shows a message and sets no regions.
                 if (String.IsNullOrEmpty(XMLContent))
                 {
                     MessageBox.Show("Error in retrieving MotionDetection Setting from camera.", "Error");
+                    return;
                 }
                 XmlDocument xmldoc = new XmlDocument();
                 // DTDs are prohibited and no resolver is set, so the reply cannot make the parser
@@ -160,6 +160,7 @@ namespace DxPlay
             catch (Exception exc)
             {
                 Console.WriteLine(exc.Message);
+                MessageBox.Show("Error in retrieving MotionDetection Setting from camera.", "Error");
             }//end catch
             finally
             {

@@ -507,7 +507,7 @@ namespace DxPlay.Business
             m = Width % _divWidth;
             if (m != 0)
             {
-                Width = Width+minJump;
+                Width = Width+_divWidth;
                 Width = Width - (Width % _divWidth);
                 if (Width < 0)
                 {
@@ -600,7 +600,7 @@ namespace DxPlay.Business
                 m = x % _divWidth;
                 if (m != 0)
                 {
-                    x = x - (x % _divWidth) + minJump;
+                    x = x - (x % _divWidth) + _divWidth;
                     if (x < 0)
                     {
                         x = 0;

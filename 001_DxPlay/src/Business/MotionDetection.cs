@@ -60,12 +60,14 @@ namespace DxPlay.Business
             this.m_nColumn = Int32.Parse(viewerSetting.MotionDetectionSettings.ColumnGranularity);
             this.m_nRow = Int32.Parse(viewerSetting.MotionDetectionSettings.RowGranularity);
             this.m_nMaxTile = m_nColumn * m_nRow;
-            this.tileMarks = viewerSetting.MotionDetectionSettings.TileMarks;
+            // The working marks are a copy, so clicks change the saved marks only on save.
+            this.tileMarks = (byte[,])viewerSetting.MotionDetectionSettings.TileMarks?.Clone();
 
             // Create tileMarks if there is no tileMarks when the program starts
             if (this.tileMarks == null)
             {
-                // Without saved marks the grid starts with no tiles selected.
+                // Without saved marks the grid starts with no tiles selected, saved and working.
+                viewerSetting.MotionDetectionSettings.TileMarks = new byte[m_nRow, m_nColumn];
                 this.tileMarks = new byte[m_nRow, m_nColumn];
             }
             this.scanResult = viewerSetting.MotionDetectionSettings.NewScanResult;
@@ -179,7 +181,7 @@ namespace DxPlay.Business
             }
             else
             {
-                this.tileMarks = m_viewerSettings.MotionDetectionSettings.TileMarks;
+                this.tileMarks = (byte[,])m_viewerSettings.MotionDetectionSettings.TileMarks.Clone();
             }
         }
 
@@ -213,7 +215,7 @@ namespace DxPlay.Business
             // The state stored is the last result saved to NewScanResult, which doBFS updates on
             // every redraw.
             this.scanResult = m_viewerSettings.MotionDetectionSettings.NewScanResult;
-            this.m_viewerSettings.MotionDetectionSettings.TileMarks = this.tileMarks;
+            this.m_viewerSettings.MotionDetectionSettings.TileMarks = (byte[,])this.tileMarks.Clone();
             this.m_viewerSettings.MotionDetectionSettings.ScanResult = this.scanResult;
         }
 
@@ -1278,10 +1280,10 @@ namespace DxPlay.Business
                 }
 
             } // while (Queue_NotEmpty())
-            // Stores the local copy back so that tilesCount and the tiles found here reach the
-            // result. scanResult.size is only advanced after this, so every write above goes to
-            // the region being built.
-            scanResult.regionList[scanResult.size] = region;
+            // Stores the count back; the tiles found here are already in the shared lumaIdx array,
+            // and the threshold and sensitivity taken above stay. scanResult.size is only advanced
+            // after this, so every write above goes to the region being built.
+            scanResult.regionList[scanResult.size].tilesCount = region.tilesCount;
             scanResult.size += 1;
         }
 

@@ -107,7 +107,7 @@ namespace DxPlay.Business
             }
 
             //create a new empty bitmap to hold rotated image
-            Bitmap rotatedBmp = new Bitmap(20, 20);
+            Bitmap rotatedBmp = new Bitmap(image.Width, image.Height);
             if (image.HorizontalResolution > 0 && image.VerticalResolution > 0) rotatedBmp.SetResolution(image.HorizontalResolution, image.VerticalResolution);
 
             //make a graphics object from the empty bitmap
