@@ -2,7 +2,7 @@
 // &action=getHTTPStream&channelID&channelName HTTP/1.1" with no Host header (HttpListener refuses that, so this
 // is a plain TCP listener on MjpegPort), answered by blank JPEG frames at the channel's resolution, each part
 // CRLF "--jpeg_boundary" CRLF + headers ending in Content-Length (the client reads the 15 boundary bytes, then
-// headers up to the blank line, which must not start with CRLF), a few per second until the client disconnects.
+// headers up to the blank line), a few per second until the client disconnects.
 using System;
 using System.Collections.Specialized;
 using System.Drawing;

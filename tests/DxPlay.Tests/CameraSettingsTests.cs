@@ -1,5 +1,11 @@
 using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using CameraStandIn;
@@ -52,6 +58,71 @@ namespace DxPlay.Tests
                 {
                     Assert.Equal(new Size(640, 480), frame.Size);
                 }
+            }
+        }
+
+        /// <summary>
+        /// One frame of a camera that answers the MJPEG request with head and then the first sent
+        /// bytes of jpeg; request is the request line the camera got.
+        /// </summary>
+        private static Bitmap MjpegFrame(string channelName, string head, byte[] jpeg, int sent, out string request)
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            StringBuilder received = new StringBuilder();
+            Thread camera = new Thread(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                using (NetworkStream stream = client.GetStream())
+                {
+                    while (!received.ToString().EndsWith("\r\n\r\n"))
+                    {
+                        received.Append((char)stream.ReadByte());
+                    }
+                    byte[] bytes = Encoding.ASCII.GetBytes(head);
+                    stream.Write(bytes, 0, bytes.Length);
+                    stream.Write(jpeg, 0, sent);
+                }
+            });
+            camera.Start();
+            try
+            {
+                using (MjpegHttpClient client = new MjpegHttpClient("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, "1.0", "S1", "2", channelName))
+                {
+                    return client.displayJPEG(client.TCPConnect(false));
+                }
+            }
+            finally
+            {
+                camera.Join();
+                listener.Stop();
+                request = received.ToString().Split('\r')[0];
+            }
+        }
+
+        [Fact]
+        public void MjpegFrameOfAPartWhoseHeadersStartOnTheBoundaryLine()
+        {
+            byte[] jpeg;
+            using (Bitmap bitmap = new Bitmap(320, 240))
+            using (MemoryStream memory = new MemoryStream())
+            {
+                bitmap.Save(memory, ImageFormat.Jpeg);
+                jpeg = memory.ToArray();
+            }
+            string head = "HTTP/1.1 200 OK\r\nContent-Type: multipart/x-mixed-replace; boundary=jpeg_boundary\r\n\r\n" +
+                "--jpeg_boundary\r\nContent-Type: image/jpeg\r\nContent-Length: " + jpeg.Length + "\r\n\r\n";
+            string request;
+            using (new MessageBoxes())
+            {
+                using (Bitmap frame = MjpegFrame("Front door", head, jpeg, jpeg.Length, out request))
+                {
+                    Assert.Equal(new Size(320, 240), frame.Size);
+                }
+                Assert.Equal("GET /StreamingSetting?version=1.0&sessionID=S1&action=getHTTPStream&channelID=2&channelName=Front%20door HTTP/1.1", request);
+
+                // The connection closes halfway through the picture.
+                Assert.Null(MjpegFrame("stream2", head, jpeg, jpeg.Length / 2, out request));
             }
         }
 

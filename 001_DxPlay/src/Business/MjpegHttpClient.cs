@@ -31,11 +31,11 @@ namespace DxPlay.Business
             srvIP = serverIP;
             srvPort = serverPort;
             REQUEST_TEMPLATE = "GET /StreamingSetting?" +
-                                "version=" + version + 
-                                "&sessionID=" + sessionID +
+                                "version=" + Uri.EscapeDataString(version) + 
+                                "&sessionID=" + Uri.EscapeDataString(sessionID) +
                                 "&action=getHTTPStream" + 
-                                "&channelID=" + channelID +
-                                "&channelName=" + channelName + 
+                                "&channelID=" + Uri.EscapeDataString(channelID) +
+                                "&channelName=" + Uri.EscapeDataString(channelName) + 
                                 " HTTP/1.1\r\n\r\n";
         }
 
@@ -184,7 +184,7 @@ namespace DxPlay.Business
                 for (; i < 1024; i++)
                 {
                     buffer[i] = (byte)stream.ReadByte();
-                    if (buffer[i].Equals(0x0A) && buffer[i - 1].Equals(0x0D) &&
+                    if (i >= 3 && buffer[i].Equals(0x0A) && buffer[i - 1].Equals(0x0D) &&
                         buffer[i - 2].Equals(0x0A) && buffer[i - 3].Equals(0x0D))
                     {
                         break;
@@ -281,7 +281,7 @@ namespace DxPlay.Business
                         JPEGBuf.Write(readBuf, 0, sizeData);
                         bufReadByte = bufReadByte + sizeData;
                     }
-                    return JPEGBuf.ToArray();
+                    return bufReadByte < dataLength ? null : JPEGBuf.ToArray();
                 }
             }
             catch (IOException e)
