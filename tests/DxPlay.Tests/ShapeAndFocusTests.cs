@@ -3,10 +3,14 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
+using DxPlay.Business;
+using DxPlay.Repository;
 using Xunit;
 
 namespace DxPlay.Tests
@@ -154,6 +158,47 @@ namespace DxPlay.Tests
             finally
             {
                 Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void SettingsReportSentInChunksIsSavedWhole()
+        {
+            // A camera that sends the report chunked, so the reply reports no content length.
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            System.Threading.Thread camera = new System.Threading.Thread(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                using (NetworkStream stream = client.GetStream())
+                {
+                    string head = "";
+                    while (!head.EndsWith("\r\n\r\n"))
+                    {
+                        head += (char)stream.ReadByte();
+                    }
+                    foreach (string part in new[] { "HTTP/1.1 200 OK\r\nTransfer-Encoding: chunked\r\n\r\n5\r\nfirst\r\n", "6\r\nsecond\r\n0\r\n\r\n" })
+                    {
+                        byte[] bytes = Encoding.ASCII.GetBytes(part);
+                        stream.Write(bytes, 0, bytes.Length);
+                        System.Threading.Thread.Sleep(300);
+                    }
+                }
+            });
+            camera.Start();
+            string report = Path.Combine(Path.GetTempPath(), "report-" + Guid.NewGuid().ToString("N") + ".tar");
+            try
+            {
+                DebugLog.generateLogFile(); // as the control does when it starts
+                ViewerSetting setting = new ViewerSetting { HTTPType = "http", IP = "127.0.0.1", HTTPPort = ((IPEndPoint)listener.LocalEndpoint).Port.ToString(), Version = "1.0", SessionID = "S1" };
+                Assert.True(new Configuration(setting).sendDownloadHTTPSRequest(report));
+                Assert.Equal("firstsecond", File.ReadAllText(report));
+            }
+            finally
+            {
+                camera.Join();
+                listener.Stop();
+                File.Delete(report);
             }
         }
 

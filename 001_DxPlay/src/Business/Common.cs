@@ -436,6 +436,7 @@ namespace DxPlay.Business
 
             if (regview != null)
             {
+                regview.Close();
                 return true;
             }
             return false;
@@ -458,7 +459,10 @@ namespace DxPlay.Business
             }
             if (regview != null)
             {
-                return regview.GetValue(itemName).ToString();
+                using (regview)
+                {
+                    return regview.GetValue(itemName).ToString();
+                }
             }
 
             return "";

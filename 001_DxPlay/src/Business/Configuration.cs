@@ -1826,6 +1826,7 @@ namespace DxPlay.Business
                     }
                     else
                     {
+                        m_httpResponseBody = "";
                         if (webResponse.ContentLength != 0 && m_httpResponseBody != null)
                         {
                             Stream stream = webResponse.GetResponseStream();
@@ -1834,8 +1835,10 @@ namespace DxPlay.Business
                                 throw new Exception("Failed to get responsebody");
                             }
 
-                            StreamReader reader = new StreamReader(stream);
-                            m_httpResponseBody = reader.ReadToEnd();
+                            using (StreamReader reader = new StreamReader(stream))
+                            {
+                                m_httpResponseBody = reader.ReadToEnd();
+                            }
                         }
 
                     }
@@ -2069,7 +2072,7 @@ namespace DxPlay.Business
                             {
                                 // Reads in 1048576-byte chunks, which is 1 MiB. Copying stops when
                                 // a read returns 0 or when the bytes written reach the reported
-                                // content length.
+                                // content length, if the reply reports one.
                                 byte[] bfr = null; byte[] rbfr = new byte[1048576]; int input = 0; double valu
                                 = 0;
                                 do
@@ -2082,7 +2085,7 @@ namespace DxPlay.Business
                                     wrt.Close();
                                     valu += bfr.Length;
                                 }
-                                while (input != 0 && valu < webResponse.ContentLength);
+                                while (input != 0 && (webResponse.ContentLength < 0 || valu < webResponse.ContentLength));
                                 fileStream.Close();
                                 stream.Close();
                                 cleanedup = false;

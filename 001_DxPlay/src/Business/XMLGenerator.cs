@@ -863,16 +863,6 @@ namespace DxPlay.Business
                 return false;
             }
 
-            // The reply is loaded into a DOM and written straight to filepath so DataSet.ReadXml
-            // can parse it from disk. The same file is overwritten by the new document at the end,
-            // so filepath holds the camera's current settings only until the rebuild succeeds.
-            // Clearing XmlResolver keeps LoadXml from fetching any external entities or DTDs the
-            // reply refers to.
-            XmlDocument xmldoc = new XmlDocument();
-            xmldoc.XmlResolver = null;
-            xmldoc.LoadXml(camcongigxml);
-            xmldoc.Save(filepath);
-
             XmlDocument xmldoc1 = new XmlDocument();
 
             Boolean iscamconfigxmlnull = false;
@@ -880,6 +870,16 @@ namespace DxPlay.Business
             XmlElement ExposureRegionListNode;
             try
             {
+                // The reply is loaded into a DOM and written straight to filepath so DataSet.ReadXml
+                // can parse it from disk. The same file is overwritten by the new document at the end,
+                // so filepath holds the camera's current settings only until the rebuild succeeds.
+                // Clearing XmlResolver keeps LoadXml from fetching any external entities or DTDs the
+                // reply refers to.
+                XmlDocument xmldoc = new XmlDocument();
+                xmldoc.XmlResolver = null;
+                xmldoc.LoadXml(camcongigxml);
+                xmldoc.Save(filepath);
+
                 using (DataSet ds = new DataSet())
                 {
 
@@ -1942,14 +1942,14 @@ namespace DxPlay.Business
                 return false;
             }
 
-            XmlDocument xmldoc = new XmlDocument();
-            xmldoc.XmlResolver = null;
-            xmldoc.LoadXml(camcongigxml);
-            xmldoc.Save(filepath);
-
             XmlDocument xmldoc1 = new XmlDocument();
             try
             {
+                XmlDocument xmldoc = new XmlDocument();
+                xmldoc.XmlResolver = null;
+                xmldoc.LoadXml(camcongigxml);
+                xmldoc.Save(filepath);
+
                 DataSet ds = new DataSet();
 
                 ds.ReadXml(filepath);
