@@ -63,15 +63,19 @@ namespace DxPlay
 			// This takes only the mutex and not thisLock. It appends to whatever fileName
 			// currently points at.
 			mut.WaitOne();
-			
-			string timeCurrent = DateTime.Now.ToString(timePatt);
-			
-			using (StreamWriter sw = new StreamWriter(fileName, true))
+			try
 			{
-				sw.WriteLine(timeCurrent + "Debug File: Close debug file");
+				string timeCurrent = DateTime.Now.ToString(timePatt);
+				
+				using (StreamWriter sw = new StreamWriter(fileName, true))
+				{
+					sw.WriteLine(timeCurrent + "Debug File: Close debug file");
+				}
 			}
-			
-			mut.ReleaseMutex();
+			finally
+			{
+				mut.ReleaseMutex();
+			}
 		}
 
         /// <summary>
@@ -82,34 +86,38 @@ namespace DxPlay
 	    public static void generateLog(string title, string content)
 		{
 			mut.WaitOne();
-
-			// The lock is nested inside the mutex. generateLogFile takes neither, so calling it
-			// from here cannot deadlock.
-			lock (thisLock)
+			try
 			{
-				FileInfo fileInfo = new FileInfo(fileName);
-				if (!fileInfo.Exists)
+				// The lock is nested inside the mutex. generateLogFile takes neither, so calling it
+				// from here cannot deadlock.
+				lock (thisLock)
 				{
-					// This assigns a new timestamped fileName, so writing continues in a fresh
-					// file rather than recreating the missing one.
-					generateLogFile();
-					fileInfo = new FileInfo(fileName);
-				}
-				
-				// An entry is dropped without notice when the file is open elsewhere or has
-				// reached maxLogSize. There is no rotation, so once the file reaches 50,000,000
-				// bytes every later entry is discarded.
-				if(fileInfo != null && !IsFileLocked(fileInfo) && fileInfo.Length < maxLogSize)
-				{
-					string timeCurrent = DateTime.Now.ToString(timePatt);
-					using (StreamWriter sw = new StreamWriter(fileName, true))
+					FileInfo fileInfo = new FileInfo(fileName);
+					if (!fileInfo.Exists)
 					{
-						sw.WriteLine(timeCurrent + title + ": " + content);
+						// This assigns a new timestamped fileName, so writing continues in a fresh
+						// file rather than recreating the missing one.
+						generateLogFile();
+						fileInfo = new FileInfo(fileName);
+					}
+				
+					// An entry is dropped without notice when the file is open elsewhere or has
+					// reached maxLogSize. There is no rotation, so once the file reaches 50,000,000
+					// bytes every later entry is discarded.
+					if(fileInfo != null && !IsFileLocked(fileInfo) && fileInfo.Length < maxLogSize)
+					{
+						string timeCurrent = DateTime.Now.ToString(timePatt);
+						using (StreamWriter sw = new StreamWriter(fileName, true))
+						{
+							sw.WriteLine(timeCurrent + title + ": " + content);
+						}
 					}
 				}
 			}
-
-			mut.ReleaseMutex();
+			finally
+			{
+				mut.ReleaseMutex();
+			}
 		}
 		#endregion
 

@@ -251,7 +251,7 @@ namespace DxPlay
 						hr = m_mediaEvent.FreeEventParams(ec, evParam1, evParam2);
 
 						string paramRead1 = evParam1.ToString();
-						string paramRead2 = evParam1.ToString();
+						string paramRead2 = evParam2.ToString();
 
                         if (ec == EventCode.StErrStopped || ec == EventCode.StErrStPlaying)
                         {
@@ -480,7 +480,8 @@ namespace DxPlay
 
             int videoTrackOut = (int)vidType / 3;
 
-            AudioSourceType audioTrackType = (AudioSourceType)(int.Parse(viewerSettingLocal.StreamSettings.Channel[ChannelNo].AudioCompressionType));
+            string audioCompressionType = viewerSettingLocal.StreamSettings.Channel[ChannelNo].AudioCompressionType;
+            AudioSourceType audioTrackType = string.IsNullOrEmpty(audioCompressionType) ? AudioSourceType.PCM_NONE : (AudioSourceType)(int.Parse(audioCompressionType));
             string AudioOutEnabled = viewerSettingLocal.StreamSettings.Channel[ChannelNo].AudioEnabled;
             int audioVol = viewerSettingLocal.AudioAmplifyLevel;
 
@@ -2335,7 +2336,7 @@ namespace DxPlay
             checkBoundaryForClippingRegion(ref pt, width, height, targetWidth, targetHeight);
 
             // reset the clipping region based on the new center point
-            setClippingRegion(new PointF(resultX, resultY), targetWidth, targetHeight);
+            setClippingRegion(pt, targetWidth, targetHeight);
 		}
 
         public String takeSnapshot()

@@ -483,7 +483,7 @@ namespace DxPlay
             _stopVideo();
             _disposeVideo();
             // This picks streamChannel from the stream type; only types 1, 2, 4 and 6 assign it,
-            // so any other type leaves it null and the ChannelEnabled check further down throws.
+            // so any other type leaves it null and returns at the ChannelEnabled check further down.
             setBesicSettings(ip, version, sessionID, video_stream_Type, Convert.ToInt32(channelID), ref streamChannel);
 
             isRet = m_configuration.getMainSettings();
@@ -497,7 +497,7 @@ namespace DxPlay
             }
             DebugLog.generateLog("Viewer::setSettings()", "videoSourceType " + video_stream_Type.ToString());
             DebugLog.generateLog("Viewer::setSettings()", "ChannelNo " + ChannelNo.ToString());
-            if (streamChannel.ChannelEnabled != "1")
+            if (streamChannel == null || streamChannel.ChannelEnabled != "1")
             {
                 this.m_restartVideoWaitHandle.Set();
                 m_VideoCtrlMutex.ReleaseMutex();

@@ -35,6 +35,7 @@ namespace DxPlay
             DateTime Start = DateTime.Now;
 
             long filesize = 0;
+            int count_error = 0;
             string seleted_img_path = "";
             List<FileInfo> ImageList = new List<FileInfo>();
             SnapWindow sw;
@@ -68,7 +69,7 @@ namespace DxPlay
 
                     // This counts accepted frames, not attempts. A wrong-sized frame on a
                     // non-fisheye camera takes back the increment, so the loop keeps grabbing
-                    // until four frames match or one wins early.
+                    // until four frames match, one wins early or six frames were rejected.
                     for (int i = 0; i < 4; i++)
                     {
                         img_path = m_play.takeSnapshot();
@@ -127,9 +128,14 @@ namespace DxPlay
                                 }
                                 else
                                 {
-                                    // Retries the same slot. There is no attempt limit on this
-                                    // path.
+                                    // Retries the same slot, at most six times in all, as
+                                    // takeSnapMD_Old does.
                                     i = i - 1;
+                                    count_error += 1;
+                                    if (count_error >= 6)
+                                    {
+                                        break;
+                                    }
                                 }
                             }
                             image.Dispose();
@@ -166,7 +172,7 @@ namespace DxPlay
                     }
                 }
 
-                // Runs only when nothing above threw.
+                // Runs only when nothing above threw; the catch block does the same.
                 if (!m_configuration.IsFishEyeCamera)
                 {
                     setVideo(true);
@@ -180,6 +186,11 @@ namespace DxPlay
                 seleted_img_path = null;
 
                 DebugLog.generateLog("Viewer::takeSnapMD()", "Error takeSnapshot" + ex.Message);
+                if (!m_configuration.IsFishEyeCamera)
+                {
+                    setVideo(true);
+                }
+                m_VideoCtrlMutex.ReleaseMutex();
                 MessageBox.Show("Unable to take snapshot !");
             }
             finally
@@ -204,111 +215,129 @@ namespace DxPlay
             DateTime start = DateTime.Now;
 
             m_VideoCtrlMutex.WaitOne();
-            if (m_play != null)
+            try
             {
-                //Stop detection while taking snap
+                if (m_play != null)
+                {
+                    //Stop detection while taking snap
+                    if (!m_configuration.IsFishEyeCamera)
+                    {
+                        setVideo(false);
+                        // Gives the pipeline time to settle after detection is switched off, before
+                        // frames are grabbed.
+                        System.Threading.Thread.Sleep(180);
+                    }
+
+                    // Ten slots. Index i stays below four, so the slots above that remain null and are
+                    // skipped in the cleanup loop.
+                    string[] screenShot = new string[10];
+                    long FileSize = 0;
+                    if (ffd == null)
+                    {
+                        ffd = setFFDShowInstance();
+                    }
+
+                    string p = string.Empty;
+
+                    //deleting tempImages
+                    if (System.IO.Directory.Exists(System.IO.Path.GetTempPath() + "\\CameraTempImages"))
+                    {
+                        System.IO.Directory.Delete(System.IO.Path.GetTempPath() + "\\CameraTempImages", true);
+                    }
+
+                    int count_error = 0;
+
+
+
+                    // On a fisheye camera every larger frame takes back the increment, so the
+                    // count_error cap of six is what ends the loop there.
+                    for (int i = 0; i < 4; i++)
+                    {
+                        screenShot[i] = m_play.takeSnapshot();
+                        FileInfo file = new FileInfo(screenShot[i]);
+                        long ImgSize = file.Length;
+
+                        using (Image img = Image.FromFile(screenShot[i]))
+                        {
+                            // A frame that is not larger than the best so far is neither chosen nor
+                            // retried. It still fills its slot.
+                            if (FileSize < ImgSize)
+                            {
+                                if (m_configuration.IsFishEyeCamera)
+                                {
+                                    FileSize = ImgSize;
+                                    p = screenShot[i];
+                                    i = i - 1;
+                                    count_error += 1;
+                                }
+                                else if ((m_viewerSetting.VideoWidth == img.Width && m_viewerSetting.VideoHeight == img.Height))
+                                {
+                                    FileSize = ImgSize;
+                                    p = screenShot[i];
+                                }
+                                else
+                                {
+                                    i = i - 1;
+                                    count_error += 1;
+                                }
+                            }
+                        }
+
+                        // Six rejected or retried grabs end the capture, even if fewer than four slots
+                        // were filled.
+                        if (count_error >= 6)
+                        {
+                            break;
+                        }
+                    }
+
+                    // No frame was chosen. The mutex is released and video is switched back on before
+                    // the early return.
+                    if (p == "" || p == null)
+                    {
+                        m_VideoCtrlMutex.ReleaseMutex();
+                        if (!m_configuration.IsFishEyeCamera)
+                        {
+                            setVideo(true);
+                        }
+                        return;
+                    }
+                    else
+                    {
+                        SnapWindow sw = new SnapWindow(p, currentStream, m_viewerSetting);
+                        sw.Show();
+
+                        DateTime end = DateTime.Now;
+                        TimeSpan ts = end - start;
+                        DebugLog.generateLog("Viewer::takeSnapMD()", "Snapshot Time Span: " + ts.TotalMilliseconds.ToString());
+
+                        // Deletes every grabbed file except the chosen one, which the snapshot window
+                        // still reads.
+                        for (int j = 0; j < screenShot.Length; j++)
+                        {
+                            if (screenShot[j] != "" && screenShot[j] != null && screenShot[j].ToString() != p
+                                && System.IO.File.Exists(screenShot[j]))
+                            {
+                                System.IO.File.Delete(screenShot[j]);
+                            }
+                        }
+
+                        DateTime end2 = DateTime.Now;
+                        TimeSpan ts2 = end2 - start;
+                        DebugLog.generateLog("Viewer::takeSnapMD()", "Delete Snapshot Time Span: " + ts2.TotalMilliseconds.ToString());
+                    }
+                }
+            }
+            catch
+            {
+                // An unreadable or missing snapshot file must not leave the mutex held or the
+                // video switched off.
+                m_VideoCtrlMutex.ReleaseMutex();
                 if (!m_configuration.IsFishEyeCamera)
                 {
-                    setVideo(false);
-                    // Gives the pipeline time to settle after detection is switched off, before
-                    // frames are grabbed.
-                    System.Threading.Thread.Sleep(180);
+                    setVideo(true);
                 }
-
-                // Ten slots. Index i stays below four, so the slots above that remain null and are
-                // skipped in the cleanup loop.
-                string[] screenShot = new string[10];
-                long FileSize = 0;
-                if (ffd == null)
-                {
-                    ffd = setFFDShowInstance();
-                }
-
-                string p = string.Empty;
-
-                //deleting tempImages
-                if (System.IO.Directory.Exists(System.IO.Path.GetTempPath() + "\\CameraTempImages"))
-                {
-                    System.IO.Directory.Delete(System.IO.Path.GetTempPath() + "\\CameraTempImages", true);
-                }
-
-                int count_error = 0;
-
-
-
-                // On a fisheye camera every larger frame takes back the increment, so the
-                // count_error cap of six is what ends the loop there.
-                for (int i = 0; i < 4; i++)
-                {
-                    screenShot[i] = m_play.takeSnapshot();
-                    FileInfo file = new FileInfo(screenShot[i]);
-                    long ImgSize = file.Length;
-
-                    using (Image img = Image.FromFile(screenShot[i]))
-                    {
-                        // A frame that is not larger than the best so far is neither chosen nor
-                        // retried. It still fills its slot.
-                        if (FileSize < ImgSize)
-                        {
-                            if (m_configuration.IsFishEyeCamera)
-                            {
-                                FileSize = ImgSize;
-                                p = screenShot[i];
-                                i = i - 1;
-                                count_error += 1;
-                            }
-                            else if ((m_viewerSetting.VideoWidth == img.Width && m_viewerSetting.VideoHeight == img.Height))
-                            {
-                                FileSize = ImgSize;
-                                p = screenShot[i];
-                            }
-                            else
-                            {
-                                i = i - 1;
-                                count_error += 1;
-                            }
-                        }
-                    }
-
-                    // Six rejected or retried grabs end the capture, even if fewer than four slots
-                    // were filled.
-                    if (count_error >= 6)
-                    {
-                        break;
-                    }
-                }
-
-                // No frame was chosen. The mutex is released before the early return, and video is
-                // not switched back on here.
-                if (p == "" || p == null)
-                {
-                    m_VideoCtrlMutex.ReleaseMutex();
-                    return;
-                }
-                else
-                {
-                    SnapWindow sw = new SnapWindow(p, currentStream, m_viewerSetting);
-                    sw.Show();
-
-                    DateTime end = DateTime.Now;
-                    TimeSpan ts = end - start;
-                    DebugLog.generateLog("Viewer::takeSnapMD()", "Snapshot Time Span: " + ts.TotalMilliseconds.ToString());
-
-                    // Deletes every grabbed file except the chosen one, which the snapshot window
-                    // still reads.
-                    for (int j = 0; j < screenShot.Length; j++)
-                    {
-                        if (screenShot[j] != "" && screenShot[j] != null && screenShot[j].ToString() != p
-                            && System.IO.File.Exists(screenShot[j]))
-                        {
-                            System.IO.File.Delete(screenShot[j]);
-                        }
-                    }
-
-                    DateTime end2 = DateTime.Now;
-                    TimeSpan ts2 = end2 - start;
-                    DebugLog.generateLog("Viewer::takeSnapMD()", "Delete Snapshot Time Span: " + ts2.TotalMilliseconds.ToString());
-                }
+                throw;
             }
             m_VideoCtrlMutex.ReleaseMutex();
 

@@ -144,6 +144,14 @@ namespace DxPlay.Tests
                     AnswerSaveDialog(Path.Combine(folder, "shot.jpg"));
                     snap.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
                     Assert.False(snap.Visible);
+
+                    // Frames that never match the configured size end the capture with a message,
+                    // and the stream lock is free again.
+                    hv.Viewer.ViewerSettings.VideoWidth = 1280;
+                    hv.Viewer.takeSnapMD();
+                    HostedViewer.Pump(300);
+                    Assert.Contains("Unable to take snapshot !", hv.Boxes.All);
+                    Assert.True(LiveVideoTests.LockIsFree(hv.Viewer));
                 }
                 using (Image image = Image.FromFile(Path.Combine(folder, "shot.jpg")))
                 {
