@@ -441,6 +441,7 @@ namespace DxPlay
                     Pen selPen = new Pen(Color.LightGray, 4);
                     selPen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
                     graphics.DrawRectangle(selPen, rectRegion);
+                    selPen.Dispose();
                 }
                 else if (m_viewerSetting.DewarpLibrarySettings.FisheyeView == FisheyeViews.RECTILINEAR)
                 {
@@ -451,6 +452,8 @@ namespace DxPlay
                     graphics.DrawString(strScaleValue, drawFont, drawBrush, ZoomingRect.Location, format1);
                 }
 
+                drawFont.Dispose();
+                drawBrush.Dispose();
                 graphics.Dispose();
                 return bmpReturnBitmap;
             }

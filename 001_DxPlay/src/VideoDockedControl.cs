@@ -634,6 +634,9 @@ namespace DxPlay
                                 if (!m_IsLineMoving && !m_IsLineResizing)
                                 {
                                     m_IsLineDrawing = true;
+                                    // A new line may start over the selected one; the Hand or
+                                    // sizing cursor left there would turn it into a move in setCanvas.
+                                    this.Cursor = System.Windows.Forms.Cursors.Default;
                                 }
                                 else
                                 {
@@ -736,6 +739,7 @@ namespace DxPlay
                                 if (!m_IsRectangleMoving && !m_IsRectangleResizing)
                                 {
                                     drawing = true;
+                                    this.Cursor = System.Windows.Forms.Cursors.Default;
                                 }
                                 else
                                 {
@@ -2555,7 +2559,7 @@ namespace DxPlay
             float ratioY = (float)m_viewerSetting.MotionDetectionSettings.TileHeight * this.m_viewerSetting.DefaultSize.Height / this.m_viewerSetting.VideoHeight;
 
             float columnOffset = (float)m_viewerSetting.MotionDetectionSettings.ColumnOffset * this.m_viewerSetting.DefaultSize.Width / this.m_viewerSetting.VideoWidth;
-            float rowOffset = (float)m_viewerSetting.MotionDetectionSettings.RowOffset * this.m_viewerSetting.DefaultSize.Width / this.m_viewerSetting.VideoWidth;
+            float rowOffset = (float)m_viewerSetting.MotionDetectionSettings.RowOffset * this.m_viewerSetting.DefaultSize.Height / this.m_viewerSetting.VideoHeight;
 
             // The offset is removed before dividing, and the cast to int truncates. For example, x
             // 100 with offset 4 and 8 px tiles gives tile column 12.
@@ -2665,6 +2669,7 @@ namespace DxPlay
                                     // resizable.
                                     if (!m_DrawResizableRectangle)
                                     {
+                                        iCount++;
                                         continue;
                                     }
                                     if (IsMouseMove && IsMovingorDrawingRectangle == true)
@@ -2746,6 +2751,7 @@ namespace DxPlay
                             {
                                 if (!m_DrawResizableRectangle)
                                 {
+                                    iCount++;
                                     continue;
                                 }
                                 if (IsMouseMove)

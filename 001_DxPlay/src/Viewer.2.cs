@@ -85,7 +85,7 @@ namespace DxPlay
                 }
                 // The overlay is redrawn after any region type change, even when the new type is
                 // not Exclusion.
-                CreateGraphics();
+                CreateGraphics().Dispose();
                 if (m_play != null)
                 {
                     m_play.bitmap = m_videoDockedContorl.setCanvas(true);
@@ -349,11 +349,12 @@ namespace DxPlay
                     // The camera's stored zones must be read before the canvas is built, because
                     // the canvas draws from those lists.
                     ReadNDrawXMLPrivacyRegion(m_viewerSetting, getXMLPath());
-                    // Unlike the exit branch, this uses m_play without a null check, so this
-                    // branch expects a player to be present.
-                    m_play.bitmap = m_videoDockedContorl.setCanvas(false);
-                    m_play.isImageSent = false;
-                    m_play.setDrawingtoVideo();
+                    if (m_play != null)
+                    {
+                        m_play.bitmap = m_videoDockedContorl.setCanvas(false);
+                        m_play.isImageSent = false;
+                        m_play.setDrawingtoVideo();
+                    }
 
                     this.Width = m_viewerSetting.DefaultSize.Width + 300;
                     m_videoDockedContorl.ContextMenuStrip = m_videoDockedContorl.cmRegionDrawMenu;
@@ -658,7 +659,7 @@ namespace DxPlay
                 {
                     return Region.Name.Equals(StrOrgVal.ToString(),StringComparison.CurrentCultureIgnoreCase);
                 });
-                CreateGraphics();
+                CreateGraphics().Dispose();
                 if (RegionFound >= 0)
                 {
                     if (StrOrgVal != (String)e.ChangedItem.Value)
@@ -866,7 +867,7 @@ namespace DxPlay
                     }
                 }
             }
-            CreateGraphics();
+            CreateGraphics().Dispose();
             m_play.bitmap = m_videoDockedContorl.setCanvas(false);
             m_play.isImageSent = false;
             m_play.setDrawingtoVideo();

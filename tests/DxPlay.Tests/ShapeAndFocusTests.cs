@@ -81,6 +81,16 @@ namespace DxPlay.Tests
                 viewer.InitSettings("http:", "127.0.0.1", port, HostedViewer.SessionID);
                 Draw(video, video.ContextMenuStrip, "Draw Arrow", new Point(320, 240), new Point(480, 400));
                 Assert.Contains("<Arrows>\n<Arrow>\n<startX>960</startX>\n<startY>540</startY>\n<endX>1440</endX>\n<endY>900</endY>\n<Speed></Speed>\n<Label></Label>\n</Arrow>\n</Arrows>", viewer.GetData());
+
+                // A new arrow may start on the selected one, where the pointer shows the Hand.
+                Mouse(video, "OnMouseMove", new Point(400, 320), MouseButtons.None);
+                Assert.Equal(Cursors.Hand, video.Cursor);
+                video.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Draw Arrow").PerformClick();
+                Mouse(video, "OnMouseDown", new Point(400, 320), MouseButtons.Left);
+                Mouse(video, "OnMouseMove", new Point(560, 200), MouseButtons.Left);
+                Mouse(video, "OnMouseUp", new Point(560, 200), MouseButtons.Left);
+                Assert.Equal(2, video.oGrid.lines.Count);
+                Assert.DoesNotContain("Object reference", hv.Boxes.All);
             }
         }
 
