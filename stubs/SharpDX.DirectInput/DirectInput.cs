@@ -32,6 +32,7 @@ namespace SharpDX.DirectInput
         RelativeAxis = 1,
         AbsoluteAxis = 2,
         Axis = RelativeAxis | AbsoluteAxis,
+        ForceFeedbackActuator = 0x1000000,
     }
 
     /// <summary>
@@ -128,8 +129,14 @@ namespace SharpDX.DirectInput
             set { lock (typeof(Joystick)) { deviceState = value.Copy(); } }
         }
 
-        // Reported range of the X, Y and Z axes, set through GetObjectPropertiesById(..).Range.
-        internal readonly InputRange[] ranges = { new InputRange(-100, 100), new InputRange(-100, 100), new InputRange(-100, 100) };
+        /// <summary>
+        /// The type flags the axes report: AbsoluteAxis, with ForceFeedbackActuator on a force-feedback stick.
+        /// </summary>
+        public static DeviceObjectTypeFlags AxisFlags = DeviceObjectTypeFlags.AbsoluteAxis;
+
+        // Reported range of the X, Y and Z axes, DirectInput's 0..65535 until set through
+        // GetObjectPropertiesById(..).Range.
+        internal readonly InputRange[] ranges = { new InputRange(0, 65535), new InputRange(0, 65535), new InputRange(0, 65535) };
         private bool acquired;
 
         public Joystick(DirectInput directInput, Guid instanceGuid)
@@ -149,7 +156,7 @@ namespace SharpDX.DirectInput
             List<DeviceObjectInstance> objects = new List<DeviceObjectInstance>();
             for (int axis = 0; axis < ranges.Length; axis++)
             {
-                objects.Add(new DeviceObjectInstance { ObjectId = new DeviceObjectId { Flags = DeviceObjectTypeFlags.AbsoluteAxis, Axis = axis } });
+                objects.Add(new DeviceObjectInstance { ObjectId = new DeviceObjectId { Flags = AxisFlags, Axis = axis } });
             }
             return objects;
         }

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Xml;
 using CameraStandIn;
 using DirectShowLib;
+using DxPlay.Business;
 using SharpDX.DirectInput;
 using Xunit;
 
@@ -92,11 +93,53 @@ namespace DxPlay.Tests
                     Joystick.DeviceState = button;
                     HostedViewer.Pump(400);
                     Assert.Equal(new PtzPosition(90, -20, 4), hv.Camera.Position);
+
+                    // A zoom turned while the tilt is held goes out with the tilt, and so does its return.
+                    Joystick.DeviceState = new JoystickState { Y = -40 };
+                    HostedViewer.Pump(400);
+                    Joystick.DeviceState = new JoystickState { Y = -40, Z = 60 };
+                    HostedViewer.Pump(400);
+                    Assert.Equal(new PtzPosition(0, 40, 60), hv.Camera.Speed);
+                    Joystick.DeviceState = new JoystickState { Y = -40 };
+                    HostedViewer.Pump(400);
+                    Assert.Equal(new PtzPosition(0, 40, 0), hv.Camera.Speed);
                 }
                 finally
                 {
                     Joystick.DeviceState = new JoystickState();
                 }
+            }
+        }
+
+        [Fact]
+        public void JoystickMarksEachReturnToRest()
+        {
+            PanTiltZoomJoyStick js = new PanTiltZoomJoyStick();
+            js.ReleaseDevice();
+            // A force-feedback stick's axes are scaled like any other.
+            Joystick.AxisFlags = DeviceObjectTypeFlags.AbsoluteAxis | DeviceObjectTypeFlags.ForceFeedbackActuator;
+            try
+            {
+                Assert.True(js.CreateDevice());
+                Func<JoystickState, PanTiltZoomJoyStick> read = state => { Joystick.DeviceState = state; js.ReadImmediateData(); return js; };
+                Assert.Equal(60, read(new JoystickState { X = 60 }).x);
+                Assert.Equal(1, read(new JoystickState()).sendReq);
+                read(new JoystickState { Z = 60 });
+                Assert.Equal(1, read(new JoystickState()).sendReq);
+
+                // A button held over two reads is no release; letting it go is.
+                JoystickState button = new JoystickState();
+                button.Buttons[1] = true;
+                read(button);
+                Assert.Equal(0, read(button).sendReq);
+                Assert.True(js.isButtonClick);
+                Assert.Equal(1, read(new JoystickState()).sendReq);
+            }
+            finally
+            {
+                Joystick.AxisFlags = DeviceObjectTypeFlags.AbsoluteAxis;
+                Joystick.DeviceState = new JoystickState();
+                js.ReleaseDevice();
             }
         }
 

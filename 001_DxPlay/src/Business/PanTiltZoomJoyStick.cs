@@ -73,7 +73,7 @@ namespace DxPlay.Business
             foreach (var deviceObject in joystick.GetObjects())
             {
                 var flags = deviceObject.ObjectId.Flags;
-                if (flags == DeviceObjectTypeFlags.RelativeAxis || flags == DeviceObjectTypeFlags.AbsoluteAxis || flags == DeviceObjectTypeFlags.Axis)
+                if ((flags & DeviceObjectTypeFlags.Axis) != 0)
                 {
                     var prop = joystick.GetObjectPropertiesById(deviceObject.ObjectId);
 
@@ -106,8 +106,8 @@ namespace DxPlay.Business
                 joystick.Dispose();
             }
             joystick = null;
-            frm.Close();
-            frm.Dispose();
+            frm?.Close();
+            frm?.Dispose();
             frm = null;
         }
 
@@ -137,8 +137,8 @@ namespace DxPlay.Business
         }
 
         /// <summary>
-        /// isJoyStickRequestSend false means the value changed and a new command should be sent;
-        /// true means it is unchanged since the last read.
+        /// isJoyStickRequestSend false means a value changed and a new command should be sent;
+        /// the poller sets it true once it has sent one.
         /// </summary>
         public void UpdateUI()
         {
@@ -160,6 +160,7 @@ namespace DxPlay.Business
             }
             else if (isZoom == true)
             {
+                z = state.Z;
                 isZoom = false;
                 isJoyStickRequestSend = false;
                 // sendReq 1 marks the read where movement just returned to the dead zone, so the
@@ -168,6 +169,7 @@ namespace DxPlay.Business
             }
             else
             {
+                z = state.Z;
                 sendReq = 0;
             }
             if (state.Y < -10 || state.Y > 10)  // Tilt Works
@@ -178,10 +180,6 @@ namespace DxPlay.Business
                 {
                     y = state.Y;
                     isJoyStickRequestSend = false;
-                }
-                else
-                {
-                    isJoyStickRequestSend = true;
                 }
             }
             else
@@ -196,10 +194,6 @@ namespace DxPlay.Business
                     isTilt = false;
                     isJoyStickRequestSend = false;
                     sendReq = 1;
-                }
-                else
-                {
-                    sendReq = 0;
                 }
             }
             if (state.X < -10 || state.X > 10)  // Pan Works
@@ -218,7 +212,6 @@ namespace DxPlay.Business
                     // still reported.
                     if (!isTilt)
                     {
-                        isJoyStickRequestSend = true;
                         isJoystick = false;
                     }
 
@@ -232,10 +225,6 @@ namespace DxPlay.Business
                     isPan = false;
                     isJoyStickRequestSend = false;
                     sendReq = 1;
-                }
-                else
-                {
-                    sendReq = 0;
                 }
             }
 
@@ -255,19 +244,14 @@ namespace DxPlay.Business
                 }
                 else
                 {
-                    // A release is seen when a remembered click finds no pressed button before the
-                    // current index.
-                    if (isButtonClick)
+                    // A release is seen when a remembered click finds no pressed button up to the
+                    // last one.
+                    if (isButtonClick && i == buttons.Length - 1)
                     {
                         isButtonClick = false;
                         isJoyStickRequestSend = false;
 
                         sendReq = 1;
-                    }
-                    else
-                    {
-                        sendReq = 0;
-
                     }
 
                 }
