@@ -1,6 +1,8 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using DirectShowLib;
 using Xunit;
 
@@ -49,6 +51,44 @@ namespace DxPlay.Tests
 
                 HostedViewer.Pump(300);
                 Assert.Equal(packets, hv.Camera.RtpPackets);
+            }
+        }
+
+        [Fact]
+        public void CapturerWritesAWavFileAndStopsWhateverStartOrTheDeviceDid()
+        {
+            using (HostedViewer hv = new HostedViewer())
+            {
+                Type type = typeof(Viewer).Assembly.GetType("DxPlay.Business.SoundCapturer");
+                Action<object, string, object[]> call = (o, name, args) => type.GetMethod(name).Invoke(o, args);
+
+                // A capture written to a file makes a WAV file: its RIFF header, then the PCM data.
+                Assert.True(hv.Viewer.startMic());
+                object capturer = typeof(Viewer).GetField("m_soundCap", Private).GetValue(hv.Viewer);
+                string file = Path.Combine(Path.GetTempPath(), "capture.wav");
+                call(capturer, "StartWrite", new object[] { file });
+                HostedViewer.Pump(600);
+                call(capturer, "StopWrite", new object[0]);
+                byte[] wav = File.ReadAllBytes(file);
+                File.Delete(file);
+                Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(wav, 0, 4));
+                Assert.Equal(wav.Length - 8, BitConverter.ToInt32(wav, 4));
+                Assert.Equal("WAVEfmt ", System.Text.Encoding.ASCII.GetString(wav, 8, 8));
+                Assert.Equal(8000, BitConverter.ToInt32(wav, 24));
+                Assert.Equal("data", System.Text.Encoding.ASCII.GetString(wav, 36, 4));
+                Assert.Equal(wav.Length - 44, BitConverter.ToInt32(wav, 40));
+                Assert.True(wav.Length > 44, "wav");
+
+                // The device falls silent (a microphone unplugged): Stop still comes back.
+                ((Microsoft.DirectX.DirectSound.CaptureBuffer)type.GetField("applicationBuffer").GetValue(capturer)).Stop();
+                HostedViewer.Pump(300);
+                Assert.True(Task.Run(() => call(capturer, "Stop", new object[0])).Wait(3000), "stop");
+                Assert.True(hv.Viewer.stopMic());
+
+                // A start that fails (the camera's name does not resolve) leaves the capturer to stop.
+                object failed = Activator.CreateInstance(type);
+                Assert.ThrowsAny<Exception>(() => call(failed, "Start", new object[] { "camera.invalid" }));
+                Assert.True(Task.Run(() => call(failed, "Stop", new object[0])).Wait(3000), "failed");
             }
         }
     }

@@ -243,19 +243,22 @@ namespace DxPlay.Business
          
 
             m_mutex.WaitOne();
+            try
+            {
+                // Each start picks the first capture device again and rebuilds the format from
+                // SamplesPerSecond and Channels.
+                Init();
 
-            // Each start picks the first capture device again and rebuilds the format from
-            // SamplesPerSecond and Channels.
-            Init();
+                StartCapture();
 
-            StartCapture();
-
-            // Audio is always sent to port 5432 at the given address.
-            OpenSendRTP(IPAddress, "5432");
-            StartSendRTP();
-          
-
-            m_mutex.ReleaseMutex();
+                // Audio is always sent to port 5432 at the given address.
+                OpenSendRTP(IPAddress, "5432");
+                StartSendRTP();
+            }
+            finally
+            {
+                m_mutex.ReleaseMutex();
+            }
         }
 
         /// <summary>
@@ -432,6 +435,8 @@ namespace DxPlay.Business
             {
                 WaveFile = new FileStream(FileName, FileMode.Create);
                 Writer = new BinaryWriter(WaveFile);
+                // Room for the 44-byte RIFF header, which StopWrite fills in once the data size is known.
+                Writer.Write(new byte[44]);
 
                 WriterFlag = true;
             }
@@ -442,9 +447,27 @@ namespace DxPlay.Business
         /// </summary>
         public void StopWrite()
         {
+            // The mutex keeps the capture thread from writing while the file is closed.
+            m_mutex.WaitOne();
             if (WriterFlag)
             {
                 WriterFlag = false;
+
+                // The RIFF header of a PCM WAV file in the captured format, with the data size.
+                int DataSize = (int)WaveFile.Length - 44;
+                Writer.Seek(0, SeekOrigin.Begin);
+                Writer.Write(System.Text.Encoding.ASCII.GetBytes("RIFF"));
+                Writer.Write(36 + DataSize);
+                Writer.Write(System.Text.Encoding.ASCII.GetBytes("WAVEfmt "));
+                Writer.Write(16);
+                Writer.Write((short)WaveFormatTag.Pcm);
+                Writer.Write(InputFormat.Channels);
+                Writer.Write(InputFormat.SamplesPerSecond);
+                Writer.Write(InputFormat.AverageBytesPerSecond);
+                Writer.Write(InputFormat.BlockAlign);
+                Writer.Write(InputFormat.BitsPerSample);
+                Writer.Write(System.Text.Encoding.ASCII.GetBytes("data"));
+                Writer.Write(DataSize);
 
                 // Closing the BinaryWriter also closes the FileStream under it.
                 Writer.Close();
@@ -452,6 +475,7 @@ namespace DxPlay.Business
                 Writer = null;
                 WaveFile = null;
             }
+            m_mutex.ReleaseMutex();
         }
 
         /// <summary>
@@ -541,8 +565,7 @@ namespace DxPlay.Business
             // Writer 플래그가 true일 경우 WAV 파일 에디팅
             if (WriterFlag)
             {
-                // The file receives only the raw captured PCM bytes. This class writes nothing
-                // else to it.
+                // The file receives the raw captured PCM bytes after its header.
                 Writer.Write(CaptureData, 0, CaptureData.Length);
             }
 
@@ -570,23 +593,21 @@ namespace DxPlay.Business
 
             while (Capturing)
             {
-                // Wait for notification from the system
-                // WaitOne() can also be called with a timeout, using WaitOne(msTimeout, false).
-                // This will cause a return if the object is not signaled for msTimeout milliseconds.
-                NotificationEvent.WaitOne(-1, true);
+                // Wait for notification from the system with the mutex let go, so Start and Stop
+                // can take it while the device is silent, even when it stops notifying (a
+                // microphone unplugged).
+                AutoResetEvent Notification = NotificationEvent;
+                m_mutex.ReleaseMutex();
+                Notification.WaitOne(-1, true);
+                m_mutex.WaitOne();
 
                 // The device list is checked on every wake-up, and the buffer is read only while a
-                // capture device is present.
-                if(IsMicrophoneAttached())
+                // capture device is present and Stop has not ended the capture meanwhile.
+                if(Capturing && IsMicrophoneAttached())
                 { 
                     // CaptureData
                     RecordCapturedData();
                 }
-
-                // This is the only point in the loop where the mutex is released, so Start and
-                // Stop can take it between passes.
-                m_mutex.ReleaseMutex();
-                m_mutex.WaitOne();
 
             }
 
