@@ -115,10 +115,9 @@ namespace DxPlay
 
         // --Verzögerungszeit --
         [PreserveSig]
-        void get_Delay([Out] Int32 Delay);
+        void get_Delay(out Int32 Delay);
         /// <summary>
-        /// Delay time in whatever unit the native filter uses; get_Delay above takes the value by
-        /// value, so its result is not returned to the caller.
+        /// Delay time in whatever unit the native filter uses; get_Delay above returns it.
         /// </summary>
         [PreserveSig]
         void set_Delay([In] Int32 Delay);
@@ -232,14 +231,13 @@ namespace DxPlay
         void get_EnableBitrateConversionBeforeDSP([MarshalAs(UnmanagedType.Bool)]
 				        out Boolean Before);
         /// <summary>
-        /// The enum is marshaled as a 4-byte BOOL, so its numeric value passes unchanged only while
-        /// it fits in 32 bits.
+        /// The enum is marshaled as its underlying integer.
         /// </summary>
         [PreserveSig]
-        void set_BitrateConversionBits([In] [MarshalAs(UnmanagedType.Bool)]
+        void set_BitrateConversionBits([In]
 				        TDCBitRate Bits);
         [PreserveSig]
-        void get_BitrateConversionBits([MarshalAs(UnmanagedType.Bool)]
+        void get_BitrateConversionBits(
 				        out TDCBitRate Bits);
 
         // --- Status-Info --- ///

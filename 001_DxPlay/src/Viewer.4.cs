@@ -342,12 +342,12 @@ namespace DxPlay
                 {
                     sb.AppendLine("<Lines>");
                 }
-                // shapeProperties[iCtr] here uses the line index, which points at the same offsets
-                // as the rectangles. When both rectangles and lines exist, lines pick up the
-                // rectangles' parameters.
+                // The lines' parameters follow the rectangles' in shapeProperties, as SetData adds
+                // them.
                 for (int iCtr = 0; iCtr < m_videoDockedContorl.oGrid.lines.Count; iCtr++)
                 {
                     Line oLine = m_videoDockedContorl.oGrid.lines[iCtr];
+                    int iProp = m_videoDockedContorl.oGrid.rectangles.Count + iCtr;
                     // A null line is skipped entirely, so the saved output has fewer elements than
                     // the list.
                     if (oLine != null)
@@ -378,44 +378,44 @@ namespace DxPlay
                             switch (paramCtr)
                             {
                                 case 0:
-                                    sb.AppendLine(String.Format("<{0}>{1}</{0}>", Param1DisplayName, m_videoDockedContorl.oGrid.shapeProperties[iCtr].Param1));
+                                    sb.AppendLine(String.Format("<{0}>{1}</{0}>", Param1DisplayName, m_videoDockedContorl.oGrid.shapeProperties[iProp].Param1));
                                     DebugLog.generateLog("Viewer::GetData()", String.Format("param1: {0}",
-                                    m_videoDockedContorl.oGrid.shapeProperties[iCtr].Param1));
+                                    m_videoDockedContorl.oGrid.shapeProperties[iProp].Param1));
                                     break;
                                 case 1:
-                                    sb.AppendLine(String.Format("<{0}>{1}</{0}>", Param2DisplayName, m_videoDockedContorl.oGrid.shapeProperties[iCtr].Param2));
+                                    sb.AppendLine(String.Format("<{0}>{1}</{0}>", Param2DisplayName, m_videoDockedContorl.oGrid.shapeProperties[iProp].Param2));
                                     DebugLog.generateLog("Viewer::GetData()", String.Format("param2: {0}",
-                                    m_videoDockedContorl.oGrid.shapeProperties[iCtr].Param2));
+                                    m_videoDockedContorl.oGrid.shapeProperties[iProp].Param2));
                                     break;
                                 case 2:
-                                    sb.AppendLine(String.Format("<{0}>{1}</{0}>", Param3DisplayName, m_videoDockedContorl.oGrid.shapeProperties[iCtr].Param3));
+                                    sb.AppendLine(String.Format("<{0}>{1}</{0}>", Param3DisplayName, m_videoDockedContorl.oGrid.shapeProperties[iProp].Param3));
                                     DebugLog.generateLog("Viewer::GetData()", String.Format("param3: {0}",
-                                    m_videoDockedContorl.oGrid.shapeProperties[iCtr].Param3));
+                                    m_videoDockedContorl.oGrid.shapeProperties[iProp].Param3));
                                     break;
                                 case 3:
-                                    sb.AppendLine(String.Format("<{0}>{1}</{0}>", Param4DisplayName, m_videoDockedContorl.oGrid.shapeProperties[iCtr].Param4));
+                                    sb.AppendLine(String.Format("<{0}>{1}</{0}>", Param4DisplayName, m_videoDockedContorl.oGrid.shapeProperties[iProp].Param4));
                                     DebugLog.generateLog("Viewer::GetData()", String.Format("param4: {0}",
-                                    m_videoDockedContorl.oGrid.shapeProperties[iCtr].Param4));
+                                    m_videoDockedContorl.oGrid.shapeProperties[iProp].Param4));
                                     break;
                                 case 4:
-                                    sb.AppendLine(String.Format("<{0}>{1}</{0}>", Param5DisplayName, m_videoDockedContorl.oGrid.shapeProperties[iCtr].Param5));
+                                    sb.AppendLine(String.Format("<{0}>{1}</{0}>", Param5DisplayName, m_videoDockedContorl.oGrid.shapeProperties[iProp].Param5));
                                     DebugLog.generateLog("Viewer::GetData()", String.Format("param5: {0}",
-                                    m_videoDockedContorl.oGrid.shapeProperties[iCtr].Param5));
+                                    m_videoDockedContorl.oGrid.shapeProperties[iProp].Param5));
                                     break;
                                 case 5:
-                                    sb.AppendLine(String.Format("<{0}>{1}</{0}>", Param6DisplayName, m_videoDockedContorl.oGrid.shapeProperties[iCtr].Param6));
+                                    sb.AppendLine(String.Format("<{0}>{1}</{0}>", Param6DisplayName, m_videoDockedContorl.oGrid.shapeProperties[iProp].Param6));
                                     DebugLog.generateLog("Viewer::GetData()", String.Format("param6: {0}",
-                                    m_videoDockedContorl.oGrid.shapeProperties[iCtr].Param6));
+                                    m_videoDockedContorl.oGrid.shapeProperties[iProp].Param6));
                                     break;
                                 case 6:
-                                    sb.AppendLine(String.Format("<{0}>{1}</{0}>", Param7DisplayName, m_videoDockedContorl.oGrid.shapeProperties[iCtr].Param7));
+                                    sb.AppendLine(String.Format("<{0}>{1}</{0}>", Param7DisplayName, m_videoDockedContorl.oGrid.shapeProperties[iProp].Param7));
                                     DebugLog.generateLog("Viewer::GetData()", String.Format("param7: {0}",
-                                    m_videoDockedContorl.oGrid.shapeProperties[iCtr].Param7));
+                                    m_videoDockedContorl.oGrid.shapeProperties[iProp].Param7));
                                     break;
                                 case 7:
-                                    sb.AppendLine(String.Format("<{0}>{1}</{0}>", Param8DisplayName, m_videoDockedContorl.oGrid.shapeProperties[iCtr].Param8));
+                                    sb.AppendLine(String.Format("<{0}>{1}</{0}>", Param8DisplayName, m_videoDockedContorl.oGrid.shapeProperties[iProp].Param8));
                                     DebugLog.generateLog("Viewer::GetData()", String.Format("param8: {0}",
-                                    m_videoDockedContorl.oGrid.shapeProperties[iCtr].Param8));
+                                    m_videoDockedContorl.oGrid.shapeProperties[iProp].Param8));
                                     break;
                             }
                         }
@@ -690,7 +690,7 @@ namespace DxPlay
                         }
 
                         // The properties for lines are appended after those of the rectangles,
-                        // which differs from the per-type index GetData uses when writing.
+                        // where GetData reads them when writing.
                         m_videoDockedContorl.oGrid.lines.Add(line); m_videoDockedContorl.oGrid.shapeProperties.Add(new ShapeProperties(ParamsPerShape, param1, Param1DisplayName, Param1Description, param2, Param2DisplayName, Param2Description, param3, Param3DisplayName, Param3Description, param4, Param4DisplayName, Param4Description, param5, Param5DisplayName, Param5Description, param6, Param6DisplayName, Param6Description, param7, Param7DisplayName, Param7Description, param8, Param8DisplayName, Param8Description));
                     }
                 }

@@ -91,6 +91,11 @@ namespace DxPlay.Tests
                 Mouse(video, "OnMouseUp", new Point(560, 200), MouseButtons.Left);
                 Assert.Equal(2, video.oGrid.lines.Count);
                 Assert.DoesNotContain("Object reference", hv.Boxes.All);
+
+                // Rectangles and arrows given together keep each their own parameters.
+                string both = data.Replace("</ShapeInfo>", "<Arrows>\n<Arrow>\n<startX>960</startX>\n<startY>540</startY>\n<endX>1440</endX>\n<endY>900</endY>\n<Speed>7</Speed>\n<Label>Exit</Label>\n</Arrow>\n</Arrows>\n</ShapeInfo>");
+                Assert.Equal("0", viewer.SetData(both));
+                Assert.Equal(both, viewer.GetData());
             }
         }
 
