@@ -956,8 +956,17 @@ namespace DxPlay
                     setInboundAudioSettings(1);
                 }
 
-                // Audio is sent to the camera's IP address.
-                m_soundCap.Start(m_viewerSetting.IP);
+                // Audio is sent to the camera's IP address. A start that throws gives the lock
+                // back; stopMic still stops what of the capture did start.
+                try
+                {
+                    m_soundCap.Start(m_viewerSetting.IP);
+                }
+                catch
+                {
+                    m_VideoCtrlMutex.ReleaseMutex();
+                    throw;
+                }
 
                 m_VideoCtrlMutex.ReleaseMutex();
                 return true;

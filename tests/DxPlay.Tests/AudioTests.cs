@@ -51,6 +51,14 @@ namespace DxPlay.Tests
 
                 HostedViewer.Pump(300);
                 Assert.Equal(packets, hv.Camera.RtpPackets);
+
+                // A start that fails (the camera's name does not resolve) gives the stream lock back.
+                string ip = hv.Viewer.ViewerSettings.IP;
+                hv.Viewer.ViewerSettings.IP = "camera.invalid";
+                Assert.ThrowsAny<Exception>(() => hv.Viewer.startMic());
+                Assert.True(LiveVideoTests.LockIsFree(hv.Viewer));
+                Assert.True(hv.Viewer.stopMic());
+                hv.Viewer.ViewerSettings.IP = ip;
             }
         }
 
