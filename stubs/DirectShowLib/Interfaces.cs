@@ -1,4 +1,4 @@
-// Stand-in for DirectShowLib (managed DirectShow interop library): the interfaces 001_DxPlay calls, plus the pin
+// Stand-in for DirectShowLib (managed DirectShow interop library): the interfaces DxPlay calls, plus the pin
 // plumbing (IBaseFilter.Pins, IPin members) the stand-in filters need between each other.
 using System;
 using System.Drawing;

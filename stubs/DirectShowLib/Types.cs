@@ -1,4 +1,4 @@
-// Stand-in for DirectShowLib (managed DirectShow interop library): enums and structures as 001_DxPlay calls them.
+// Stand-in for DirectShowLib (managed DirectShow interop library): enums and structures as DxPlay calls them.
 using System;
 using System.Drawing;
 using System.Runtime.InteropServices;

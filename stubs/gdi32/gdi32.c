@@ -1,6 +1,6 @@
 /*
  * Stand-in for the Windows host's gdi32: the four entry points DxPlay's NativeMethods uses, for its
- * overlay hand-over to the video renderer. Built by 001_DxPlay/DxPlay.csproj with the machine's C
+ * overlay hand-over to the video renderer. Built by DxPlay/DxPlay.csproj with the machine's C
  * compiler and mapped for DxPlay.dll by DxPlay.dll.config (Mono dllmap).
  * A memory device context is a block whose first word is the object selected into it; the renderer
  * stand-in (stubs/DirectShowLib/VideoMixingRenderer9.cs) reads the bitmap from there. Under Mono a
