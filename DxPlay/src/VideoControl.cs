@@ -2125,11 +2125,10 @@ namespace DxPlay
         {
             int hr,  width, height, arWidth, arHeight;
 
-            FullscreenWindow testFullscreenWindow = window;
-            if (testFullscreenWindow == null || m_vmrWindowlessCtrl == null) return;
+            if (window == null || m_vmrWindowlessCtrl == null) return;
 
-            testFullscreenWindow.setOriginalCtl(m_control);
-            testFullscreenWindow.setVMRWindowlessCtl(m_vmrWindowlessCtrl);
+            window.setOriginalCtl(m_control);
+            window.setVMRWindowlessCtl(m_vmrWindowlessCtrl);
             
             hr = m_vmrWindowlessCtrl.GetNativeVideoSize(out width, out height, out arWidth, out arHeight);
 
@@ -2139,10 +2138,10 @@ namespace DxPlay
             }
 
             Screen screen = Screen.FromControl(m_control);
-            testFullscreenWindow.Bounds = screen.Bounds;
-            testFullscreenWindow.StartPosition = FormStartPosition.Manual;
-            testFullscreenWindow.Location = screen.Bounds.Location;
-            testFullscreenWindow.TopMost = true;
+            window.Bounds = screen.Bounds;
+            window.StartPosition = FormStartPosition.Manual;
+            window.Location = screen.Bounds.Location;
+            window.TopMost = true;
 
             DsRect clippingRegion;
             if (isFisheyeCamera)
@@ -2183,9 +2182,9 @@ namespace DxPlay
             }
 
 
-            DsRect destRegion = testFullscreenWindow.ClientRectangle;
+            DsRect destRegion = window.ClientRectangle;
 
-            hr = m_vmrWindowlessCtrl.SetVideoClippingWindow(testFullscreenWindow.Handle);
+            hr = m_vmrWindowlessCtrl.SetVideoClippingWindow(window.Handle);
             if (hr < 0)
             {
                 DebugLog.generateLog("VideoControl::fullScreen()", "DsError: VMRWindowlessCtrl failed to SetVideoClippingWindow(hr=" + string.Format("{0:X2}", hr) + ")");
