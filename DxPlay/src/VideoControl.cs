@@ -2195,9 +2195,7 @@ namespace DxPlay
 
             if (isFisheyeCamera)
             {
-                int videoWidth = viewerSetting.VideoHeight;
-
-                if (videoWidth.ToString() == viewerSetting.VideoWidth.ToString())
+                if (viewerSetting.VideoWidth == viewerSetting.VideoHeight)
                 {
                     if ((viewerSetting.DewarpLibrarySettings.FisheyeView == FisheyeViews.DUAL_PANORAMA) ||
                        (viewerSetting.DewarpLibrarySettings.FisheyeView == FisheyeViews.NORMAL_PANORAMA) ||
