@@ -503,7 +503,7 @@ namespace DxPlay
                 // outer filter (source reader + demultiplexer + video StreamBufferSource) pins
                 int outerPinIndex = 0;
                 VMR9MixerPrefs mixPrefs;
-                IPin iPPinSource, iPPinIn, iPPinInVideo, iPPinOutVideo, iPPinOutDecode, iPPinOut, iPPinInAudioDecoder, iPPinInAudioRenderer, iPPinOutVideoDecoder, iPPinOutVideoDewarper, iPPinInVideoDewarper, iPPinInVideoRenderer, iPPinInVideoDecoder, iPPinOutAudio, iPPinInAcmWrapper;
+                IPin iPPinSource, iPPinIn, iPPinOutVideo, iPPinOut, iPPinInAudioDecoder, iPPinOutVideoDecoder, iPPinOutVideoDewarper, iPPinInVideoDewarper, iPPinInVideoRenderer, iPPinInVideoDecoder, iPPinOutAudio;
                 IReferenceClock referClock;
 
                 switch (vidType)
@@ -783,8 +783,8 @@ namespace DxPlay
                                 if (audioTrackType != AudioSourceType.G711_ULAW && audioTrackType != AudioSourceType.G711_ALAW) break;
 
                                 iPPinOutAudio = DsFindPin.ByDirection(pushSource, PinDirection.Output, 4);
-                                iPPinInVideo = DsFindPin.ByDirection((IBaseFilter)acmWrapper, PinDirection.Input, outerPinIndex);
-                                hr = m_FilterGraph.Connect(iPPinOutAudio, iPPinInVideo);
+                                iPPinInAudioDecoder = DsFindPin.ByDirection((IBaseFilter)acmWrapper, PinDirection.Input, outerPinIndex);
+                                hr = m_FilterGraph.Connect(iPPinOutAudio, iPPinInAudioDecoder);
 
                                 if (hr != 0)
                                 {
@@ -885,8 +885,8 @@ namespace DxPlay
                             {
                                 if (audioTrackType != AudioSourceType.G711_ALAW && audioTrackType != AudioSourceType.G711_ULAW) break;
 
-                                iPPinInAcmWrapper = DsFindPin.ByDirection((IBaseFilter)acmWrapper, PinDirection.Output, 0);
-                                hr = m_FilterGraph.Render(iPPinInAcmWrapper);
+                                iPPinOutAudio = DsFindPin.ByDirection((IBaseFilter)acmWrapper, PinDirection.Output, 0);
+                                hr = m_FilterGraph.Render(iPPinOutAudio);
 
                                 if (hr != 0)
                                 {
