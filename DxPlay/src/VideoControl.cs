@@ -500,8 +500,7 @@ namespace DxPlay
             {
                 int hr;
                 Type comType = null;
-                // outer filter (source reader + demultiplexer + video StreamBufferSource) pins
-                int outerPinIndex = 0;
+                int firstPinIndex = 0;
                 VMR9MixerPrefs mixPrefs;
                 IPin iPPinSource, iPPinIn, iPPinOutVideo, iPPinOut, iPPinInAudioDecoder, iPPinOutVideoDecoder, iPPinOutVideoDewarper, iPPinInVideoDewarper, iPPinInVideoRenderer, iPPinInVideoDecoder, iPPinOutAudio;
                 IReferenceClock referClock;
@@ -723,8 +722,8 @@ namespace DxPlay
                 {
                     case VideoSourceType.H264_File:
 
-                         iPPinSource = DsFindPin.ByDirection((IBaseFilter)reader, PinDirection.Output, outerPinIndex);
-                         iPPinIn = DsFindPin.ByDirection(demultiplexer, PinDirection.Input, outerPinIndex);
+                         iPPinSource = DsFindPin.ByDirection((IBaseFilter)reader, PinDirection.Output, firstPinIndex);
+                         iPPinIn = DsFindPin.ByDirection(demultiplexer, PinDirection.Input, firstPinIndex);
                         hr = m_FilterGraph.Connect(iPPinSource, iPPinIn);
                         
                         if( hr != 0 )
@@ -732,8 +731,8 @@ namespace DxPlay
 							MessageBox.Show("Failed to connect AsyncReader and demultiplexer", "DirectShow Filter Connection Error");
 						}
 
-                        iPPinOut = DsFindPin.ByDirection(demultiplexer, PinDirection.Output, outerPinIndex);
-                        iPPinInVideoDecoder = DsFindPin.ByDirection(videoDecoder, PinDirection.Input, outerPinIndex);
+                        iPPinOut = DsFindPin.ByDirection(demultiplexer, PinDirection.Output, firstPinIndex);
+                        iPPinInVideoDecoder = DsFindPin.ByDirection(videoDecoder, PinDirection.Input, firstPinIndex);
                         hr = m_FilterGraph.Connect(iPPinOut, iPPinInVideoDecoder);
                         if (hr != 0)
                         {
@@ -745,7 +744,7 @@ namespace DxPlay
                     case VideoSourceType.H264_USB:
                         {
                             iPPinOutVideo = DsFindPin.ByDirection(pushSource, PinDirection.Output, 0);
-                            iPPinInVideoDecoder = DsFindPin.ByDirection(videoDecoder, PinDirection.Input, outerPinIndex);
+                            iPPinInVideoDecoder = DsFindPin.ByDirection(videoDecoder, PinDirection.Input, firstPinIndex);
                             hr = m_FilterGraph.Connect(iPPinOutVideo, iPPinInVideoDecoder);
                             if (hr != 0)
                             {
@@ -757,7 +756,7 @@ namespace DxPlay
                     case VideoSourceType.MJPEG_Stream:
                         {
                             iPPinOutVideo = DsFindPin.ByDirection(pushSource, PinDirection.Output, 1);
-                            iPPinInVideoDecoder = DsFindPin.ByDirection(videoDecoder, PinDirection.Input, outerPinIndex);
+                            iPPinInVideoDecoder = DsFindPin.ByDirection(videoDecoder, PinDirection.Input, firstPinIndex);
                             hr = m_FilterGraph.Connect(iPPinOutVideo, iPPinInVideoDecoder);
                             if (hr != 0)
                             {
@@ -783,7 +782,7 @@ namespace DxPlay
                                 if (audioTrackType != AudioSourceType.G711_ULAW && audioTrackType != AudioSourceType.G711_ALAW) break;
 
                                 iPPinOutAudio = DsFindPin.ByDirection(pushSource, PinDirection.Output, 4);
-                                iPPinInAudioDecoder = DsFindPin.ByDirection((IBaseFilter)acmWrapper, PinDirection.Input, outerPinIndex);
+                                iPPinInAudioDecoder = DsFindPin.ByDirection((IBaseFilter)acmWrapper, PinDirection.Input, firstPinIndex);
                                 hr = m_FilterGraph.Connect(iPPinOutAudio, iPPinInAudioDecoder);
 
                                 if (hr != 0)
@@ -801,7 +800,7 @@ namespace DxPlay
                                 if (audioTrackType != AudioSourceType.G711_ULAW && audioTrackType != AudioSourceType.G711_ALAW) break;
 
                                 iPPinOutAudio = DsFindPin.ByDirection(pushSource, PinDirection.Output, 4);
-                                iPPinInAudioDecoder = DsFindPin.ByDirection((IBaseFilter)acmWrapper, PinDirection.Input, outerPinIndex);
+                                iPPinInAudioDecoder = DsFindPin.ByDirection((IBaseFilter)acmWrapper, PinDirection.Input, firstPinIndex);
                                 hr = m_FilterGraph.Connect(iPPinOutAudio, iPPinInAudioDecoder);
 
                                 if (hr != 0)
@@ -821,8 +820,8 @@ namespace DxPlay
                 {
                     configureSetOutputResolution(videoDewarper, viewerSetting);
 
-                    iPPinOutVideoDecoder = DsFindPin.ByDirection(videoDecoder, PinDirection.Output, outerPinIndex);
-                    iPPinInVideoDewarper = DsFindPin.ByDirection(videoDewarper, PinDirection.Input, outerPinIndex);
+                    iPPinOutVideoDecoder = DsFindPin.ByDirection(videoDecoder, PinDirection.Output, firstPinIndex);
+                    iPPinInVideoDewarper = DsFindPin.ByDirection(videoDewarper, PinDirection.Input, firstPinIndex);
                     
                     int connectionStatus = FFDShowAPI.FFDShowAPI.getFFDShowInstances().Count;
                     hr = m_FilterGraph.Connect(iPPinOutVideoDecoder, iPPinInVideoDewarper);
@@ -833,7 +832,7 @@ namespace DxPlay
                     }
 
                     iPPinOutVideoDewarper = DsFindPin.ByDirection(videoDewarper, PinDirection.Output, 0);
-                    iPPinInVideoRenderer = DsFindPin.ByDirection((IBaseFilter)videoRenderer, PinDirection.Input, outerPinIndex);
+                    iPPinInVideoRenderer = DsFindPin.ByDirection((IBaseFilter)videoRenderer, PinDirection.Input, firstPinIndex);
 
                     hr = m_FilterGraph.Connect(iPPinOutVideoDewarper, iPPinInVideoRenderer);
                     if (hr != 0)
@@ -846,7 +845,7 @@ namespace DxPlay
                 else 
                 {
                     iPPinOutVideoDecoder = DsFindPin.ByDirection(videoDecoder, PinDirection.Output, 0);
-                    iPPinInVideoRenderer = DsFindPin.ByDirection((IBaseFilter)videoRenderer, PinDirection.Input, outerPinIndex);
+                    iPPinInVideoRenderer = DsFindPin.ByDirection((IBaseFilter)videoRenderer, PinDirection.Input, firstPinIndex);
 
                     hr = m_FilterGraph.Connect(iPPinOutVideoDecoder, iPPinInVideoRenderer);
                     if( hr != 0 )
@@ -936,7 +935,7 @@ namespace DxPlay
 
                 if (m_vmrMixerCtrl != null)
                 {
-                    hr = m_vmrMixerCtrl.GetOutputRect(outerPinIndex, out rcOrigin);
+                    hr = m_vmrMixerCtrl.GetOutputRect(firstPinIndex, out rcOrigin);
                 }
             }
             catch (COMException cEx)
