@@ -1717,9 +1717,6 @@ namespace DxPlay
                 return;
             }
 
-            int videoWidth = viewerSettingLocal.VideoWidth;
-            int videoHeight = viewerSettingLocal.VideoHeight;
-
             int width = viewerSettingLocal.VideoWidth;
             int height = viewerSettingLocal.VideoHeight;
 
