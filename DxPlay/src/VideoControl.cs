@@ -2253,7 +2253,7 @@ namespace DxPlay
 
             // restore the clipping region as initial state
             // we will calcuate the new clippling region based on that infomtion
-            setClippingRegion(new PointF(width / 2, height / 2), (float)width, (float)height);
+            setClippingRegion(new PointF(width / 2, height / 2), width, height);
 
             NormalizedRect rc1, rc2;
             rc1 = new NormalizedRect();
@@ -2299,7 +2299,7 @@ namespace DxPlay
 
             // restore the clipping region as initial state
             // we will calcuate the new clippling region based on that infomtion
-            setClippingRegion(new PointF(width / 2, height / 2), (float)width, (float)height);
+            setClippingRegion(new PointF(width / 2, height / 2), width, height);
 
             NormalizedRect rc1, rc2;
             rc1 = new NormalizedRect();
