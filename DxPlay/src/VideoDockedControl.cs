@@ -1430,7 +1430,7 @@ namespace DxPlay
                                     {
                                         if (!isGeneral)
                                         {
-                                            string oTempSensitivity = oGrid.Regions[i].Name;
+                                            string RegionName = oGrid.Regions[i].Name;
                                             Point startPosition = oRegion2.Location;
                                             int iSensitivity = oGrid.Regions[i].Sensitivity;
                                             int iThreshold = oGrid.Regions[i].Threshold;
@@ -1445,7 +1445,7 @@ namespace DxPlay
                                             // with the moved rectangle.
                                             oGrid.rectangles.RemoveAt(i);
                                             oGrid.Regions.RemoveAt(i);
-                                            RegionProperties TempRegionProperties = new RegionProperties(oTempSensitivity, new RegionProperties.CheckDuplicate(oGrid.CheckDuplicates),
+                                            RegionProperties TempRegionProperties = new RegionProperties(RegionName, new RegionProperties.CheckDuplicate(oGrid.CheckDuplicates),
                                                                                                         new RegionProperties.CheckRegionTypeValidation(oGrid.CheckRegionTypeValidation),
                                                                                                         CurrentRegionType, RegionIndex, new RegionProperties.GetRegionName(GetRegionName));
                                             TempRegionProperties.Location = startPosition;
