@@ -2840,14 +2840,14 @@ namespace DxPlay
             {
                 return VideoRegionType.Inclusion;
             }
-            int iExclusionCpunt = 0;
+            int iInclusionCount = 0;
             foreach (RegionProperties Region in oGrid.Regions)
             {
                 if (Region.RegionType == VideoRegionType.Inclusion)
                 {
-                    iExclusionCpunt++;
+                    iInclusionCount++;
                 }
-                if (iExclusionCpunt == 4)
+                if (iInclusionCount == 4)
                 {
                     return VideoRegionType.Exclusion;
                 }
