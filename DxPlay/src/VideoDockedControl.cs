@@ -3137,24 +3137,23 @@ namespace DxPlay
         }
 
         /// <summary>
-        /// RegionCount is an index into Regions, not a count; callers pass the selected or last
-        /// index.
+        /// Callers pass the index of the selected or of the last region in Regions.
         /// </summary>
-        private void BrowsableChange(int RegionCount)
+        private void BrowsableChange(int RegionIndex)
         {
-            DebugLog.generateLog("VideoDockedControl::BrowsableChange", RegionCount.ToString());
+            DebugLog.generateLog("VideoDockedControl::BrowsableChange", RegionIndex.ToString());
 
             if (isCustomCameraSettings)
             {
-                m_viewer.ctrCustom1.BrowsablrGridProperty(this.oGrid.Regions[RegionCount], "Sensitivity");
-                m_viewer.ctrCustom1.BrowsablrGridProperty(this.oGrid.Regions[RegionCount], "Threshold");
-                m_viewer.ctrCustom1.BrowsablrGridProperty(this.oGrid.Regions[RegionCount], "Name");
-                m_viewer.ctrCustom1.BrowsablrGridProperty(this.oGrid.Regions[RegionCount], "IsActive");
+                m_viewer.ctrCustom1.BrowsablrGridProperty(this.oGrid.Regions[RegionIndex], "Sensitivity");
+                m_viewer.ctrCustom1.BrowsablrGridProperty(this.oGrid.Regions[RegionIndex], "Threshold");
+                m_viewer.ctrCustom1.BrowsablrGridProperty(this.oGrid.Regions[RegionIndex], "Name");
+                m_viewer.ctrCustom1.BrowsablrGridProperty(this.oGrid.Regions[RegionIndex], "IsActive");
             }
             else if (isMotionDetection)
             {
-                m_viewer.ctrMotionDetection1.BrowsablrGridProperty(this.oGrid.Regions[RegionCount], "Name");
-                m_viewer.ctrMotionDetection1.BrowsablrGridProperty(this.oGrid.Regions[RegionCount], "IsActive");
+                m_viewer.ctrMotionDetection1.BrowsablrGridProperty(this.oGrid.Regions[RegionIndex], "Name");
+                m_viewer.ctrMotionDetection1.BrowsablrGridProperty(this.oGrid.Regions[RegionIndex], "IsActive");
             }            
         }
 
