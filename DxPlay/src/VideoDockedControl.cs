@@ -222,7 +222,7 @@ namespace DxPlay
             this.m_viewerSetting = viewerSetting;
             this.m_viewer = viewer;
             // This is a static switch: cross-thread checks are turned off for every control in the
-            // process. MyHandler runs on a System.Timers thread and sets a label's Visible
+            // process. time_Delete_Elapsed runs on a System.Timers thread and sets a label's Visible
             // directly.
             Control.CheckForIllegalCrossThreadCalls = false;
 
@@ -295,10 +295,10 @@ namespace DxPlay
             m_viewer.ctrCustom1.MyPropertyGrid.SelectedObject = oGrid.CurrentDrawing;
             m_viewer.ctrCustom1.MyPropertyGrid.Visible = false;
             m_viewer.ctrPrivateRegion1.lblSavemsg.Visible = false;
-            // The timer hides the "saved" label 10 s after a privacy region is deleted. MyHandler
+            // The timer hides the "saved" label 10 s after a privacy region is deleted. time_Delete_Elapsed
             // stops it, so it fires once per deletion.
             time_Delete = new System.Timers.Timer(10000);
-            time_Delete.Elapsed += new System.Timers.ElapsedEventHandler(MyHandler);
+            time_Delete.Elapsed += new System.Timers.ElapsedEventHandler(time_Delete_Elapsed);
             if (m_viewer.PTZCompebilities)
             {
                 oGrid.PTZrectangles = new List<Rectangle>();
@@ -1962,12 +1962,12 @@ namespace DxPlay
 
         }
         //To hide the 'Image Saved'label after 10 seconds .
-        private void MyHandler(Object e, System.Timers.ElapsedEventArgs args)
+        private void time_Delete_Elapsed(Object sender, System.Timers.ElapsedEventArgs args)
         {
             // Runs on a timer thread; it hides the label and stops the timer that raised it.
             m_viewer.ctrPrivateRegion1.lblSavemsg.Visible = false;
-            System.Timers.Timer SaveMessage = (System.Timers.Timer)e;
-            SaveMessage.Stop();
+            System.Timers.Timer timer = (System.Timers.Timer)sender;
+            timer.Stop();
         }
         /// <summary>
         /// This must be called before the control paints or receives mouse input in an editing
