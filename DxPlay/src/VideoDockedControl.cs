@@ -3434,13 +3434,13 @@ namespace DxPlay
         private int GetCurrentRegionByPoint(Point ptClicked)
         {
             int iQuadrent = 1;
-            int iNineGridQuadrent = 720;
-            int iSixteenGridQuadrent = 360;
+            int iWholeViewQuadrent = 720;
+            int iFourGridQuadrent = 360;
             if (FisheyeViews.RECTILINEAR_4R == m_viewerSetting.DewarpLibrarySettings.FisheyeView
                 || FisheyeViews.RECTILINEAR_103R == m_viewerSetting.DewarpLibrarySettings.FisheyeView)
             {
                 // 360 px tiles form the 2x2 grid in 4R and 103R.
-                iQuadrent = iSixteenGridQuadrent;
+                iQuadrent = iFourGridQuadrent;
             }
             else if (FisheyeViews.RECTILINEAR_108R == m_viewerSetting.DewarpLibrarySettings.FisheyeView)
             {
@@ -3449,7 +3449,7 @@ namespace DxPlay
             }
             else
             {
-                iQuadrent = iNineGridQuadrent;
+                iQuadrent = iWholeViewQuadrent;
             }
            
             // Integer division maps the point to a tile. For example, in 4R, (400, 100) gives
