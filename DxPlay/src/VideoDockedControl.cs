@@ -922,9 +922,9 @@ namespace DxPlay
                                             // The current region name is assigned only when it
                                             // differs, because setting it can trigger the
                                             // RegionChange callback (ReDrawRegion).
-                                            if (oGrid.PrivacyRegionDrawing.CurrentRegion.ToString() != System.Convert.ToString(oGrid.Regions[m_CurrentRegionIndex].Name))
+                                            if (oGrid.PrivacyRegionDrawing.CurrentRegion.ToString() != oGrid.Regions[m_CurrentRegionIndex].Name)
                                             {
-                                                oGrid.PrivacyRegionDrawing.CurrentRegion = System.Convert.ToString(oGrid.Regions[m_CurrentRegionIndex].Name);
+                                                oGrid.PrivacyRegionDrawing.CurrentRegion = oGrid.Regions[m_CurrentRegionIndex].Name;
                                             }
                                             oGrid.PrivacyRegionDrawing.IsActive = oGrid.Regions[m_CurrentRegionIndex].IsActive;
                                         }
@@ -1022,11 +1022,11 @@ namespace DxPlay
                                             // target type second.
                                             if (oGrid.Regions[m_CurrentRegionIndex].RegionType == VideoRegionType.Inclusion)
                                             {
-                                                mnuChangeRegionType.Text = string.Format(CHANGE_REGION_TYPE, ((VideoRegionType)VideoRegionType.Inclusion).ToString(), ((VideoRegionType)VideoRegionType.Exclusion).ToString());
+                                                mnuChangeRegionType.Text = string.Format(CHANGE_REGION_TYPE, VideoRegionType.Inclusion.ToString(), VideoRegionType.Exclusion.ToString());
                                             }
                                             else
                                             {
-                                                mnuChangeRegionType.Text = string.Format(CHANGE_REGION_TYPE, ((VideoRegionType)VideoRegionType.Exclusion).ToString(), ((VideoRegionType)VideoRegionType.Inclusion).ToString());
+                                                mnuChangeRegionType.Text = string.Format(CHANGE_REGION_TYPE, VideoRegionType.Exclusion.ToString(), VideoRegionType.Inclusion.ToString());
                                             }
                                             mnuChangeRegionType.Click += new EventHandler(mnuChangeRegionType_Click);
                                             mnuContextMenu.MenuItems.Add(mnuChangeRegionType);
@@ -1661,7 +1661,7 @@ namespace DxPlay
                         {
                             // The privacy panel is synced to the new or moved region's name and
                             // active state.
-                            oGrid.PrivacyRegionDrawing.CurrentRegion = System.Convert.ToString(oGrid.Regions[m_CurrentRegionIndex].Name);
+                            oGrid.PrivacyRegionDrawing.CurrentRegion = oGrid.Regions[m_CurrentRegionIndex].Name;
                             oGrid.PrivacyRegionDrawing.IsActive = oGrid.Regions[m_CurrentRegionIndex].IsActive;
                         }
                     }
@@ -3284,8 +3284,8 @@ namespace DxPlay
             Rectangle myrect = new Rectangle();
             myrect.Width = 240;
             myrect.Height = 240;
-            int center_X = (int)320;
-            int center_Y = (int)240;
+            int center_X = 320;
+            int center_Y = 240;
             myrect.X = center_X - (myrect.Width / 2);
             myrect.Y = center_Y - (myrect.Height / 2);
 
