@@ -488,7 +488,7 @@ namespace DxPlay
                 double Zoom_PanTilt_Max_v = 38;  // + 38 Tilt,  -38 Tilt
                 int MaxValue_PanSpeed = 43;
                 int MaxValue_TilSpeed = 25;
-                int InnerZoomRange = ((int)m_viewerSetting.VideoSourceType <= 2) ? 6 : 6;
+                int InnerZoomRange = 6;
                 int ZoomShownTime = 0;
                 if (e.Button == MouseButtons.Left)
                 {
