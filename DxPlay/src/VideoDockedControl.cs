@@ -103,7 +103,7 @@ namespace DxPlay
         public int defaultCursorDiff = 8;
         private float angle;
 
-        //added to find the first click to hotspot panTilt
+        // times of the last two hotspot pan/tilt clicks, which are allowed at most twice a second
 
         DateTime dateTimeFirstHotspotPanTilt;
         DateTime dateTimeSecondHotspotPanTilt;
@@ -506,7 +506,6 @@ namespace DxPlay
                     }
                     else if (isPanTilt && !isZoom)
                     {
-                        //added to get the time
                         #region
 
                         if (timeHotspotPanTiltDone == 0) { dateTimeFirstHotspotPanTilt = DateTime.Now; timeHotspotPanTiltDone = 1; }
