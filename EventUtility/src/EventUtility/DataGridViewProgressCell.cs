@@ -81,7 +81,7 @@ namespace EventUtility
         {
             if (Convert.ToInt16(value) == 0 || value == null)
             {
-                value = (object)0;
+                value = 0;
             }
 
             int progressVal = Convert.ToInt32(value);
@@ -101,23 +101,23 @@ namespace EventUtility
 
             float textLength, textHeight;
             Size s = TextRenderer.MeasureText(progressVal.ToString() + "%", cellStyle.Font);
-            textLength = (float)s.Width;
-            textHeight = (float)TextRenderer.MeasureText(progressVal.ToString() + "%", cellStyle.Font).Height;
+            textLength = s.Width;
+            textHeight = TextRenderer.MeasureText(progressVal.ToString() + "%", cellStyle.Font).Height;
 
             if (cellStyle.Alignment.ToString() == "BottomCenter")
             {
                 textStartPointX = cellBounds.X + (cellBounds.Width / 2) - (textLength / 2);
-                textStartPointY = (float)(cellBounds.Y + cellBounds.Height - textHeight);
+                textStartPointY = cellBounds.Y + cellBounds.Height - textHeight;
             }
             else if (cellStyle.Alignment.ToString() == "BottomLeft")
             {
                 textStartPointX = cellBounds.X;
-                textStartPointY = (float)(cellBounds.Y + cellBounds.Height - textHeight);
+                textStartPointY = cellBounds.Y + cellBounds.Height - textHeight;
             }
             else if (cellStyle.Alignment.ToString() == "BottomRight")
             {
-                textStartPointX = (float)(cellBounds.X + cellBounds.Width - textLength);
-                textStartPointY = (float)(cellBounds.Y + cellBounds.Height - textHeight);
+                textStartPointX = cellBounds.X + cellBounds.Width - textLength;
+                textStartPointY = cellBounds.Y + cellBounds.Height - textHeight;
             }
             else if (cellStyle.Alignment.ToString() == "MiddleCenter")
             {
@@ -132,23 +132,23 @@ namespace EventUtility
             }
             else if (cellStyle.Alignment.ToString() == "MiddleRight")
             {
-                textStartPointX = (float)(cellBounds.X + cellBounds.Width - textLength);
+                textStartPointX = cellBounds.X + cellBounds.Width - textLength;
                 textStartPointY = cellBounds.Y + (cellBounds.Height / 2) - (textHeight / 2);
             }
             else if (cellStyle.Alignment.ToString() == "TopCenter")
             {
                 textStartPointX = cellBounds.X + (cellBounds.Width / 2) - (textLength / 2);
-                textStartPointY = (float)cellBounds.Y;
+                textStartPointY = cellBounds.Y;
             }
             else if (cellStyle.Alignment.ToString() == "TopLeft")
             {
-                textStartPointX = (float)cellBounds.X;
-                textStartPointY = (float)cellBounds.Y;
+                textStartPointX = cellBounds.X;
+                textStartPointY = cellBounds.Y;
             }
             else if (cellStyle.Alignment.ToString() == "TopRight")
             {
-                textStartPointX = (float)(cellBounds.X + cellBounds.Width - textLength);
-                textStartPointY = (float)cellBounds.Y;
+                textStartPointX = cellBounds.X + cellBounds.Width - textLength;
+                textStartPointY = cellBounds.Y;
             }
 
             if (percentage >= 0.0)
