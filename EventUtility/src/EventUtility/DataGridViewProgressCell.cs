@@ -89,7 +89,7 @@ namespace EventUtility
 
             Brush backColorBrush = new SolidBrush(cellStyle.BackColor);
             Brush foreColorBrush = new SolidBrush(cellStyle.ForeColor);
-            Brush selectedColorBrush = new SolidBrush(Color.Black);
+            Brush blackTextBrush = new SolidBrush(Color.Black);
             Brush progressBarColorBrush = new SolidBrush(_ProgressBarColor);
             Brush selectionForeColorBrush = new SolidBrush(cellStyle.SelectionForeColor);
 
@@ -155,11 +155,11 @@ namespace EventUtility
             {
                 // progress bar color
                 g.FillRectangle(progressBarColorBrush, new
-                Rectangle(cellBounds.X + 2, cellBounds.Y + 2, Convert.ToInt32((percentage * cellBounds.Width) * 0.8), ((cellBounds.Height / 1) - 5)));
+                Rectangle(cellBounds.X + 2, cellBounds.Y + 2, Convert.ToInt32((percentage * cellBounds.Width) * 0.8), (cellBounds.Height - 5)));
 
                 if (percentage > 0.0 && percentage < 1.0)
                 {
-                    g.DrawString(progressVal.ToString() + "%", cellStyle.Font, selectedColorBrush, textStartPointX, textStartPointY);
+                    g.DrawString(progressVal.ToString() + "%", cellStyle.Font, blackTextBrush, textStartPointX, textStartPointY);
                 }
                 else
                 {
@@ -180,7 +180,7 @@ namespace EventUtility
 
             backColorBrush.Dispose();
             foreColorBrush.Dispose();
-            selectedColorBrush.Dispose();
+            blackTextBrush.Dispose();
             progressBarColorBrush.Dispose();
             selectionForeColorBrush.Dispose();
         }
