@@ -42,7 +42,7 @@ namespace EventUtility
             }
             CalendarEditingControl ctl = this.DataGridView.EditingControl as CalendarEditingControl;
             ctl.EditingControlDataGridView = this.DataGridView;
-            ctl.EditingControlsetFormatt = TimeFormat;
+            ctl.EditingControlFormat = TimeFormat;
             ctl.EditingControlFormattedValue = initialFormattedValue;
         }
 

@@ -33,9 +33,9 @@ namespace EventUtility
         }
 
         /// <summary>
-        /// set the value of calender
+        /// sets the custom date and time format of the calendar
         /// </summary>
-        public object EditingControlsetFormatt
+        public object EditingControlFormat
         {
             set
             {
