@@ -260,16 +260,16 @@ namespace DxPlay
             {
                 // Frame width and height are logged before and after the two writes below, so the
                 // log shows their effect on frame size.
-                int framewidth = ffd.getIntParam((FFDShowAPI.FFDShowConstants.FFDShowDataId)702);
-                int frameheight = ffd.getIntParam((FFDShowAPI.FFDShowConstants.FFDShowDataId)705);
+                int framewidth = ffd.getIntParam(FFDShowAPI.FFDShowConstants.FFDShowDataId.IDFF_dlgOutX);
+                int frameheight = ffd.getIntParam(FFDShowAPI.FFDShowConstants.FFDShowDataId.IDFF_dlgOutY);
                 DebugLog.generateLog("Before Frame size: ", framewidth.ToString());
                 DebugLog.generateLog("Before Frame size: ", frameheight.ToString());
 
-                ffd.setIntParam((FFDShowAPI.FFDShowConstants.FFDShowDataId)701, 0);
-                ffd.setIntParam((FFDShowAPI.FFDShowConstants.FFDShowDataId)728, 1);
+                ffd.setIntParam(FFDShowAPI.FFDShowConstants.FFDShowDataId.IDFF_resizeX, 0);
+                ffd.setIntParam(FFDShowAPI.FFDShowConstants.FFDShowDataId.IDFF_isResizeAllowed, 1);
 
-                framewidth = ffd.getIntParam((FFDShowAPI.FFDShowConstants.FFDShowDataId)702);
-                frameheight = ffd.getIntParam((FFDShowAPI.FFDShowConstants.FFDShowDataId)705);
+                framewidth = ffd.getIntParam(FFDShowAPI.FFDShowConstants.FFDShowDataId.IDFF_dlgOutX);
+                frameheight = ffd.getIntParam(FFDShowAPI.FFDShowConstants.FFDShowDataId.IDFF_dlgOutY);
                 DebugLog.generateLog("After Frame size: ", framewidth.ToString());
                 DebugLog.generateLog("After Frame size: ", frameheight.ToString());
             }
