@@ -626,7 +626,7 @@ namespace DxPlay
                         r.Size = new Size(width, height);
 
                         // Scales from camera video size to the grid bitmap size before drawing.
-                        r = Common.setCordinatesToPicture(r, m_viewerSetting, (int)m_videoDockedContorl.oGrid.BITMAP_HEIGHT, (int)m_videoDockedContorl.oGrid.BITMAP_WIDTH);
+                        r = Common.setCordinatesToPicture(r, m_viewerSetting, m_videoDockedContorl.oGrid.BITMAP_HEIGHT, m_videoDockedContorl.oGrid.BITMAP_WIDTH);
 
                         rectangles.Add(r);
 
@@ -835,7 +835,7 @@ namespace DxPlay
             if (rtRectangles.Count == 1)
             {
                 Rectangle rcFocusZoom = Common.setCordinatesToCamera(rtRectangles[0], m_viewerSetting,
-                                        (int)m_videoDockedContorl.oGrid.BITMAP_HEIGHT, (int)m_videoDockedContorl.oGrid.BITMAP_WIDTH);
+                                        m_videoDockedContorl.oGrid.BITMAP_HEIGHT, m_videoDockedContorl.oGrid.BITMAP_WIDTH);
 
                 // Type 4, Param1 2 and Param2 "0" are passed to the XML generator as they are.
                 if (setFocusAndZoom(4, 2, "0", rcFocusZoom))
@@ -1061,7 +1061,7 @@ namespace DxPlay
                             Size size = new Size(width, height);
                             rt.Size = size;
 
-                            rt = Common.setCordinatesToPicture(rt, m_viewerSetting, (int)m_videoDockedContorl.oGrid.BITMAP_HEIGHT, (int)m_videoDockedContorl.oGrid.BITMAP_WIDTH);
+                            rt = Common.setCordinatesToPicture(rt, m_viewerSetting, m_videoDockedContorl.oGrid.BITMAP_HEIGHT, m_videoDockedContorl.oGrid.BITMAP_WIDTH);
 
                             rectangles.Add(rt);
                             // The region's location is set in picture coordinates, the same as its
