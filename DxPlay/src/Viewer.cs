@@ -570,7 +570,7 @@ namespace DxPlay
             List<RegionProperties> regions;
             List<Rectangle> rectangles;
             RegionProperties rp;
-            bool isInvalidRegion = false;
+            bool isFocusRegionSet = false;
             XmlDocument doc;
             try
             {
@@ -591,12 +591,12 @@ namespace DxPlay
                 doc = new XmlDocument();
                 doc.LoadXml(xml);
                 DebugLog.generateLog("XMLGenerator::GenerateRegionsXML()", doc.InnerXml);
-                XmlNodeList mlinvdXML = doc.GetElementsByTagName("MotLensResponse");
+                XmlNodeList motLensResponses = doc.GetElementsByTagName("MotLensResponse");
                 // ChildNodes[3] of MotLensResponse is the flag that a specified region is set. Any
                 // nonzero value counts as true.
-                isInvalidRegion = Convert.ToInt32(mlinvdXML[0].ChildNodes[3].InnerText) == 0 ? false : true;
+                isFocusRegionSet = Convert.ToInt32(motLensResponses[0].ChildNodes[3].InnerText) == 0 ? false : true;
 
-                if (isInvalidRegion)
+                if (isFocusRegionSet)
                 {
                     XmlNodeList XML_FocusRegionCoordinatesEntry = doc.GetElementsByTagName("FocusRegionCoordinatesEntry");
 
@@ -637,7 +637,7 @@ namespace DxPlay
                     }
                 }
 
-                return isInvalidRegion;
+                return isFocusRegionSet;
             }
             catch (Exception)
             {
@@ -781,8 +781,8 @@ namespace DxPlay
                 xmlDoc = new XmlDocument();
                 xmlDoc.LoadXml(curMLS);
 
-                XmlNodeList mlinvdXML = xmlDoc.GetElementsByTagName("MotLensResponse");
-                isSpecificRegion = Convert.ToInt32(mlinvdXML[0].ChildNodes[3].InnerText) == 0 ? false : true;
+                XmlNodeList motLensResponses = xmlDoc.GetElementsByTagName("MotLensResponse");
+                isSpecificRegion = Convert.ToInt32(motLensResponses[0].ChildNodes[3].InnerText) == 0 ? false : true;
 
                 return curMLS;
             }
