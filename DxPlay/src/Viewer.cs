@@ -582,8 +582,8 @@ namespace DxPlay
                 rp.Name = "Region 1";
                 rp.RegionType = VideoRegionType.Inclusion;
                 rp.IsActive = true;
-                rp.Sensitivity = 80;
-                rp.Threshold = 20;
+                rp.Sensitivity = m_videoDockedContorl.RESTORE_DEFAULT_SENSITIVITY;
+                rp.Threshold = m_videoDockedContorl.RESTORE_DEFAULT_THRESHHOLD;
 
                 regions.Add(rp);
 
