@@ -34,7 +34,7 @@ namespace DxPlay
             // Refresh the joystick state first; every branch below reads the flags and axis values
             // it sets.
             js.ReadImmediateData();
-            /* Added to prevent blinking zoom rectangle when full screen and mouse move*/
+            /* Prevents blinking zoom rectangle when full screen and mouse move*/
             if (!m_videoDockedContorl.isMouseDown)
             {
                 // Only one action runs per tick, in this order: pan/tilt, zoom, preset button,
@@ -91,9 +91,9 @@ namespace DxPlay
                     {
                         movedCursorY = m_videoDockedContorl.defaultCursorDiff;
                     }
-                    /* Added to pass/ generate event in viewer control class(Higher layer)*/
+                    /* Passes/ generates event in viewer control class(Higher layer)*/
                     m_videoDockedContorl.Rotate(movedCursorX, movedCursorY);
-                    /*Added to move rectangle using mouse while pan and tilt*/
+                    /* Moves rectangle using mouse while pan and tilt*/
                     if (m_play != null && IsPTZUsingMouseAllowed == true)
                     {
                         // The direction overlay is rebuilt every tick while panning. Clearing

@@ -1006,8 +1006,8 @@ namespace DxPlay
                                 rp.Sensitivity = int.Parse(row["sensitivityLevel"].ToString());
                                 rp.Threshold = int.Parse(row["detectionThreshold"].ToString());
 
-                                rp.previousThresholdValue = rp.Threshold;//Added for edit move handles
-                                rp.IsThresholdTrackbarChanged = false;//Added for edit move handles
+                                rp.previousThresholdValue = rp.Threshold;
+                                rp.IsThresholdTrackbarChanged = false;
                             }
 
                             regions.Add(rp);
