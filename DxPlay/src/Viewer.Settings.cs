@@ -900,10 +900,10 @@ namespace DxPlay
                 outputDumpKey = Microsoft.Win32.Registry.CurrentUser;
                 outputDumpKey = outputDumpKey.OpenSubKey("Software\\Ambarella\\BralaniaSource\\Main\\", true);
                 outputDumpKey.SetValue("OutputDir", @"C:\TempFolder");
+                int outputEnable = 0;
+                outputDumpKey.SetValue("OutputEnable", outputEnable.ToString());
                 int outputMask = 0;
-                outputDumpKey.SetValue("OutputEnable", outputMask.ToString());
-                int farm = 0;
-                outputDumpKey.SetValue("OutputMask", farm);
+                outputDumpKey.SetValue("OutputMask", outputMask);
                 int useSdk40 = 2;
                 outputDumpKey.SetValue("Source", useSdk40.ToString());
 
