@@ -157,14 +157,13 @@ namespace DxPlay
         public static void generateLogOfStreamingSettings(Repository.ViewerSetting viewerSetting, Repository.StreamingChannel streamChannel)
         {
             var result = "";
-            var viewer = viewerSetting;
             // With a null viewer, an empty entry is still written under the title.
-            if(viewer != null)
+            if(viewerSetting != null)
             {
-                result += "\n\tIP:" + viewer.IP + ",\t";
-                result += "\tVersion:" + viewer.Version + ",\t";
-                result += "\tSessionID:" + viewer.SessionID + ",\t";
-                result += "\tVideoSourceType:" + (int)viewer.VideoSourceType + "\n";
+                result += "\n\tIP:" + viewerSetting.IP + ",\t";
+                result += "\tVersion:" + viewerSetting.Version + ",\t";
+                result += "\tSessionID:" + viewerSetting.SessionID + ",\t";
+                result += "\tVideoSourceType:" + (int)viewerSetting.VideoSourceType + "\n";
 
                 // The branch is decided by the viewer's StreamSettings, but the values printed
                 // come from the streamChannel argument.
@@ -200,9 +199,6 @@ namespace DxPlay
         public static void generateLogOfViewerSettings(string info, string result, IBaseFilter baseFilter)
         {
             var resultMsg = "";
-            var infoMsg = info;
-            var hr = result;
-            var filter = baseFilter;
 
             int channel = 0;
 
@@ -220,12 +216,12 @@ namespace DxPlay
 
             try
             {
-                resultMsg += "\n\tInfo:" + infoMsg + ", hr:" + hr + ",\n";
-                if(filter != null)
+                resultMsg += "\n\tInfo:" + info + ", hr:" + result + ",\n";
+                if(baseFilter != null)
                 {
-                    IBralaniaMainProp bralaniaMain = filter as IBralaniaMainProp;
-                    IBralaniaUSBProp bralaniaUsb = filter as IBralaniaUSBProp;
-                    IBralaniaStreamProp bralaniaStream = filter as IBralaniaStreamProp;
+                    IBralaniaMainProp bralaniaMain = baseFilter as IBralaniaMainProp;
+                    IBralaniaUSBProp bralaniaUsb = baseFilter as IBralaniaUSBProp;
+                    IBralaniaStreamProp bralaniaStream = baseFilter as IBralaniaStreamProp;
 
                     // If the filter lacks any one of the three property interfaces, the method
                     // returns before logging, so not even the info and hr text is written.
