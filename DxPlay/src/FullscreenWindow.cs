@@ -201,8 +201,6 @@ namespace DxPlay
         {
             int nWidthScale = 1;
             int nHeightScale = 1;
-            int nHeight = this.ClientRectangle.Height;
-            int nWidth = this.ClientRectangle.Width;
             int xFrame;
             int yFrame;
             int nRegion = -1;
@@ -355,11 +353,6 @@ namespace DxPlay
                 Rectangle ZoomingRect = System.Drawing.Rectangle.Empty;
                 Font drawFont = new System.Drawing.Font("Arial", 16);
                 SolidBrush drawBrush = new SolidBrush(Color.LightYellow);
-
-                int nHeight = this.Height;
-                int nWidth = this.Width;
-                int nClientHeigth = nHeight * 75 / 100;
-                int nClientWidth = nWidth * 75 / 100;
 
                 if (m_viewerSetting.DewarpLibrarySettings.FisheyeView == FisheyeViews.RECTILINEAR_4R ||
                     m_viewerSetting.DewarpLibrarySettings.FisheyeView == FisheyeViews.RECTILINEAR_103R)
