@@ -55,12 +55,12 @@ namespace DxPlay
                     if (js.x < 0)
                     {
                         newX = (-1) * js.x;
-                        newX = m_videoDockedContorl.centerX - ((newX) * Convert.ToSingle(3.2));
+                        newX = m_videoDockedContorl.centerX - ((newX) * 3.2f);
                     }
                     else
                     {
                         newX = js.x;
-                        newX = m_videoDockedContorl.centerX + ((newX) * Convert.ToSingle(3.2));
+                        newX = m_videoDockedContorl.centerX + ((newX) * 3.2f);
                     }
 
                     // Same mapping for the vertical axis, using the 2.4 factor. For example, with
@@ -68,12 +68,12 @@ namespace DxPlay
                     if (js.y < 0)
                     {
                         newY = (-1) * js.y;
-                        newY = m_videoDockedContorl.centerY - ((newY) * Convert.ToSingle(2.4));
+                        newY = m_videoDockedContorl.centerY - ((newY) * 2.4f);
                     }
                     else
                     {
                         newY = js.y;
-                        newY = m_videoDockedContorl.centerY + ((newY) * Convert.ToSingle(2.4));
+                        newY = m_videoDockedContorl.centerY + ((newY) * 2.4f);
                     }
 
                     // Shift by the cursor offset so the point lines up with the cursor image
