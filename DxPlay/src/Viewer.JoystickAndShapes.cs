@@ -352,13 +352,12 @@ namespace DxPlay
                     // the list.
                     if (oLine != null)
                     {
-                        Line tmpLine = oLine;
                         DebugLog.generateLog("Viewer::GetData()", String.Format("startX: {0}, startY: {1}, endX: {2}, endY: {3}",
-                            tmpLine.StartPoint.X, tmpLine.StartPoint.Y, tmpLine.EndPoint.X, tmpLine.EndPoint.Y));
+                            oLine.StartPoint.X, oLine.StartPoint.Y, oLine.EndPoint.X, oLine.EndPoint.Y));
                             // Same screen-to-camera conversion as for rectangles.
-                            tmpLine = Common.setCordinatesToCamera(tmpLine, m_viewerSetting, m_videoDockedContorl.oGrid.BITMAP_HEIGHT, m_videoDockedContorl.oGrid.BITMAP_WIDTH);
+                            oLine = Common.setCordinatesToCamera(oLine, m_viewerSetting, m_videoDockedContorl.oGrid.BITMAP_HEIGHT, m_videoDockedContorl.oGrid.BITMAP_WIDTH);
                         DebugLog.generateLog("Viewer::GetData()", string.Format("setCordinatesToPicture startX: {0}, startY: {1}, endX: {2}, endY: {3}",
-                            tmpLine.StartPoint.X, tmpLine.StartPoint.Y, tmpLine.EndPoint.X, tmpLine.EndPoint.Y));
+                            oLine.StartPoint.X, oLine.StartPoint.Y, oLine.EndPoint.X, oLine.EndPoint.Y));
 
                         if (MaxArrowsAllowed > 0)
                         {
@@ -369,10 +368,10 @@ namespace DxPlay
                             sb.AppendLine("<Line>");
                         }
                         // Read back as children 0 to 3: startX, startY, endX, endY.
-                        sb.AppendLine("<startX>" + tmpLine.StartPoint.X.ToString() + "</startX>");
-                        sb.AppendLine("<startY>" + tmpLine.StartPoint.Y.ToString() + "</startY>");
-                        sb.AppendLine("<endX>" + tmpLine.EndPoint.X.ToString() + "</endX>");
-                        sb.AppendLine("<endY>" + tmpLine.EndPoint.Y.ToString() + "</endY>");
+                        sb.AppendLine("<startX>" + oLine.StartPoint.X.ToString() + "</startX>");
+                        sb.AppendLine("<startY>" + oLine.StartPoint.Y.ToString() + "</startY>");
+                        sb.AppendLine("<endX>" + oLine.EndPoint.X.ToString() + "</endX>");
+                        sb.AppendLine("<endY>" + oLine.EndPoint.Y.ToString() + "</endY>");
                         for (int paramCtr = 0; paramCtr < ParamsPerShape; paramCtr++)
                         {
                             switch (paramCtr)
