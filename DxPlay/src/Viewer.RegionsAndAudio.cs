@@ -426,7 +426,7 @@ namespace DxPlay
             {
                 m_videoDockedContorl.oGrid.Regions.Clear();
                 List<RegionProperties> regionPropertiesList = new List<RegionProperties>();
-                List<Rectangle> myList = new List<Rectangle>();
+                List<Rectangle> rectangles = new List<Rectangle>();
                 Configuration oConfiguration = new Configuration(m_viewerSetting);
                 String strPRSetting = oConfiguration.getPRSetting();
                 if (String.IsNullOrEmpty(strPRSetting))
@@ -550,7 +550,7 @@ namespace DxPlay
                             mRect.Size = size;
                             // Converts camera video coordinates into bitmap pixel coordinates.
                             mRect = Common.setCordinatesToPicture(mRect, m_viewerSetting, m_videoDockedContorl.oGrid.BITMAP_HEIGHT, m_videoDockedContorl.oGrid.BITMAP_WIDTH);
-                            myList.Add(mRect);
+                            rectangles.Add(mRect);
                             // The location stored on the region is the converted one, so it
                             // matches the drawn rectangle.
                             regionPropertiesList[index].Location = mRect.Location;
@@ -560,12 +560,12 @@ namespace DxPlay
                 }
                 if (PTZCompebilities == true)
                 {
-                    m_videoDockedContorl.oGrid.SetPTZRectangles(myList);
+                    m_videoDockedContorl.oGrid.SetPTZRectangles(rectangles);
                     m_videoDockedContorl.oGrid.SetPTZRegions(regionPropertiesList);
                 }
                 else
                 {
-                    m_videoDockedContorl.oGrid.SetRectangles(myList);
+                    m_videoDockedContorl.oGrid.SetRectangles(rectangles);
                     m_videoDockedContorl.oGrid.SetRegions(regionPropertiesList);
                 }
             }
