@@ -928,8 +928,8 @@ namespace DxPlay
 
         public bool IsMicrophoneAttached()
         {
-            SoundCapturer m_soundTest = new SoundCapturer();
-            return m_soundTest.IsMicrophoneAttached();
+            SoundCapturer soundCapturer = new SoundCapturer();
+            return soundCapturer.IsMicrophoneAttached();
         }
 
         /// <summary>
