@@ -34,10 +34,10 @@ namespace DxPlay
         float iXScrollDistance;
         float iYScrollDistance;
 
-        public FullscreenWindow(ViewerSetting setting, Viewer viewer, VideoControl videoControl, Configuration m_configration)
+        public FullscreenWindow(ViewerSetting setting, Viewer viewer, VideoControl videoControl, Configuration configuration)
         {
             InitializeComponent();
-            m_config = m_configration;
+            m_config = configuration;
             if(setting == null)
             {
                 Dispose();
