@@ -803,7 +803,7 @@ namespace DxPlay.Business
                 do
                 {
                     // Add one to index temporarily to go indirect adjacent direction
-                    nextPosition.Direction = (ScanDirection)(((int)nextPosition.Direction + 1) % 4);
+                    nextPosition.Direction = (ScanDirection)(((int)nextPosition.Direction + 1) % (int)ScanDirection.NUM);
                     nextPosition = this.getNextPointAtTile(currentPosition, m_nColumn, nextPosition.Direction, ratioOfWidthTemp, ratioOfHeightTemp);
 
                     // Step1: check if next point is in cross-shaped area
@@ -835,7 +835,7 @@ namespace DxPlay.Business
                             currentPosition = nextPosition;
                             // Retrieve the direction that shows on the corner but not the actual tile
                             // For example: Up(2) -> Right(3) shows on specific tile but it can not be the next position, so you need to change direction from Up to Left
-                            currentPosition.Direction = (ScanDirection)(((int)currentPosition.Direction + 2) % 4);
+                            currentPosition.Direction = (ScanDirection)(((int)currentPosition.Direction + 2) % (int)ScanDirection.NUM);
                             break;
                         }
                     }
