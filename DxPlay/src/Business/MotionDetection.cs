@@ -1112,14 +1112,12 @@ namespace DxPlay.Business
                 return isIntersectionExist;
             }
 
-            Point g = list[list.Count - 1];
             // These two points are the current edge. The loop starts with the closing edge from
             // the last point to the first.
-            Point p3 = new Point(g.X, list[list.Count - 1].Y);
+            Point p3 = list[list.Count - 1];
             for (int i = 0; i < list.Count; i++)
             {
-                Point f = list[i];
-                Point p4 = new Point(f.X, list[i].Y);
+                Point p4 = list[i];
 
                 // Seting the big one to query the value
                 if (p4.X > p3.X)
