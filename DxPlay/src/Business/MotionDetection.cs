@@ -761,7 +761,7 @@ namespace DxPlay.Business
         /// <param name="ratioOfHeight"></param>
         private void tileToVertex(ref Sregion sourceRegion, float offsetOfColumn, float offsetOfRow, float ratioOfWidth, float ratioOfHeight)
         {
-            bool isDirectDown = false;
+            bool isOutlineClosed = false;
             bool isNextSingleTileInArray = false;
             Point tempNextPoint = new Point();
 
@@ -811,8 +811,8 @@ namespace DxPlay.Business
                     if (isNextSingleTileInArray)
                     {
                         // Make sure didn't add the same point to list or it would form an error
-                        isDirectDown = isPointInPointArray(nextPosition.Point, sourceRegionTemp.pointList);
-                        if (isDirectDown)
+                        isOutlineClosed = isPointInPointArray(nextPosition.Point, sourceRegionTemp.pointList);
+                        if (isOutlineClosed)
                         {
                             // When the old and new directions differ by an even number the walk
                             // went straight, so the middle point is dropped and only true corners
@@ -850,7 +850,7 @@ namespace DxPlay.Business
                     //                                                     nextPosition.Direction
 
                 } while ((int)nextPosition.Direction + 1 != (int)currentPosition.Direction);
-            } while (isDirectDown != true);
+            } while (isOutlineClosed != true);
         }
 
         /// <summary>
