@@ -166,9 +166,9 @@ namespace DxPlay.Business
         {
             InputFormat.FormatTag = WaveFormatTag.Pcm;
             InputFormat.SamplesPerSecond = SamplesPerSecond;
-            // BitsPerSample takes the value 16 from this constant. BlockAlign is then Channels *
+            // BitsPerSample is 16, so BlockAlign is Channels *
             // 2, and AverageBytesPerSecond is 16000 at 8000 Hz mono.
-            InputFormat.BitsPerSample = NumberRecordNotifications;
+            InputFormat.BitsPerSample = 16;
             InputFormat.Channels = Channels;
             InputFormat.BlockAlign = (short)(InputFormat.Channels * (InputFormat.BitsPerSample / 8));
             InputFormat.AverageBytesPerSecond = InputFormat.BlockAlign * InputFormat.SamplesPerSecond;
