@@ -132,10 +132,10 @@ namespace DxPlay.Business
         private void DevicesInit()
         {
             // 녹음 장치를 확인한다.
-            CaptureDevicesCollection applicationDevice = new CaptureDevicesCollection();
+            CaptureDevicesCollection captureDevices = new CaptureDevicesCollection();
 
             // 첫번째 장치의 Guid를 가져와 캡쳐 장치를 초기화 한다.
-            CaptureDeviceGuid = applicationDevice[0].DriverGuid;
+            CaptureDeviceGuid = captureDevices[0].DriverGuid;
 
             InitDirectSound();
         }
