@@ -543,8 +543,8 @@ namespace DxPlay.Business
                 // instead of by the grid rules below.
                 if (PrivacyZone)
                 {
-                    Rectangle TruePTZ = new Rectangle(x,y,width,height);
-                    retRect = Common.setCordinatesToCameraPZ(TruePTZ, m_viewerSettings, Height, Width, CurrentDrawing.Resolution);
+                    Rectangle clampedRectangle = new Rectangle(x,y,width,height);
+                    retRect = Common.setCordinatesToCameraPZ(clampedRectangle, m_viewerSettings, Height, Width, CurrentDrawing.Resolution);
                     x = retRect.X;
                     y = retRect.Y;
                     width = retRect.Width;
