@@ -449,9 +449,9 @@ namespace DxPlay.Business
 
             // The left and top use the raw current point but width and height use the clamped one,
             // so dragging up or left past the start gives a box measured from the floored start.
-            Rectangle buildProperties = new Rectangle(Math.Min(_sX, currentPos.X), Math.Min(_sY, currentPos.Y), Math.Abs(_sX - _cX), Math.Abs(_sY - _cY));
-            buildProperties = GetSnappedRectangle(buildProperties, m_SnapToGridHeightMultiplier, m_SnapToGridWidthMultiplier, Height, Width, m_viewerSettings, PrivacyZone, TruePtz);
-            return buildProperties;
+            Rectangle dragRectangle = new Rectangle(Math.Min(_sX, currentPos.X), Math.Min(_sY, currentPos.Y), Math.Abs(_sX - _cX), Math.Abs(_sY - _cY));
+            dragRectangle = GetSnappedRectangle(dragRectangle, m_SnapToGridHeightMultiplier, m_SnapToGridWidthMultiplier, Height, Width, m_viewerSettings, PrivacyZone, TruePtz);
+            return dragRectangle;
         }
 
         /// <summary>
