@@ -111,7 +111,6 @@ namespace DxPlay.Business
         public Repository.MotionDetectionSetting getMDSetting(Repository.ViewerSetting viewerSetting)
         {
             Repository.ViewerSetting tempViewerSetting = viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = viewerSetting.StreamSettings;
             String sessionID = viewerSetting.SessionID;
             Repository.MotionDetectionSetting mdSetting = new Repository.MotionDetectionSetting();
 
@@ -272,7 +271,6 @@ namespace DxPlay.Business
         public Repository.PrivacyRegionSetting getPRSetting(Repository.ViewerSetting viewerSetting)
         {
             Repository.ViewerSetting tempViewerSetting = viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = viewerSetting.StreamSettings;
             String sessionID = viewerSetting.SessionID;
             Repository.PrivacyRegionSetting prSetting = new Repository.PrivacyRegionSetting();
 
@@ -343,7 +341,6 @@ namespace DxPlay.Business
         public string getMotorizedLensSetting()
         {
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
 
@@ -439,7 +436,6 @@ namespace DxPlay.Business
         public List<CameraCapabilities> getCameraCapabilitiesList()
         {
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
 
@@ -484,7 +480,6 @@ namespace DxPlay.Business
         public bool getCameraCapabilities()
         {
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
 
@@ -529,7 +524,6 @@ namespace DxPlay.Business
 		public string getMDSetting()
 		{
 			Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-			Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
 			String sessionID = m_viewerSetting.SessionID;
 			bool ret = false;
 
@@ -559,7 +553,6 @@ namespace DxPlay.Business
         {
             String sessionID = viewerSetting.SessionID;
             Repository.ViewerSetting tempViewerSetting = viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = viewerSetting.StreamSettings;
             Repository.SRTPKeySetting streamSSetting = new Repository.SRTPKeySetting();
 
             bool ret = false;
@@ -850,7 +843,6 @@ namespace DxPlay.Business
         {
 
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
             string xmlDataString;
@@ -905,7 +897,6 @@ namespace DxPlay.Business
 
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
             Repository.MotionDetectionSetting tempMDSetting = m_viewerSetting.MotionDetectionSettings;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
             string xmlDataString;
@@ -950,7 +941,6 @@ namespace DxPlay.Business
         {
 
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
             String queryString = "";
@@ -989,7 +979,6 @@ namespace DxPlay.Business
         {
 
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
             String queryString = "";
@@ -1165,7 +1154,6 @@ namespace DxPlay.Business
         {
 
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
             String queryString = "";
@@ -1202,7 +1190,6 @@ namespace DxPlay.Business
         public string getPRSetting()
         {
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
 
@@ -1228,7 +1215,6 @@ namespace DxPlay.Business
         public string getCameraSetting()
         {
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
 
@@ -1255,7 +1241,6 @@ namespace DxPlay.Business
         public string getCameraSettingProfile()
         {
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
 
@@ -1283,7 +1268,6 @@ namespace DxPlay.Business
         {
 
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
             String queryString = "";
@@ -1320,7 +1304,6 @@ namespace DxPlay.Business
         {
 
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
             String queryString = "";
@@ -1357,7 +1340,6 @@ namespace DxPlay.Business
         {
 
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
             String queryString = "";
@@ -1396,7 +1378,6 @@ namespace DxPlay.Business
         {
 
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
             string xmlDataString;
@@ -1441,7 +1422,6 @@ namespace DxPlay.Business
         {
 
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
 
@@ -1472,7 +1452,6 @@ namespace DxPlay.Business
         {
 
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
 
@@ -1501,7 +1480,6 @@ namespace DxPlay.Business
         public List<PresetList> getPresetSetting()
         {
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             List<PresetList> PresetsList = new List<PresetList>();
             bool ret = false;
@@ -1565,7 +1543,6 @@ namespace DxPlay.Business
         public void sendPTZPresetGotoHTTPSrequest(PresetList PresetsData)
         {
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
 
@@ -1592,7 +1569,6 @@ namespace DxPlay.Business
         {
 
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
             String queryString = "";
@@ -1632,7 +1608,6 @@ namespace DxPlay.Business
         public bool sendDownloadHTTPSRequest(String filePath)
         {
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String sessionID = m_viewerSetting.SessionID;
             bool ret = false;
 
@@ -1731,7 +1706,6 @@ namespace DxPlay.Business
         private bool isSendHTTPSRequest(NameValueCollection mdNameValueCollection)
         {
             Repository.ViewerSetting tempViewerSetting = m_viewerSetting;
-            Repository.StreamSetting tmpStreamSettings = m_viewerSetting.StreamSettings;
             String url = "";
 
             //MD
