@@ -19,7 +19,7 @@ namespace DxPlay.Business
             {
                 result = new Bitmap(width, height);
 
-                using(g = Graphics.FromImage((Image)result))
+                using(g = Graphics.FromImage(result))
                 {
                     // set the resize quality modes to high quality
                     g.CompositingQuality = CompositingQuality.HighQuality;

@@ -1513,7 +1513,7 @@ namespace DxPlay.Business
 
                 PresetList presets = new PresetList();
                 presets.PresetName = "Select One";
-                presets.PresetId = Convert.ToInt32(-1);
+                presets.PresetId = -1;
                 PresetsList.Add(presets);
                 for (int j = 0; j <= 99; j++)
                 {

@@ -2187,7 +2187,7 @@ namespace DxPlay.Business
 
                 // DataSet.GetXml returns the data without an XML declaration, so one is prepended
                 // before the text is reparsed into a DOM that can be reordered and saved.
-                string dsxml = ds.GetXml().ToString();
+                string dsxml = ds.GetXml();
                 dsxml = "<?xml version=\"1.0\"?>" + dsxml;
                 xmldoc1.LoadXml(dsxml);
 
