@@ -193,7 +193,6 @@ namespace DxPlay.Business
         {
             Sregion sourceRegion = region;
             int column, row;
-            int m_nColumn = this.m_nColumn;
 
             for (int j = 0; j < sourceRegion.tilesCount; j++)
             {
