@@ -147,34 +147,34 @@ namespace DxPlay.Business
 
                 if (mdSetting.RowGranularity != null && mdSetting.RowGranularity != "")
                 {
-                    XmlElement panNode = xmldoc.CreateElement("", "rowGranularity", "");
-                    panNode.InnerText = mdSetting.RowGranularity;
-                    root.AppendChild(panNode);
+                    XmlElement rowGranularityNode = xmldoc.CreateElement("", "rowGranularity", "");
+                    rowGranularityNode.InnerText = mdSetting.RowGranularity;
+                    root.AppendChild(rowGranularityNode);
                 }
 
                 if (mdSetting.ColumnGranularity != null && mdSetting.ColumnGranularity != "")
                 {
-                    XmlElement tiltNode = xmldoc.CreateElement("", "columnGranularity", "");
-                    tiltNode.InnerText = mdSetting.ColumnGranularity;
-                    root.AppendChild(tiltNode);
+                    XmlElement columnGranularityNode = xmldoc.CreateElement("", "columnGranularity", "");
+                    columnGranularityNode.InnerText = mdSetting.ColumnGranularity;
+                    root.AppendChild(columnGranularityNode);
                 }
                 if (mdSetting.SamplingInterval != null && mdSetting.SamplingInterval != "")
                 {
-                    XmlElement zoomNode = xmldoc.CreateElement("", "samplingInterval", "");
-                    zoomNode.InnerText = mdSetting.SamplingInterval;
-                    root.AppendChild(zoomNode);
+                    XmlElement samplingIntervalNode = xmldoc.CreateElement("", "samplingInterval", "");
+                    samplingIntervalNode.InnerText = mdSetting.SamplingInterval;
+                    root.AppendChild(samplingIntervalNode);
                 }
                 if (mdSetting.StartTriggerTime != null && mdSetting.StartTriggerTime != "")
                 {
-                    XmlElement zoomNode = xmldoc.CreateElement("", "startTriggerTime", "");
-                    zoomNode.InnerText = mdSetting.StartTriggerTime;
-                    root.AppendChild(zoomNode);
+                    XmlElement startTriggerTimeNode = xmldoc.CreateElement("", "startTriggerTime", "");
+                    startTriggerTimeNode.InnerText = mdSetting.StartTriggerTime;
+                    root.AppendChild(startTriggerTimeNode);
                 }
                 if (mdSetting.EndTriggerTime != null && mdSetting.EndTriggerTime != "")
                 {
-                    XmlElement zoomNode = xmldoc.CreateElement("", "endTriggerTime", "");
-                    zoomNode.InnerText = mdSetting.EndTriggerTime;
-                    root.AppendChild(zoomNode);
+                    XmlElement endTriggerTimeNode = xmldoc.CreateElement("", "endTriggerTime", "");
+                    endTriggerTimeNode.InnerText = mdSetting.EndTriggerTime;
+                    root.AppendChild(endTriggerTimeNode);
                 }
 
                 //regions
@@ -289,34 +289,34 @@ namespace DxPlay.Business
 
                 if (viewerSetting.MotionDetectionSettings.RowGranularity != null && viewerSetting.MotionDetectionSettings.RowGranularity != "")
                 {
-                    XmlElement panNode = xmldoc.CreateElement("", "rowGranularity", "");
-                    panNode.InnerText = viewerSetting.MotionDetectionSettings.RowGranularity;
-                    root.AppendChild(panNode);
+                    XmlElement rowGranularityNode = xmldoc.CreateElement("", "rowGranularity", "");
+                    rowGranularityNode.InnerText = viewerSetting.MotionDetectionSettings.RowGranularity;
+                    root.AppendChild(rowGranularityNode);
                 }
 
                 if (viewerSetting.MotionDetectionSettings.ColumnGranularity != null && viewerSetting.MotionDetectionSettings.ColumnGranularity != "")
                 {
-                    XmlElement tiltNode = xmldoc.CreateElement("", "columnGranularity", "");
-                    tiltNode.InnerText = viewerSetting.MotionDetectionSettings.ColumnGranularity;
-                    root.AppendChild(tiltNode);
+                    XmlElement columnGranularityNode = xmldoc.CreateElement("", "columnGranularity", "");
+                    columnGranularityNode.InnerText = viewerSetting.MotionDetectionSettings.ColumnGranularity;
+                    root.AppendChild(columnGranularityNode);
                 }
                 if (viewerSetting.MotionDetectionSettings.SamplingInterval != null && viewerSetting.MotionDetectionSettings.SamplingInterval != "")
                 {
-                    XmlElement zoomNode = xmldoc.CreateElement("", "samplingInterval", "");
-                    zoomNode.InnerText = viewerSetting.MotionDetectionSettings.SamplingInterval;
-                    root.AppendChild(zoomNode);
+                    XmlElement samplingIntervalNode = xmldoc.CreateElement("", "samplingInterval", "");
+                    samplingIntervalNode.InnerText = viewerSetting.MotionDetectionSettings.SamplingInterval;
+                    root.AppendChild(samplingIntervalNode);
                 }
                 if (viewerSetting.MotionDetectionSettings.StartTriggerTime != null && viewerSetting.MotionDetectionSettings.StartTriggerTime != "")
                 {
-                    XmlElement zoomNode = xmldoc.CreateElement("", "startTriggerTime", "");
-                    zoomNode.InnerText = viewerSetting.MotionDetectionSettings.StartTriggerTime;
-                    root.AppendChild(zoomNode);
+                    XmlElement startTriggerTimeNode = xmldoc.CreateElement("", "startTriggerTime", "");
+                    startTriggerTimeNode.InnerText = viewerSetting.MotionDetectionSettings.StartTriggerTime;
+                    root.AppendChild(startTriggerTimeNode);
                 }
                 if (viewerSetting.MotionDetectionSettings.EndTriggerTime != null && viewerSetting.MotionDetectionSettings.EndTriggerTime != "")
                 {
-                    XmlElement zoomNode = xmldoc.CreateElement("", "endTriggerTime", "");
-                    zoomNode.InnerText = viewerSetting.MotionDetectionSettings.EndTriggerTime;
-                    root.AppendChild(zoomNode);
+                    XmlElement endTriggerTimeNode = xmldoc.CreateElement("", "endTriggerTime", "");
+                    endTriggerTimeNode.InnerText = viewerSetting.MotionDetectionSettings.EndTriggerTime;
+                    root.AppendChild(endTriggerTimeNode);
                 }
 
                 //regions
@@ -469,9 +469,9 @@ namespace DxPlay.Business
                 // still written.
                 if (focusData != null && focusData != "")
                 {
-                    XmlElement panNode = xmldoc.CreateElement("", "focus", "");
-                    panNode.InnerText = focusData;
-                    root.AppendChild(panNode);
+                    XmlElement focusNode = xmldoc.CreateElement("", "focus", "");
+                    focusNode.InnerText = focusData;
+                    root.AppendChild(focusNode);
                 }
 
                 xmldoc.ChildNodes.Item(1).AppendChild(root);
