@@ -64,7 +64,7 @@ namespace DxPlay
             this.chkPrivateRegion.TabIndex = 31;
             this.chkPrivateRegion.Text = "Enable Privacy Region";
             this.chkPrivateRegion.UseVisualStyleBackColor = true;
-            this.chkPrivateRegion.CheckedChanged += new System.EventHandler(this.chkEnableMotionDetection_CheckedChanged);
+            this.chkPrivateRegion.CheckedChanged += new System.EventHandler(this.chkPrivateRegion_CheckedChanged);
             // 
             // groupBox1
             // 
@@ -262,7 +262,7 @@ namespace DxPlay
         /// <summary>
         /// Method performs on checkbox changed which triggers 'checkboxEnablePR' delegate.
         /// </summary>
-        private void chkEnableMotionDetection_CheckedChanged(object sender, System.EventArgs e)
+        private void chkPrivateRegion_CheckedChanged(object sender, System.EventArgs e)
         {
            // CheckedChanged also fires when Checked is set from code, so subscribers see
            // programmatic changes as well as clicks.
