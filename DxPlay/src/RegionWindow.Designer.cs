@@ -82,7 +82,7 @@ namespace DxPlay
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.Name = "RegionWindow";
             this.Text = "Draw Region";
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.SnapWindow_FormClosed);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.RegionWindow_FormClosed);
             this.tableLayoutPanel1.ResumeLayout(false);
             this.ResumeLayout(false);
         }

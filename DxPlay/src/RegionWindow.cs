@@ -206,7 +206,7 @@ namespace DxPlay
         /// The drawer's image is disposed first so the snapshot file is no longer in use by it when
         /// deleted.
         /// </summary>
-        private void SnapWindow_FormClosed(object sender, FormClosedEventArgs e)
+        private void RegionWindow_FormClosed(object sender, FormClosedEventArgs e)
         {
             try
             {
