@@ -431,11 +431,11 @@ namespace DxPlay
             ReadOnlyAttribute attrib = (ReadOnlyAttribute)descriptor.Attributes[typeof(ReadOnlyAttribute)];
             //get the field of readonly attribute 
             System.Reflection.FieldInfo isReadOnly = attrib.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance) ?? attrib.GetType().GetField("<IsReadOnly>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            var localObj = ((RegionProperties)obj);
+            var region = ((RegionProperties)obj);
             // The property is read-only for every region type except Inclusion. The attribute
             // comes from the type's property metadata, not from obj alone.
-            isReadOnly.SetValue(attrib, (localObj.RegionType != VideoRegionType.Inclusion));
-            gbThreshold.Enabled = gbSensitivity.Enabled = localObj.RegionType == VideoRegionType.Inclusion ? true : false;
+            isReadOnly.SetValue(attrib, (region.RegionType != VideoRegionType.Inclusion));
+            gbThreshold.Enabled = gbSensitivity.Enabled = region.RegionType == VideoRegionType.Inclusion ? true : false;
         }
 
         /// <summary>
@@ -469,11 +469,11 @@ namespace DxPlay
 
             // The private field is found by name, and nothing is changed when no field of that
             // name exists.
-            System.Reflection.FieldInfo isReadOnly = attrib.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance) ?? attrib.GetType().GetField("<Browsable>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            if (isReadOnly != null)
+            System.Reflection.FieldInfo browsable = attrib.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance) ?? attrib.GetType().GetField("<Browsable>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            if (browsable != null)
             {
                 //Change the value of browsable on the runtime.
-                isReadOnly.SetValue(attrib, true);
+                browsable.SetValue(attrib, true);
             }
         }
         #endregion
