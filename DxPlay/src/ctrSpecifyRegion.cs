@@ -651,16 +651,16 @@ namespace DxPlay
         /// <param name="g">Graphics</param>
         public void setCanvas(Graphics g)
         {
-            Rectangle hrule = Rectangle.Empty;
-            bool bChangeEvent = true;
+            Rectangle drawingRect = Rectangle.Empty;
+            bool isResizing = true;
             if (CurrentDrawing.DrawGrid)
             {
-                g.DrawRectangle(pen, hrule);
+                g.DrawRectangle(pen, drawingRect);
                 DrawSnapGrid(g);
             }
             if (this.Cursor == Cursors.Hand || this.Cursor == Cursors.Default)
             {
-                bChangeEvent = false;
+                isResizing = false;
                 m_IsRectangleResizing = false;
                 if (this.Cursor == Cursors.Hand)
                 {
@@ -669,12 +669,12 @@ namespace DxPlay
             }
             else
             {
-                bChangeEvent = true;
+                isResizing = true;
                 m_IsRectangleResizing = true;
                 m_IsRectangleMoving = false;
             }
             // The live rectangle for the current drag, already snapped.
-            hrule = SetDrawingRectangleSize();
+            drawingRect = SetDrawingRectangleSize();
 
             if (rectangles.Count > 0)
             {
@@ -693,9 +693,9 @@ namespace DxPlay
                                 }
                                 setPenColour(this.Regions[i].RegionType);
 
-                                g.DrawRectangle(pen, hrule);
+                                g.DrawRectangle(pen, drawingRect);
 
-                                DrawResizeRectangles(g, hrule);
+                                DrawResizeRectangles(g, drawingRect);
 
                                 i++;
                                 continue;
@@ -707,13 +707,13 @@ namespace DxPlay
                     i++;
 
                 }
-                if (bChangeEvent)
+                if (isResizing)
                 {
                     if ((m_CurrentRegionIndex != -1) && m_CurrentRegionIndex < this.Regions.Count)
                     {
                         // The stored rectangle and the region location are updated together to
                         // keep the parallel lists in step.
-                        rectangles[m_CurrentRegionIndex] = hrule;
+                        rectangles[m_CurrentRegionIndex] = drawingRect;
                         this.Regions[m_CurrentRegionIndex].Location = rectangles[m_CurrentRegionIndex].Location;
                     }
                 }
@@ -729,7 +729,7 @@ namespace DxPlay
                 {
                     if (CurrentMovingRectangle != Rectangle.Empty && m_IsRectangleMoving)
                     {
-                        g.DrawRectangle(penBlack, hrule);
+                        g.DrawRectangle(penBlack, drawingRect);
                     }
                     else
                     {
@@ -764,7 +764,7 @@ namespace DxPlay
         {
             int height = this.pctMainCanvas.Height;
             int width = this.pctMainCanvas.Width;
-            int widthMultiplier = 0, heigthMultiplier = 0, horizontality = 0;
+            int widthMultiplier = 0, heigthMultiplier = 0, linePosition = 0;
             switch (CurrentDrawing.Resolution)
             {
                 case Resolutions.EightByEight:
@@ -787,20 +787,20 @@ namespace DxPlay
 
             widthMultiplier = widthMultiplier * m_SnapToGridWidthMultiplier;
             heigthMultiplier = heigthMultiplier * m_SnapToGridHeightMultiplier;
-            horizontality = widthMultiplier;
-            while (horizontality < width)
+            linePosition = widthMultiplier;
+            while (linePosition < width)
             {
 
-                g.DrawLine(penWhite, new Point(horizontality, 0), new Point(horizontality, this.pctMainCanvas.Height));
+                g.DrawLine(penWhite, new Point(linePosition, 0), new Point(linePosition, this.pctMainCanvas.Height));
 
-                horizontality = horizontality + widthMultiplier;
+                linePosition = linePosition + widthMultiplier;
             }
-            horizontality = heigthMultiplier;
-            while (horizontality < height)
+            linePosition = heigthMultiplier;
+            while (linePosition < height)
             {
 
-                g.DrawLine(penWhite, new Point(0, horizontality), new Point(this.pctMainCanvas.Width, horizontality));
-                horizontality = horizontality + heigthMultiplier;
+                g.DrawLine(penWhite, new Point(0, linePosition), new Point(this.pctMainCanvas.Width, linePosition));
+                linePosition = linePosition + heigthMultiplier;
             }
         }
 
@@ -837,14 +837,14 @@ namespace DxPlay
         /// <returns>Rectangle, the rectangle that will be drawn</returns>
         private Rectangle SetDrawingRectangleSize()
         {
-            Rectangle hrule = Rectangle.Empty;
+            Rectangle newRect = Rectangle.Empty;
             int X = 0;
             int Y = 0;
             int width = 0;
             int height = 0;
             if (this.Cursor == Cursors.Hand || this.Cursor == Cursors.Default)
             {
-                hrule = new Rectangle(CurrentMovingRectangle.X - startPos.X + currentPos.X, CurrentMovingRectangle.Y - startPos.Y + currentPos.Y, CurrentMovingRectangle.Width, CurrentMovingRectangle.Height);
+                newRect = new Rectangle(CurrentMovingRectangle.X - startPos.X + currentPos.X, CurrentMovingRectangle.Y - startPos.Y + currentPos.Y, CurrentMovingRectangle.Width, CurrentMovingRectangle.Height);
             }
             else
             {
@@ -858,7 +858,7 @@ namespace DxPlay
                     {
                         height = MINIMUM_HEIGHT;
                     }
-                    hrule = new Rectangle(X, Y, width, height);
+                    newRect = new Rectangle(X, Y, width, height);
                 }
                 else if (CurrentResizeDirection == ResizeDirection.North)
                 {
@@ -874,7 +874,7 @@ namespace DxPlay
                         height = MINIMUM_HEIGHT;
                         Y = CurrentMovingRectangle.Y + CurrentMovingRectangle.Height - MINIMUM_HEIGHT;
                     }
-                    hrule = new Rectangle(X, Y, width, height);
+                    newRect = new Rectangle(X, Y, width, height);
                 }
                 else if (CurrentResizeDirection == ResizeDirection.East)
                 {
@@ -886,7 +886,7 @@ namespace DxPlay
                     {
                         width = MINIMUM_WIDTH;
                     }
-                    hrule = new Rectangle(X, Y, width, height);
+                    newRect = new Rectangle(X, Y, width, height);
                 }
                 else if (CurrentResizeDirection == ResizeDirection.West)
                 {
@@ -900,7 +900,7 @@ namespace DxPlay
                         // Same rule for width: X is pinned so the right edge stays put.
                         X = CurrentMovingRectangle.X + CurrentMovingRectangle.Width - MINIMUM_WIDTH;
                     }
-                    hrule = new Rectangle(X, Y, width, height);
+                    newRect = new Rectangle(X, Y, width, height);
                 }
                 else if (CurrentResizeDirection == ResizeDirection.NorthWest)
                 {
@@ -918,7 +918,7 @@ namespace DxPlay
                         width = MINIMUM_WIDTH;
                         X = CurrentMovingRectangle.X + CurrentMovingRectangle.Width - MINIMUM_WIDTH;
                     }
-                    hrule = new Rectangle(X, Y, width, height);
+                    newRect = new Rectangle(X, Y, width, height);
                 }
                 else if (CurrentResizeDirection == ResizeDirection.NorthEast)
                 {
@@ -935,7 +935,7 @@ namespace DxPlay
                         height = MINIMUM_HEIGHT;
                         Y = CurrentMovingRectangle.Y + CurrentMovingRectangle.Height - MINIMUM_HEIGHT;
                     }
-                    hrule = new Rectangle(X, Y, width, height);
+                    newRect = new Rectangle(X, Y, width, height);
                 }
                 else if (CurrentResizeDirection == ResizeDirection.SouthEast)
                 {
@@ -951,7 +951,7 @@ namespace DxPlay
                     {
                         width = MINIMUM_WIDTH;
                     }
-                    hrule = new Rectangle(X, Y, width, height);
+                    newRect = new Rectangle(X, Y, width, height);
                 }
                 else if (CurrentResizeDirection == ResizeDirection.SouthWest)
                 {
@@ -968,17 +968,17 @@ namespace DxPlay
                         width = MINIMUM_WIDTH;
                         X = CurrentMovingRectangle.X + CurrentMovingRectangle.Width - MINIMUM_WIDTH;
                     }
-                    hrule = new Rectangle(X, Y, width, height);
+                    newRect = new Rectangle(X, Y, width, height);
                 }
                 else
                 {
-                    hrule = new Rectangle(CurrentMovingRectangle.X - startPos.X + currentPos.X, CurrentMovingRectangle.Y - startPos.Y + currentPos.Y, CurrentMovingRectangle.Width, CurrentMovingRectangle.Height);
+                    newRect = new Rectangle(CurrentMovingRectangle.X - startPos.X + currentPos.X, CurrentMovingRectangle.Y - startPos.Y + currentPos.Y, CurrentMovingRectangle.Width, CurrentMovingRectangle.Height);
                 }
             }
             // Every result is snapped, so the preview and the stored rectangle agree with the
             // grid.
-            hrule = GetSnappedRectangle(hrule);
-            return hrule;
+            newRect = GetSnappedRectangle(newRect);
+            return newRect;
         }
         #endregion
 
