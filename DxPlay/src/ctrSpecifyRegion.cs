@@ -413,26 +413,26 @@ namespace DxPlay
             Rectangle snappedRect = Rectangle.Empty;
             snappedRect = currentRectangle;
             int difference = 0;
-            int X = 0, Y = 0, width = 0, height = 0, widthMultiplier = 1, heigthMultiplier = 1;
+            int X = 0, Y = 0, width = 0, height = 0, cellWidth = 1, cellHeight = 1;
             // Cell sizes are 8 by 8, 24 by 24 or 32 wide by 16 high. Any other resolution falls
             // back to 8 by 8.
             switch (CurrentDrawing.Resolution)
             {
                 case Resolutions.EightByEight:
-                    widthMultiplier = 8 * m_SnapToGridWidthMultiplier;
-                    heigthMultiplier = 8 * m_SnapToGridHeightMultiplier;
+                    cellWidth = 8 * m_SnapToGridWidthMultiplier;
+                    cellHeight = 8 * m_SnapToGridHeightMultiplier;
                     break;
                 case Resolutions.TwentyFourByTwentyFour:
-                    widthMultiplier = 24 * m_SnapToGridWidthMultiplier;
-                    heigthMultiplier = 24 * m_SnapToGridHeightMultiplier;
+                    cellWidth = 24 * m_SnapToGridWidthMultiplier;
+                    cellHeight = 24 * m_SnapToGridHeightMultiplier;
                     break;
                 case Resolutions.ThirtyTwoBySixteen:
-                    widthMultiplier = 32 * m_SnapToGridWidthMultiplier;
-                    heigthMultiplier = 16 * m_SnapToGridHeightMultiplier;
+                    cellWidth = 32 * m_SnapToGridWidthMultiplier;
+                    cellHeight = 16 * m_SnapToGridHeightMultiplier;
                     break;
                 default:
-                    widthMultiplier = 8 * m_SnapToGridWidthMultiplier;
-                    heigthMultiplier = 8 * m_SnapToGridHeightMultiplier;
+                    cellWidth = 8 * m_SnapToGridWidthMultiplier;
+                    cellHeight = 8 * m_SnapToGridHeightMultiplier;
                     break;
             }
             X = snappedRect.Location.X;
@@ -441,10 +441,10 @@ namespace DxPlay
             // For a negative coordinate the C# remainder is negative, so this branch is always
             // taken. Subtracting the remainder moves the value toward zero, for example -30
             // becomes -24, and the clamp then raises it to 0.
-            difference = X % widthMultiplier;
-            if ((difference != 0) && (difference < widthMultiplier / 2))
+            difference = X % cellWidth;
+            if ((difference != 0) && (difference < cellWidth / 2))
             {
-                X = X - (X % widthMultiplier);
+                X = X - (X % cellWidth);
                 if (X < 0)
                 {
                     X = 0;
@@ -452,12 +452,12 @@ namespace DxPlay
             }
             else if (difference != 0)
             {
-                X = X - difference + widthMultiplier;
+                X = X - difference + cellWidth;
             }
-            difference = Y % heigthMultiplier;
-            if ((difference != 0) && (difference < heigthMultiplier / 2))
+            difference = Y % cellHeight;
+            if ((difference != 0) && (difference < cellHeight / 2))
             {
-                Y = Y - (Y % heigthMultiplier);
+                Y = Y - (Y % cellHeight);
                 if (Y < 0)
                 {
                     Y = 0;
@@ -465,7 +465,7 @@ namespace DxPlay
             }
             else if (difference != 0)
             {
-                Y = Y - difference + heigthMultiplier;
+                Y = Y - difference + cellHeight;
             }
 
             snappedRect.Location = new Point(X, Y);
@@ -473,10 +473,10 @@ namespace DxPlay
             width = snappedRect.Size.Width;
             height = snappedRect.Size.Height;
 
-            difference = width % widthMultiplier;
-            if ((difference != 0) && (difference < widthMultiplier / 2))
+            difference = width % cellWidth;
+            if ((difference != 0) && (difference < cellWidth / 2))
             {
-                width = width - (width % widthMultiplier);
+                width = width - (width % cellWidth);
                 if (width < 0)
                 {
                     width = 0;
@@ -484,18 +484,18 @@ namespace DxPlay
             }
             else if (difference != 0)
             {
-                width = width - difference + widthMultiplier;
+                width = width - difference + cellWidth;
             }
             // A width that is zero, or that rounds down to zero, becomes one full step, so a
             // snapped rectangle never has zero size.
             if (width == 0) 
             {
-                width = widthMultiplier; 
+                width = cellWidth; 
             }
-            difference = height % heigthMultiplier;
-            if ((difference != 0) && (difference < heigthMultiplier / 2))
+            difference = height % cellHeight;
+            if ((difference != 0) && (difference < cellHeight / 2))
             {
-                height = height - (height % heigthMultiplier);
+                height = height - (height % cellHeight);
                 if (height < 0)
                 {
                     height = 0;
@@ -503,11 +503,11 @@ namespace DxPlay
             }
             else if (difference != 0)
             {
-                height = height - difference + heigthMultiplier;
+                height = height - difference + cellHeight;
             }
             if (height == 0) 
             {
-                height = heigthMultiplier; 
+                height = cellHeight; 
             }
             snappedRect.Size = new Size(width, height);
            
@@ -764,43 +764,43 @@ namespace DxPlay
         {
             int height = this.pctMainCanvas.Height;
             int width = this.pctMainCanvas.Width;
-            int widthMultiplier = 0, heigthMultiplier = 0, linePosition = 0;
+            int cellWidth = 0, cellHeight = 0, linePosition = 0;
             switch (CurrentDrawing.Resolution)
             {
                 case Resolutions.EightByEight:
-                    widthMultiplier = 8;
-                    heigthMultiplier = 8;
+                    cellWidth = 8;
+                    cellHeight = 8;
                     break;
                 case Resolutions.TwentyFourByTwentyFour:
-                    widthMultiplier = 24;
-                    heigthMultiplier = 24;
+                    cellWidth = 24;
+                    cellHeight = 24;
                     break;
                 case Resolutions.ThirtyTwoBySixteen:
-                    widthMultiplier = 32;
-                    heigthMultiplier = 16;
+                    cellWidth = 32;
+                    cellHeight = 16;
                     break;
                 default:
-                    widthMultiplier = 8;
-                    heigthMultiplier = 8;
+                    cellWidth = 8;
+                    cellHeight = 8;
                     break;
             }
 
-            widthMultiplier = widthMultiplier * m_SnapToGridWidthMultiplier;
-            heigthMultiplier = heigthMultiplier * m_SnapToGridHeightMultiplier;
-            linePosition = widthMultiplier;
+            cellWidth = cellWidth * m_SnapToGridWidthMultiplier;
+            cellHeight = cellHeight * m_SnapToGridHeightMultiplier;
+            linePosition = cellWidth;
             while (linePosition < width)
             {
 
                 g.DrawLine(penWhite, new Point(linePosition, 0), new Point(linePosition, this.pctMainCanvas.Height));
 
-                linePosition = linePosition + widthMultiplier;
+                linePosition = linePosition + cellWidth;
             }
-            linePosition = heigthMultiplier;
+            linePosition = cellHeight;
             while (linePosition < height)
             {
 
                 g.DrawLine(penWhite, new Point(0, linePosition), new Point(this.pctMainCanvas.Width, linePosition));
-                linePosition = linePosition + heigthMultiplier;
+                linePosition = linePosition + cellHeight;
             }
         }
 
