@@ -162,8 +162,8 @@ namespace DxPlay
             // The grid starts at 24 by 24. DrawingProperties calls back here when the resolution
             // changes or the grid needs redrawing.
             CurrentDrawing = new DrawingProperties(Resolutions.TwentyFourByTwentyFour, new DrawingProperties.ChangeResolution(ChangeCurrentResolution), new DrawingProperties.DrawSnapGrid(ReDrawSnapGrid));
-            // Keeps the previous resolution so ChangeCurrentResolution can compare old and new. It
-            // is updated only after the rectangles are re-snapped.
+            // Keeps the resolution the rectangles were last snapped to. ChangeCurrentResolution
+            // updates it only after the rectangles are re-snapped.
             CurrentResolution = CurrentDrawing.Resolution;
             penBlack = new Pen(Color.Black);
             penGreen = new Pen(Color.LawnGreen);
@@ -359,37 +359,8 @@ namespace DxPlay
         /// </summary>
         private void ChangeCurrentResolution()
         {
-            int orignalGrid = 1;
-            int currentGrid = 0;
-
             // GetSnappedRectangle reads CurrentDrawing.Resolution, so the loop below snaps every
             // rectangle to the new grid.
-            switch (CurrentDrawing.Resolution)
-            {
-                case Resolutions.EightByEight:
-                    orignalGrid = 8;
-                    break;
-                case Resolutions.TwentyFourByTwentyFour:
-                    orignalGrid = 24;
-                    break;
-                case Resolutions.ThirtyTwoBySixteen:
-                    orignalGrid = 32;
-                    break;
-            }
-
-            switch (CurrentResolution)
-            {
-                case Resolutions.EightByEight:
-                    currentGrid = 8;
-                    break;
-                case Resolutions.TwentyFourByTwentyFour:
-                    currentGrid = 24;
-                    break;
-                case Resolutions.ThirtyTwoBySixteen:
-                    currentGrid = 16;
-                    break;
-            }
-            double test = (double)orignalGrid / (double)currentGrid;
             for (int i = 0; i < rectangles.Count; i++)
             {
                 Rectangle rect = rectangles[i];
