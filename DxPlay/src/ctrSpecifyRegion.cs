@@ -783,14 +783,14 @@ namespace DxPlay
         private void DrawResizeRectangles(Graphics g, Rectangle BaseRectangle)
         {
 
-            NW = new Rectangle(new Point(BaseRectangle.Location.X - 5, BaseRectangle.Location.Y - 5), new Size(DRAG_HANDLE_SIZE, DRAG_HANDLE_SIZE));
-            N = new Rectangle(new Point(BaseRectangle.Location.X + (BaseRectangle.Size.Width / 2) - 5, BaseRectangle.Location.Y - 5), new Size(DRAG_HANDLE_SIZE, DRAG_HANDLE_SIZE));
-            NE = new Rectangle(new Point(BaseRectangle.Location.X + BaseRectangle.Size.Width - 5, BaseRectangle.Location.Y - 5), new Size(DRAG_HANDLE_SIZE, DRAG_HANDLE_SIZE));
-            E = new Rectangle(new Point(BaseRectangle.Location.X + BaseRectangle.Size.Width - 5, BaseRectangle.Location.Y + (BaseRectangle.Size.Height / 2) - 5), new Size(DRAG_HANDLE_SIZE, DRAG_HANDLE_SIZE));
-            SE = new Rectangle(new Point(BaseRectangle.Location.X + BaseRectangle.Size.Width - 5, BaseRectangle.Location.Y + BaseRectangle.Size.Height - 5), new Size(DRAG_HANDLE_SIZE, DRAG_HANDLE_SIZE));
-            S = new Rectangle(new Point(BaseRectangle.Location.X + (BaseRectangle.Size.Width / 2) - 5, BaseRectangle.Location.Y + BaseRectangle.Size.Height - 5), new Size(DRAG_HANDLE_SIZE, DRAG_HANDLE_SIZE));
-            SW = new Rectangle(new Point(BaseRectangle.Location.X - 5, BaseRectangle.Location.Y + BaseRectangle.Size.Height - 5), new Size(DRAG_HANDLE_SIZE, DRAG_HANDLE_SIZE));
-            W = new Rectangle(new Point(BaseRectangle.Location.X - 5, BaseRectangle.Location.Y + (BaseRectangle.Size.Height / 2) - 5), new Size(DRAG_HANDLE_SIZE, DRAG_HANDLE_SIZE));
+            NW = new Rectangle(new Point(BaseRectangle.Location.X - (DRAG_HANDLE_SIZE / 2), BaseRectangle.Location.Y - (DRAG_HANDLE_SIZE / 2)), new Size(DRAG_HANDLE_SIZE, DRAG_HANDLE_SIZE));
+            N = new Rectangle(new Point(BaseRectangle.Location.X + (BaseRectangle.Size.Width / 2) - (DRAG_HANDLE_SIZE / 2), BaseRectangle.Location.Y - (DRAG_HANDLE_SIZE / 2)), new Size(DRAG_HANDLE_SIZE, DRAG_HANDLE_SIZE));
+            NE = new Rectangle(new Point(BaseRectangle.Location.X + BaseRectangle.Size.Width - (DRAG_HANDLE_SIZE / 2), BaseRectangle.Location.Y - (DRAG_HANDLE_SIZE / 2)), new Size(DRAG_HANDLE_SIZE, DRAG_HANDLE_SIZE));
+            E = new Rectangle(new Point(BaseRectangle.Location.X + BaseRectangle.Size.Width - (DRAG_HANDLE_SIZE / 2), BaseRectangle.Location.Y + (BaseRectangle.Size.Height / 2) - (DRAG_HANDLE_SIZE / 2)), new Size(DRAG_HANDLE_SIZE, DRAG_HANDLE_SIZE));
+            SE = new Rectangle(new Point(BaseRectangle.Location.X + BaseRectangle.Size.Width - (DRAG_HANDLE_SIZE / 2), BaseRectangle.Location.Y + BaseRectangle.Size.Height - (DRAG_HANDLE_SIZE / 2)), new Size(DRAG_HANDLE_SIZE, DRAG_HANDLE_SIZE));
+            S = new Rectangle(new Point(BaseRectangle.Location.X + (BaseRectangle.Size.Width / 2) - (DRAG_HANDLE_SIZE / 2), BaseRectangle.Location.Y + BaseRectangle.Size.Height - (DRAG_HANDLE_SIZE / 2)), new Size(DRAG_HANDLE_SIZE, DRAG_HANDLE_SIZE));
+            SW = new Rectangle(new Point(BaseRectangle.Location.X - (DRAG_HANDLE_SIZE / 2), BaseRectangle.Location.Y + BaseRectangle.Size.Height - (DRAG_HANDLE_SIZE / 2)), new Size(DRAG_HANDLE_SIZE, DRAG_HANDLE_SIZE));
+            W = new Rectangle(new Point(BaseRectangle.Location.X - (DRAG_HANDLE_SIZE / 2), BaseRectangle.Location.Y + (BaseRectangle.Size.Height / 2) - (DRAG_HANDLE_SIZE / 2)), new Size(DRAG_HANDLE_SIZE, DRAG_HANDLE_SIZE));
 
             g.DrawRectangle(penBlack, NW);
             g.DrawRectangle(penBlack, N);
