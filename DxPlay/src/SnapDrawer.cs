@@ -193,7 +193,7 @@ namespace DxPlay
         {
             try
             {
-                bool ValueChanged = false;
+                bool regionHit = false;
                 currentPos = startPos = e.Location;
                 m_DrawResizableRectangle = false;
 
@@ -255,7 +255,7 @@ namespace DxPlay
                                 MyPropertyGrid.SelectedObject = Regions[i];
                                 m_DrawResizableRectangle = true;
                                 drawing = true;
-                                ValueChanged = true;
+                                regionHit = true;
                                 m_CurrentRegionIndex = i;
                                 break;
                             }
@@ -273,14 +273,14 @@ namespace DxPlay
                                 m_DrawResizableRectangle = true;
                                 this.Cursor = Cursors.Hand;
                                 drawing = true;
-                                ValueChanged = true;
+                                regionHit = true;
                                 m_CurrentRegionIndex = i;
                                 break;
                             }
                         }
                     }
                     // Nothing was hit: show the drawing settings again and clear the selection.
-                    if (ValueChanged == false)
+                    if (regionHit == false)
                     {
                         MyPropertyGrid.SelectedObject = CurrentDrawing;
                         CurrentMovingRectangle = Rectangle.Empty;
@@ -491,7 +491,7 @@ namespace DxPlay
         /// resolution off. It is written to XMLFilePath only so DataSet.ReadXml can infer tables
         /// from it. The file is deleted in finally whether loading worked or not.
         /// </summary>
-        public void ReadNDrawXMLRegion(ViewerSetting m_viewerSetting, string XMLFilePath)
+        public void ReadNDrawXMLRegion(ViewerSetting viewerSetting, string XMLFilePath)
         {
             try
             {
@@ -504,9 +504,9 @@ namespace DxPlay
                 // This local list hides the field. The field is replaced by SetRectangles only at
                 // the end.
                 List<Rectangle> rectangles = new List<Rectangle>();
-                Configuration config = new Configuration(m_viewerSetting);
-                string url = config.getMDSetting();
-                if (string.IsNullOrEmpty(url))
+                Configuration config = new Configuration(viewerSetting);
+                string mdSettingXml = config.getMDSetting();
+                if (string.IsNullOrEmpty(mdSettingXml))
                 {
                     MessageBox.Show("Error in retrieving MotionDetection Setting from camera.", "Error");
                     return;
@@ -516,7 +516,7 @@ namespace DxPlay
                 XmlReaderSettings readerSettings = new XmlReaderSettings();
                 readerSettings.DtdProcessing = DtdProcessing.Prohibit;
                 readerSettings.XmlResolver = null;
-                using (XmlReader reader = XmlReader.Create(new StringReader(url), readerSettings))
+                using (XmlReader reader = XmlReader.Create(new StringReader(mdSettingXml), readerSettings))
                 {
                     xmlDoc.Load(reader);
                 }
@@ -602,8 +602,8 @@ namespace DxPlay
                         // Y is flipped to count from the top. Camera Y=400 and Y1=100 with
                         // VideoHeight 480 become 80 and 380, a height of 300. The height is
                         // positive only when the row 4j+2 corner has the smaller camera Y.
-                        Y1 = m_viewerSetting.VideoHeight-Y1; ;
-                        Y = m_viewerSetting.VideoHeight-Y;
+                        Y1 = viewerSetting.VideoHeight-Y1;
+                        Y = viewerSetting.VideoHeight-Y;
 
 
                         // Loaded rectangles are not snapped here.
