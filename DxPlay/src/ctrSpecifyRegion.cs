@@ -262,7 +262,7 @@ namespace DxPlay
         /// using the default sensitivity 80 and threshold 20. Elements are found by position, so a
         /// response with fewer children or entries throws, and the exception reaches the caller.
         /// </summary>
-        public bool setRegion(ViewerSetting m_viewerSetting, String xml)
+        public bool setRegion(ViewerSetting viewerSetting, String xml)
         {
             try
             {
@@ -300,8 +300,8 @@ namespace DxPlay
                     // then scaled from camera pixels to the canvas. For example, with a 1920x1080
                     // camera, corners (1200, 468) and (1920, 54) give X 400, Y 272, width 240
                     // and height 184 on the 640x480 canvas.
-                    height = m_viewerSetting.VideoHeight - height;
-                    Y = m_viewerSetting.VideoHeight - Y;
+                    height = viewerSetting.VideoHeight - height;
+                    Y = viewerSetting.VideoHeight - Y;
                     w = width - X;
                     h = height - Y;
                     // When the width or height comes out zero, the lists are left untouched, yet
@@ -311,7 +311,7 @@ namespace DxPlay
                     Rectangle rect = new Rectangle();
                     rect.Location = new Point(X, Y);
                     rect.Size = new Size(w, h);
-                    rect = Common.setCordinatesToPicture(rect, m_viewerSetting, pctMainCanvas.Height, pctMainCanvas.Width);
+                    rect = Common.setCordinatesToPicture(rect, viewerSetting, pctMainCanvas.Height, pctMainCanvas.Width);
                     rects.Add(rect);
 
                     regions[0].Location = rect.Location;
