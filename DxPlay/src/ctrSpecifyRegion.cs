@@ -288,22 +288,22 @@ namespace DxPlay
                     XmlNodeList focusRegionCoordinate = doc.GetElementsByTagName("FocusRegionCoordinatesEntry");
 
 
-                    int X = 0, Y = 0, width = 0, height = 0, w = 0, h = 0;
+                    int X = 0, Y = 0, oppositeX = 0, oppositeY = 0, w = 0, h = 0;
 
                     // The first FocusRegionCoordinatesEntry gives one corner and the third gives
                     // the opposite corner.
                     X = Convert.ToInt32(focusRegionCoordinate[0].ChildNodes[0].InnerText);
                     Y = Convert.ToInt32(focusRegionCoordinate[0].ChildNodes[1].InnerText);
-                    width = Convert.ToInt32(focusRegionCoordinate[2].ChildNodes[0].InnerText);
-                    height = Convert.ToInt32(focusRegionCoordinate[2].ChildNodes[1].InnerText);
+                    oppositeX = Convert.ToInt32(focusRegionCoordinate[2].ChildNodes[0].InnerText);
+                    oppositeY = Convert.ToInt32(focusRegionCoordinate[2].ChildNodes[1].InnerText);
                     // Both Y values are flipped against the video height, and the rectangle is
                     // then scaled from camera pixels to the canvas. For example, with a 1920x1080
                     // camera, corners (1200, 468) and (1920, 54) give X 400, Y 272, width 240
                     // and height 184 on the 640x480 canvas.
-                    height = viewerSetting.VideoHeight - height;
+                    oppositeY = viewerSetting.VideoHeight - oppositeY;
                     Y = viewerSetting.VideoHeight - Y;
-                    w = width - X;
-                    h = height - Y;
+                    w = oppositeX - X;
+                    h = oppositeY - Y;
                     // When the width or height comes out zero, the lists are left untouched, yet
                     // the method still returns true.
                     if(w != 0 && h !=0)
