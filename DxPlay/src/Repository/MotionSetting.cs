@@ -46,9 +46,8 @@ namespace DxPlay.Repository
 
 		public MotionDetectionSetting()
 		{
-			// TileMarks is indexed [row, column], which gives 8 x 12. The literal sizes here must
-			// match m_nRow and m_nColumn.
-			m_tileMarks = new byte[8, 12];
+			// TileMarks is indexed [row, column], which gives 8 x 12.
+			m_tileMarks = new byte[m_nRow, m_nColumn];
 			m_scanResult = new SscanResult();			
 			m_scanResult.regionList = new Sregion[m_nMaxTile];
 			// A size of 0 means no region is in use yet, even though all 96 slots are allocated.
@@ -216,8 +215,7 @@ namespace DxPlay.Repository
 
 		public GeneralSetting()
 		{
-			// As in MotionDetectionSetting, these literal sizes must match m_nRow and m_nColumn.
-			m_tileMarks = new byte[8, 12];
+			m_tileMarks = new byte[m_nRow, m_nColumn];
 			m_scanResult = new SscanResult();
 			m_scanResult.regionList = new Sregion[m_nMaxTile];
 			m_scanResult.size = 0;

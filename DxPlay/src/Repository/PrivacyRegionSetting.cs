@@ -22,7 +22,7 @@ namespace DxPlay.Repository
 		private int m_clickedRegion;
 		/// <summary>
 		/// Grid layout: 12 columns by 8 rows gives m_nMaxTile = 96; change these together with
-		/// m_tileMarks and m_nMaxTile.
+		/// m_nMaxTile.
 		/// </summary>
 		private int m_nColumn = 12;
 		private int m_nRow = 8;
@@ -51,7 +51,7 @@ namespace DxPlay.Repository
 		{
 			// Indexed [row, column], so its 8 by 12 shape matches m_nRow by m_nColumn and gives
 			// one mark per tile of the 96-tile grid.
-			m_tileMarks = new byte[8, 12];
+			m_tileMarks = new byte[m_nRow, m_nColumn];
 
 			// Every region slot is filled in before use, so callers can index any of the
 			// m_nMaxTile entries without creating lists or arrays first.
