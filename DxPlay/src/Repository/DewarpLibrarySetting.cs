@@ -371,7 +371,7 @@ namespace DxPlay.Repository
 							m_FishEyeScaleValues.Scroll_MixedMode_Region1 = defaultZoomValue;
 							break;
 						case 2:
-							m_FishEyeScaleValues.Scroll_MixedMode_Region5 = 1.0f;
+							m_FishEyeScaleValues.Scroll_MixedMode_Region5 = defaultZoomValue;
 							break;
 						case 3:
 							m_FishEyeScaleValues.Scroll_MixedMode_Region3 = defaultZoomValue;
@@ -397,7 +397,7 @@ namespace DxPlay.Repository
 							m_FishEyeScaleValues.Scroll_MixedMode_Region4 = defaultZoomValue;
 							break;
 						case 5:
-							m_FishEyeScaleValues.Scroll_MixedMode_Region5 = 1.0f;
+							m_FishEyeScaleValues.Scroll_MixedMode_Region5 = defaultZoomValue;
 							break;
 						case 6:
 							m_FishEyeScaleValues.Scroll_MixedMode_Region6 = defaultZoomValue;
