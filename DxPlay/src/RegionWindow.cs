@@ -101,13 +101,13 @@ namespace DxPlay
                             else
                             {
                                 regproperties.RegionType = VideoRegionType.Inclusion;
-                                regproperties.IsActive = (dr["enabled"].ToString() == "1" ? true : false);
+                                regproperties.IsActive = dr["enabled"].ToString() == "1";
                             }
                         }
                         else
                         {
                             regproperties.RegionType = VideoRegionType.Inclusion;
-                            regproperties.IsActive = (dr["enabled"].ToString() == "1" ? true : false);
+                            regproperties.IsActive = dr["enabled"].ToString() == "1";
                         }
                         // Exclusion rows carry no sensitivity or threshold.
                         if (regproperties.RegionType != VideoRegionType.Exclusion)

@@ -554,13 +554,13 @@ namespace DxPlay
                             else
                             {
                                 NewRegion.RegionType = VideoRegionType.Inclusion;
-                                NewRegion.IsActive = dr["enabled"].ToString() == "1" ? true : false;
+                                NewRegion.IsActive = dr["enabled"].ToString() == "1";
                             }
                         }
                         else
                         {
                             NewRegion.RegionType = VideoRegionType.Inclusion;
-                            NewRegion.IsActive = dr["enabled"].ToString() == "1" ? true : false;
+                            NewRegion.IsActive = dr["enabled"].ToString() == "1";
                         }
                         // Exclusion regions read no sensitivity or threshold. Int32.Parse throws
                         // on a missing or non-numeric value, which ends the load.
@@ -693,7 +693,7 @@ namespace DxPlay
             PropertyDescriptor descriptor = TypeDescriptor.GetProperties(obj.GetType())[propertyName];
             ReadOnlyAttribute attrib = (ReadOnlyAttribute)descriptor.Attributes[typeof(ReadOnlyAttribute)];
             System.Reflection.FieldInfo isReadOnly = attrib.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance) ?? attrib.GetType().GetField("<IsReadOnly>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            isReadOnly.SetValue(attrib, (((RegionProperties)obj).RegionType == VideoRegionType.Inclusion) ? false : true);
+            isReadOnly.SetValue(attrib, ((RegionProperties)obj).RegionType != VideoRegionType.Inclusion);
         }
         /// <summary>
         /// Normalises the drag so it works in any direction, then snaps it. Example on a 24 grid:

@@ -351,7 +351,7 @@ namespace DxPlay
         {
             // Any edited property whose new value prints as "Exclusion" disables both sliders. Any
             // other edited value, of whatever property, re-enables them.
-            gbThreshold.Enabled = gbSensitivity.Enabled = e.ChangedItem.Value.ToString() != "Exclusion" ? true : false;
+            gbThreshold.Enabled = gbSensitivity.Enabled = e.ChangedItem.Value.ToString() != "Exclusion";
             property_value_change(s, e);
         }
         /// <summary>
@@ -395,7 +395,7 @@ namespace DxPlay
                 }
                 tbThreshold.ValueChanged += new System.EventHandler(this.tbThreshold_ValueChanged);
                 // The sliders apply to Inclusion regions only.
-                gbThreshold.Enabled = gbSensitivity.Enabled = ActiveRegion.RegionType == VideoRegionType.Inclusion ? true : false;
+                gbThreshold.Enabled = gbSensitivity.Enabled = ActiveRegion.RegionType == VideoRegionType.Inclusion;
             }
         }
         /// <summary>
@@ -435,7 +435,7 @@ namespace DxPlay
             // The property is read-only for every region type except Inclusion. The attribute
             // comes from the type's property metadata, not from obj alone.
             isReadOnly.SetValue(attrib, (region.RegionType != VideoRegionType.Inclusion));
-            gbThreshold.Enabled = gbSensitivity.Enabled = region.RegionType == VideoRegionType.Inclusion ? true : false;
+            gbThreshold.Enabled = gbSensitivity.Enabled = region.RegionType == VideoRegionType.Inclusion;
         }
 
         /// <summary>

@@ -281,7 +281,7 @@ namespace DxPlay
                 XmlNodeList xmlnode = doc.GetElementsByTagName("MotLensResponse");
                 // A nonzero fourth child of the first MotLensResponse means a focus region is
                 // present. Non-numeric text makes Convert.ToInt32 throw.
-                bool exists = (Convert.ToInt32(xmlnode[0].ChildNodes[3].InnerText) == 0) ? false : true;
+                bool exists = Convert.ToInt32(xmlnode[0].ChildNodes[3].InnerText) != 0;
 
                 if (exists)
                 {
