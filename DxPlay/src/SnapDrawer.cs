@@ -1077,8 +1077,7 @@ namespace DxPlay
         /// </summary>
         private Rectangle GetSnappedRectangle(Rectangle currentRectangle)
         {
-            Rectangle NewRectangle = Rectangle.Empty;
-            NewRectangle = currentRectangle;
+            Rectangle NewRectangle = currentRectangle;
             int Remainder = 0;
             int Xpoints = 0;
             int Ypoints = 0;

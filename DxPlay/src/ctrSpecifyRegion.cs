@@ -381,8 +381,7 @@ namespace DxPlay
         /// <returns>Rectangle</returns>
         private Rectangle GetSnappedRectangle(Rectangle currentRectangle)
         {
-            Rectangle snappedRect = Rectangle.Empty;
-            snappedRect = currentRectangle;
+            Rectangle snappedRect = currentRectangle;
             int difference = 0;
             int X = 0, Y = 0, width = 0, height = 0, cellWidth = 1, cellHeight = 1;
             // Cell sizes are 8 by 8, 24 by 24 or 32 wide by 16 high. Any other resolution falls
