@@ -743,7 +743,7 @@ namespace DxPlay
                     case VideoSourceType.H264_Stream:
                     case VideoSourceType.H264_USB:
                         {
-                            iPPinOutVideo = DsFindPin.ByDirection(pushSource, PinDirection.Output, 0);
+                            iPPinOutVideo = DsFindPin.ByDirection(pushSource, PinDirection.Output, (int)SourceFilterPin.PIN_H264);
                             iPPinInVideoDecoder = DsFindPin.ByDirection(videoDecoder, PinDirection.Input, firstPinIndex);
                             hr = m_FilterGraph.Connect(iPPinOutVideo, iPPinInVideoDecoder);
                             if (hr != 0)
@@ -755,7 +755,7 @@ namespace DxPlay
 
                     case VideoSourceType.MJPEG_Stream:
                         {
-                            iPPinOutVideo = DsFindPin.ByDirection(pushSource, PinDirection.Output, 1);
+                            iPPinOutVideo = DsFindPin.ByDirection(pushSource, PinDirection.Output, (int)SourceFilterPin.PIN_MJPEG);
                             iPPinInVideoDecoder = DsFindPin.ByDirection(videoDecoder, PinDirection.Input, firstPinIndex);
                             hr = m_FilterGraph.Connect(iPPinOutVideo, iPPinInVideoDecoder);
                             if (hr != 0)
@@ -781,7 +781,7 @@ namespace DxPlay
                             {
                                 if (audioTrackType != AudioSourceType.G711_ULAW && audioTrackType != AudioSourceType.G711_ALAW) break;
 
-                                iPPinOutAudio = DsFindPin.ByDirection(pushSource, PinDirection.Output, 4);
+                                iPPinOutAudio = DsFindPin.ByDirection(pushSource, PinDirection.Output, (int)SourceFilterPin.PIN_G711);
                                 iPPinInAudioDecoder = DsFindPin.ByDirection((IBaseFilter)acmWrapper, PinDirection.Input, firstPinIndex);
                                 hr = m_FilterGraph.Connect(iPPinOutAudio, iPPinInAudioDecoder);
 
@@ -799,7 +799,7 @@ namespace DxPlay
                             {
                                 if (audioTrackType != AudioSourceType.G711_ULAW && audioTrackType != AudioSourceType.G711_ALAW) break;
 
-                                iPPinOutAudio = DsFindPin.ByDirection(pushSource, PinDirection.Output, 4);
+                                iPPinOutAudio = DsFindPin.ByDirection(pushSource, PinDirection.Output, (int)SourceFilterPin.PIN_G711);
                                 iPPinInAudioDecoder = DsFindPin.ByDirection((IBaseFilter)acmWrapper, PinDirection.Input, firstPinIndex);
                                 hr = m_FilterGraph.Connect(iPPinOutAudio, iPPinInAudioDecoder);
 
