@@ -496,7 +496,7 @@ namespace DxPlay
 
                             regionProps.Name = dRowPrivacyRegion["regionName"].ToString(); ;
                             // Returns true only for "1".
-                            regionProps.IsActive = dRowPrivacyRegion["enabled"].ToString() == "1" ? true : false;
+                            regionProps.IsActive = dRowPrivacyRegion["enabled"].ToString() == "1";
                             regionProps.Color = regionColour;
                             regionProps.Index = Convert.ToInt32(dRowPrivacyRegion["regionIndex"]);
                             regionPropertiesList.Add(regionProps);

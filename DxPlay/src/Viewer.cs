@@ -594,7 +594,7 @@ namespace DxPlay
                 XmlNodeList motLensResponses = doc.GetElementsByTagName("MotLensResponse");
                 // ChildNodes[3] of MotLensResponse is the flag that a specified region is set. Any
                 // nonzero value counts as true.
-                isFocusRegionSet = Convert.ToInt32(motLensResponses[0].ChildNodes[3].InnerText) == 0 ? false : true;
+                isFocusRegionSet = Convert.ToInt32(motLensResponses[0].ChildNodes[3].InnerText) != 0;
 
                 if (isFocusRegionSet)
                 {
@@ -662,12 +662,12 @@ namespace DxPlay
             IsValid = m_configuration.getCameraCapabilities();
             if (IsValid)
             {
-                zoomCompebilities = m_configuration.IsMotorizedFocusZoomSupported == 0 ? false : true;
-                panCompebilities = m_configuration.IsPTZSupported == 0 ? false : true;
-                isAutoFocusSupported = m_configuration.isAutoFocusSupported == 0 ? false : true;
-                isFullAutoFocusSupported = m_configuration.isFullAutoFocusSupported == 0 ? false : true;
+                zoomCompebilities = m_configuration.IsMotorizedFocusZoomSupported != 0;
+                panCompebilities = m_configuration.IsPTZSupported != 0;
+                isAutoFocusSupported = m_configuration.isAutoFocusSupported != 0;
+                isFullAutoFocusSupported = m_configuration.isFullAutoFocusSupported != 0;
                 IsFisheyeCamera = m_configuration.IsFishEyeCamera;
-                PTZCompebilities = m_configuration.IsTruePTZSupported == 0 ? false : true;
+                PTZCompebilities = m_configuration.IsTruePTZSupported != 0;
             }
             DebugLog.generateLog("Viewer::getFocusZoomCompebilities", "Status-" + IsValid);
             DebugLog.generateLog("Viewer::getFocusZoomCompebilities", "END");
@@ -782,7 +782,7 @@ namespace DxPlay
                 xmlDoc.LoadXml(curMLS);
 
                 XmlNodeList motLensResponses = xmlDoc.GetElementsByTagName("MotLensResponse");
-                isSpecificRegion = Convert.ToInt32(motLensResponses[0].ChildNodes[3].InnerText) == 0 ? false : true;
+                isSpecificRegion = Convert.ToInt32(motLensResponses[0].ChildNodes[3].InnerText) != 0;
 
                 return curMLS;
             }
@@ -990,13 +990,13 @@ namespace DxPlay
                                 else
                                 {
                                     rp.RegionType = VideoRegionType.Inclusion;
-                                    rp.IsActive = row["enabled"].ToString() == "1" ? true : false;
+                                    rp.IsActive = row["enabled"].ToString() == "1";
                                 }
                             }
                             else
                             {
                                 rp.RegionType = VideoRegionType.Inclusion;
-                                rp.IsActive = row["enabled"].ToString() == "1" ? true : false;
+                                rp.IsActive = row["enabled"].ToString() == "1";
                             }
 
                             // Exclusion rows carry no sensitivity or threshold, so those fields

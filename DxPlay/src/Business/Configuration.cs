@@ -511,7 +511,7 @@ namespace DxPlay.Business
             this.IsMotorizedFocusZoomSupported = Convert.ToInt32(cameraCapabilitiesList[0].ChildNodes[5].InnerText);
             this.IsPTZSupported = Convert.ToInt32(cameraCapabilitiesList[0].ChildNodes[6].InnerText);
             // Any non-zero value counts as a fisheye camera.
-            this.IsFishEyeCamera = Convert.ToInt32(cameraCapabilitiesList[0].ChildNodes[32].InnerText) == 0 ? false : true;
+            this.IsFishEyeCamera = Convert.ToInt32(cameraCapabilitiesList[0].ChildNodes[32].InnerText) != 0;
             this.maxZoomSteps = Convert.ToInt32(cameraCapabilitiesList[0].ChildNodes[7].InnerText);
             this.maxFocusSteps = Convert.ToInt32(cameraCapabilitiesList[0].ChildNodes[8].InnerText);
             this.lensResetTime = Convert.ToInt32(cameraCapabilitiesList[0].ChildNodes[10].InnerText);
